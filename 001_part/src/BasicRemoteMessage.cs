@@ -1,0 +1,4 @@
+[SerializeAll]
+public abstract class BasicRemoteMessage {
+    public abstract void Execute();
+}

@@ -1,0 +1,80 @@
+using System.Collections;
+using UnityEngine;
+
+//TARGETS Character
+//RANGE Location
+//CharactersTypeLocationCondition-=Location-CharacterType
+//CharactersPersonalLocationCondition-=Location-CharacterPersonal
+//TrailResolveProgressFurtherCondition-=TrailType,Number || TrailType : [magic, combat, diplomacy]
+//CharacterLocationCondition-=CharacterName,sameRegion
+
+class CharacterLocationCondition : CurrentCharacterCondition
+{
+    Character character;
+
+    public CharacterLocationCondition()
+    {
+    }
+
+    public CharacterLocationCondition(System.Collections.Hashtable parameters)
+    {
+        string hookForCharacter = null;
+        if (parameters["character"] != null)
+            hookForCharacter = (string)parameters["character"];
+        // When no "character" key is present the lookup is done with null, and the result is
+        // whatever GetCharacter returns for null.
+        character = GameStateController.Get.GetCharacter(hookForCharacter);
+
+        if (parameters["sameRegion"] != null)
+            matchByRegion = (bool)parameters["sameRegion"];
+        else
+            matchByRegion = false;
+    }
+
+    public bool matchByRegion { get; private set; }
+
+    public string LocationName
+    {
+        get
+        {
+            return character.location.name;
+        }
+    }
+
+    public string RegionName
+    {
+        get
+        {
+            return character.location.region.name;
+        }
+    }
+
+    public string TargetName
+    {
+        get
+        {
+            // This returns the location name when matchByRegion is set and the region name
+            // otherwise; evaluate compares the other way round, so callers of TargetName should
+            // not assume it mirrors evaluate.
+            if (matchByRegion)
+                return LocationName;
+            else
+                return RegionName;
+        }
+    }
+
+    public override bool evaluate()
+    {
+        // A disconnected character never satisfies the condition, even when it stands in the same
+        // place.
+        if (character.disconnected)
+            return false;
+
+        // Region matching is used when either this condition asks for it or the current hero
+        // supports it; both must be off for an exact location match.
+        if (matchByRegion || GameStateController.Get.currentCharacter.isSupportMatchByRegion)
+            return character.location.region.name == GameStateController.Get.currentCharacter.location.region.name;
+        else
+            return character.location.name == GameStateController.Get.currentCharacter.location.name;
+    }
+}

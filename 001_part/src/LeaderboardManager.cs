@@ -1,0 +1,59 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// COUNT is the number of real boards and must stay last.
+/// </summary>
+public enum LeadId
+{
+  LEAD_MOST_VPS = 0,
+
+  COUNT,
+}
+
+/// <summary>
+/// Holds one leaderboard whose score is the current value of a per-game counter.
+/// </summary>
+public class Leaderboard
+{
+  public event Action<List<LeaderboardScore>> onLeaderboardScoresDownloaded;
+  public event Action<LeaderboardScore> onMyLeaderboardScoresDownloaded;
+
+  private SingleGameCounter counter;
+
+  public Leaderboard(LeadId lead, SingleGameCounter counter)
+  {
+    this.id = lead;
+    this.counter = counter;
+  }
+
+  public LeadId id { get; internal set; }
+
+  public string remoteId
+  {
+    // Every LeadId used must have an entry in LeaderboardData.remoteIds, otherwise the indexer
+    // throws.
+    get { return LeaderboardData.remoteIds[id]; }
+  }
+
+  public int Value
+  {
+    get { return AchievementManager.Get.singleGameCounters[counter]; }
+  }
+
+  public void SubmitScore()
+  {
+    // Zero and negative scores are never submitted.
+    if (Value > 0)
+      OnlineGameController.Get.SubmitScore(remoteId, Value);
+  }
+
+  public void GetScores(int rangeStart, int rangeEnd)
+  {
+  }
+
+  public void GetMyScore()
+  {
+  }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Quit : MonoBehaviour {
+
+	private void OnClick() {
+	    Util.Debug.LogWarning("Quit: OnClick");
+		Application.Quit();
+	}
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class SetNativeResolution : MonoBehaviour {
+
+	// Use this for initialization
+	void Awake ()
+    {
+        string key = "setNativeRes";
+        // Runs only the first time; the saved key stops later launches from overriding the
+        // player's own resolution.
+        if (!PlayerPrefs.HasKey(key))
+        {
+            Resolution r = Screen.currentResolution;
+            // Fullscreen at the desktop's current width, height and refresh rate.
+            Screen.SetResolution(r.width, r.height, true, r.refreshRate);
+            PlayerPrefs.SetInt(key, 1);
+            PlayerPrefs.Save();
+        }
+	}
+}
