@@ -83,19 +83,19 @@ public class ActivityController : MonoBehaviour
     /// With brodcast true the item is sent to remote players before being added locally, so the
     /// sender also sees it.
     /// </summary>
-    public void Submit(ActivityItem item, bool brodcast = false)
+    public void Submit(ActivityItem item, bool brodcast = false, bool changeVisualStateInHUD = true)
     {
         if (brodcast)
         {
             RemoteController.Get.BroadcastMessage(new ActivityRemoteMessage(item), false);
         }
 
-        activityPanel.Add(item);
+        activityPanel.Add(item, changeVisualStateInHUD);
     }
 
-    public void Submit(string icon, string label, bool like = false, bool characterColor = true, Character.Type characterType = Character.Type.NONE, params object[] labelArgs)
+    public void Submit(string icon, string label, bool like = false, bool characterColor = true, Character.Type characterType = Character.Type.NONE, bool changeVisualStateInHUD = true, params object[] labelArgs)
     {
-        Submit(new ActivityItem(icon, label, like, characterColor, characterType, labelArgs), false);
+        Submit(new ActivityItem(icon, label, like, characterColor, characterType, labelArgs), false, changeVisualStateInHUD);
     }
 
     public void SubmitAndBrodcast(string icon, string label, bool like = false, params object[] labelArgs)

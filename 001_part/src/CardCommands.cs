@@ -80,7 +80,7 @@ class PreviewCardCommand : ModedCommand
 					HUDController.Get.renderCardPreview(delegate () { CardViewController.Get.Hide(); });
 				}
 
-				CardViewController.Get.Show(cards, UICardBase.Action.Draw, UICardBase.Position.Any, selectOne ? UICardBase.State.SELECT_ONE : UICardBase.State.OPEN);
+				CardViewController.Get.Show(cards, UICardBase.Action.Draw, UICardBase.Position.Any, selectOne ? UICardBase.State.SELECT_SIMPLE : UICardBase.State.VIEW);
 			}
 			else
 			{

@@ -1,7 +1,7 @@
 using LinqTools;
 using UnityEngine;
 using DigitalOpus.MB.Core;
-using Utils;
+using static Utils;
 
 /// <summary>
 /// Runs an AI-chosen action without player input: shows it on the HUD, then uses it in passive

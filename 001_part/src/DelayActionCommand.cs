@@ -17,11 +17,11 @@ internal class DelayActionCommand : Command
             return next;
         GameStateController.Get.currentCharacter.isDelayed = true;
 
-        next = new DispatchTriggersCommand(TaskDispatcher.Trigger.Event.Resource, next, sync: true);
+        next = new DispatchTriggersCommand(TaskDispatcher.Trigger.Event.Resource, next, delayed: false);
 
         // Subtracted without a floor, so it can go below zero.
         GameStateController.Get.actionsInThisTurn--;
-        HandController.Get.delayedInfo.setDelay(true, sync: true);
+        HandController.Get.delayedInfo.setDelay(true, true);
 
 
         HUDController.Get.renderDefaultDelayed();

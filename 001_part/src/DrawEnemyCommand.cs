@@ -42,7 +42,7 @@ class DrawEnemyCommand : ModedCommand {
 				HUDController.Get.renderEnemyPreview(true, delegate() { CardViewController.Get.Hide(); });
 				CardViewController.Get.onHide += callback.OnDone;
 				CardViewController.Get.Show(cards, UICardBase.Action.Draw, UICardBase.Position.Any, 
-					isInteractive ? UICardBase.State.Action : UICardBase.State.NoInteraction, Card.Type.Unknown, false);                
+					isInteractive ? UICardBase.State.VIEW : UICardBase.State.VIEW_AUTO, Card.Type.Unknown, false);                
 			}, callback));
 		}
 		return next;

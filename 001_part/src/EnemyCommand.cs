@@ -73,7 +73,7 @@ internal class EnemyFightCommand : ModedCommand
 			HUDController.Get.renderFightEnemy();
 
             if (!alreadyShown)
-                CardViewController.Get.Show(enemy, UICardBase.Action.Draw, UICardBase.Position.Any, isInteractive ? UICardBase.State.Info | UICardBase.State.Control | UICardBase.State.BackSide : UICardBase.State.Control | UICardBase.State.BackSide);
+                CardViewController.Get.Show(enemy, UICardBase.Action.Draw, UICardBase.Position.Any, isInteractive ? UICardBase.State.SELECT_SIMPLE : UICardBase.State.VIEW_AUTO);
 
             ActivityController.Get.SubmitCardAndBrodcast(enemy.id, enemy.getActivityIcon(), "ActivityBattlesEnemy", false, enemy.description.title);
 		}, fightCallback));

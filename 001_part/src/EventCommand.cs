@@ -49,7 +49,7 @@ class EventCommand : ModedCommand
         }
         next = callback;
 
-        CardViewController.Get.Show(card, UICardBase.Action.Show, UICardBase.Position.Any, isInteractive ? UICardBase.State.Default | UICardBase.State.Sample : UICardBase.State.Default | UICardBase.State.Event);
+        CardViewController.Get.Show(card, UICardBase.Action.Show, UICardBase.Position.Any, isInteractive ? UICardBase.State.SELECT_SIMPLE : UICardBase.State.VIEW_AUTO);
 
         return next;
     }

@@ -35,7 +35,7 @@ public class Inventory : MonoBehaviour
 		// unfinished; the quest type is chosen first when it is still Undefined.
 		if (ch.inventoryQuset.GetCount() == 0 && !ch.isRemoteMode() && !ch.questGoalComplete)
 		{
-			if (ch.questType == Character.QuestType.Undefined)
+			if (ch.questType == QuestType.UNKNOWN)
 				CommandDispatcher.Get.SubmitCommand(
 					new ChooseQuestTypeCommand(
 						new DispatchTriggersCommand(TaskDispatcher.Trigger.Event.QuestDraw, new DrawQuestCommand(null), false)
@@ -178,7 +178,7 @@ public class Inventory : MonoBehaviour
         RemoteController.Get.BroadcastMessage(new CharacterStateSyncRemoteMessage(GameStateController.Get.currentCharacter), false);
     }
     
-    public void SetEnable(bool isEnable, bool isActionMode)
+    public void SetEnable(bool isEnable, bool isActionMode = false)
 	{
 		// There can be no current character while the adventure state updates, so nothing is
 		// enabled.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -51,9 +52,14 @@ public class Leaderboard
 
   public void GetScores(int rangeStart, int rangeEnd)
   {
+    if (onLeaderboardScoresDownloaded != null)
+      onLeaderboardScoresDownloaded(PlatformServices.Platform.Scores(remoteId).Skip(rangeStart - 1).Take(rangeEnd - rangeStart + 1).Select(s => new LeaderboardScore { rank = s.rank, name = s.name, score = s.score }).ToList());
   }
 
   public void GetMyScore()
   {
+    PlatformServices.Score my = PlatformServices.Platform.Scores(remoteId).Find(s => s.player == OnlineGameController.Get.playerIdentifier()) ?? new PlatformServices.Score { rank = -1, name = OnlineGameController.Get.playerName(), score = -1 };
+    if (onMyLeaderboardScoresDownloaded != null)
+      onMyLeaderboardScoresDownloaded(new LeaderboardScore { rank = my.rank, name = my.name, score = my.score });
   }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -392,10 +393,15 @@ public class OnlineGameController : MonoBehaviour
    */
   public void UnlockAchievement(string achievementId)
   {
+    if (PlatformServices.Platform.UnlockAchievement(playerIdentifier(), achievementId) && onUnlockAchievementSucceeded != null) onUnlockAchievementSucceeded(achievementId);
   }
 
   public void LoadAchievements()
   {
+    Dictionary<string, int> stats = PlatformServices.Platform.Stats(playerIdentifier());
+    HashSet<string> unlocked = PlatformServices.Platform.Achievements(playerIdentifier());
+    if (stats != null && onUserStatsReceived != null)
+      onUserStatsReceived(AchievementData.remoteIds.Values.Select(id => new AchievementMetadata { achievementId = id, unlocked = unlocked.Contains(id) }).ToList(), stats.ToDictionary(s => (AllGamesCounter)Enum.Parse(typeof(AllGamesCounter), s.Key), s => s.Value));
   }
 
   /*
@@ -403,10 +409,12 @@ public class OnlineGameController : MonoBehaviour
    */
   public void SubmitScore(string leaderboardId, int score)
   {
+    PlatformServices.Platform.SubmitScore(leaderboardId, playerIdentifier(), playerName(), score);
   }
 
   public void ShowLeaderboards()
   {
+    PlatformServices.Platform.ShowLeaderboards();
   }
 
   /*
@@ -414,6 +422,7 @@ public class OnlineGameController : MonoBehaviour
    */
   public void SetStat(string statId, int value)
   {
+    PlatformServices.Platform.SetStat(playerIdentifier(), statId, value);
   }
   #endregion
 }

@@ -30,7 +30,7 @@ internal class PayCommand : Command
         if (ResourceCondition.createGoldCondition(amount).evaluate())
         {
             // The gold is only deducted when next runs, so cancelling the dialog costs nothing.
-            next = new ResourceCommand(new GoldResource(-amount), next, sync: true);
+            next = new ResourceCommand(new GoldResource(-amount), next, brodcast: true);
 
 			if (obligattory)
 			{

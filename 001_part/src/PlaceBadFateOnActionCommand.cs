@@ -168,7 +168,7 @@ class PlaceBadFateOnActionCommand : ModedCommand, IPlaceable
                         {
                             break;
                         }
-                        a.makeUse();
+                        a.makeUse(UIAction.InUseMode.Passive, false);
                     }
                 }
             }

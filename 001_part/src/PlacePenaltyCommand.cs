@@ -29,7 +29,7 @@ internal class PlacePenaltyCommand : Command
         {
             int value = rate * amount;
 
-            next = new ResourceCommand(new VictoryPointsResource(value), next, sync: true);
+            next = new ResourceCommand(new VictoryPointsResource(value), next, brodcast: true);
             if (GameStateController.Get.currentCharacter.isInteractiveMode())
             {
                 return new NotificationCommand(NotificationSystem.MessageFactory.createMsgPlacePenalty(placeType, value, amount, amountSource.getAction()), next);

@@ -81,7 +81,7 @@ class PlacePoisonWoundInternalCommand : ModedCommand, IPlaceable
                     {
                         break;
                     }
-                    a.makeUse();
+                    a.makeUse(UIAction.InUseMode.Passive, false);
                 }
             }
         }

@@ -38,7 +38,7 @@ internal class PlacingBadFateCallBackCommand : CallbackCommand
         HUDController.Get.hideMapInfo();
         HandController.Get.onPlacingActionFinished -= OnDone;
 
-        next = new DispatchTriggersCommand(TaskDispatcher.Trigger.Event.PlaceRegionBadFate, next, sync: true);
+        next = new DispatchTriggersCommand(TaskDispatcher.Trigger.Event.PlaceRegionBadFate, next, delayed: false);
 
         Region.onSelected = null;
 

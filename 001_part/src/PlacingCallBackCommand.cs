@@ -12,7 +12,7 @@ internal class PlacingCallBackCommand : CallbackCommand
     {
         HandController.Get.onPlacingActionFinished -= OnDone;
 
-        next = new DispatchTriggersCommand(TaskDispatcher.Trigger.Event.ActionPlace, next, sync: true);
+        next = new DispatchTriggersCommand(TaskDispatcher.Trigger.Event.ActionPlace, next, delayed: false);
 
         isDone = true;
     }

@@ -52,7 +52,7 @@ internal class PlacingEnemyCallBackCommand : CallbackCommand
         HUDController.Get.hideMapInfo();
         HandController.Get.onPlacingActionFinished -= OnDone;
 
-        next = new DispatchTriggersCommand(TaskDispatcher.Trigger.Event.PlaceRegionEnemy, next, sync: true);
+        next = new DispatchTriggersCommand(TaskDispatcher.Trigger.Event.PlaceRegionEnemy, next, delayed: false);
 
         Region.onSelected = null;
 

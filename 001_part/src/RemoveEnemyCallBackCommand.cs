@@ -31,7 +31,7 @@ internal class RemoveEnemyCallBackCommand : CallbackCommand
         HUDController.Get.hideMapInfo();
         HandController.Get.onPlacingActionFinished -= OnDone;
 
-        next = new DispatchTriggersCommand(TaskDispatcher.Trigger.Event.PlaceRegionEnemy, next, sync: true);
+        next = new DispatchTriggersCommand(TaskDispatcher.Trigger.Event.PlaceRegionEnemy, next, delayed: false);
 
         Region.onSelected = null;
 
@@ -39,7 +39,7 @@ internal class RemoveEnemyCallBackCommand : CallbackCommand
         // first.
         foreach (var region in regions)
         {
-            next = new ChooseFateOrEnemyCommand(region, next, clear: true, remove: true);
+            next = new ChooseFateOrEnemyCommand(region, next, remove: true);
         }
         isDone = true;
     }

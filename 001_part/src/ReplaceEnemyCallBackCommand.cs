@@ -36,7 +36,7 @@ internal class ReplaceEnemyCallBackCommand : CallbackCommand
         HUDController.Get.hideMapInfo();
         HandController.Get.onPlacingActionFinished -= OnDone;
 
-		next = new DispatchTriggersCommand(TaskDispatcher.Trigger.Event.PlaceRegionEnemy, next, sync: true);
+		next = new DispatchTriggersCommand(TaskDispatcher.Trigger.Event.PlaceRegionEnemy, next, delayed: false);
 
 		Region.onSelected = null;
 

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-public class SetupMain : MonoBehaviour {
+public partial class SetupMain : MonoBehaviour {
     public BoardOverlay overlay;
 
 	// Offline
@@ -212,7 +212,7 @@ public class SetupMain : MonoBehaviour {
 			CommandDispatcher.Get.Clear ();
 		}
 		void onLocalGame() {
-			this.setup.SetState(new OfflineSetupState());
+			this.setup.SetState(PlayerPrefs.HasKey(setup.tutorialKey) ? (State)new OfflineSetupState() : new TutorialState());
 		}
 		void onMatchmaking() {
 			this.setup.SetState(new OnlineMenuState());
@@ -535,9 +535,11 @@ public class SetupMain : MonoBehaviour {
 
 		void onAuthenticationFailed(string error) {
 			panel.handleFailed ("AuthenticationFailedLabel","AuthenticationFailedDescriptionLabel");
+			NGUITools.SetActive(setup.loginPanel.gameObject, true);
 		}
 
 		void onMenu () {
+			NGUITools.SetActive(setup.loginPanel.gameObject, false);
 			this.setup.SetState(new MenuState());
 		}
 
@@ -963,7 +965,7 @@ public class SetupMain : MonoBehaviour {
     public UIAnimatedToogle gameTransition;
 
 	/// <summary>
-	/// Not read in this class.
+	/// Written once the first local game has offered the tutorial (TutorialState).
 	/// </summary>
 	protected string tutorialKey = "tutorial-check";
 	public bool resetShowIntro = true;

@@ -33,6 +33,7 @@ public class SetupVideo : MonoBehaviour {
 	void Awake() {
 		InitAudioParams();
 		srtSubtitles = GetComponent<SrtSubtitles>();
+		if (srtSubtitles != null) srtSubtitles.playPosition = playPosition;
 		if (video == null) {
 			video = gameObject;
 		}

@@ -86,6 +86,6 @@ public class SetupVideoTutorial : MonoBehaviour {
 		NGUITools.SetActive(videoList, false);
 		video.Play(tutorialId, () => {
 			NGUITools.SetActive(videoList, true);
-		});
+		}, true);
 	}
 }

@@ -183,13 +183,7 @@ public class UIAction : MonoBehaviour
 
 	protected void setSprite(UISprite sprite, string spriteName)
 	{
-		if (sprite == null)
-		{
-			return;
-		}
-
-		sprite.spriteName = spriteName;
-		sprite.MakePixelPerfect();
+		Utils.setSprite(sprite, spriteName, true);
 	}
 
 	public string GetLabelKey()

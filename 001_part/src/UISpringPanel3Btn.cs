@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [AddComponentMenu("NGUI/Ex/UI/Spring Panel")]
-public class UISpringPanel3Btn : UIDropDownPanel3Btn
+public class UISpringPanel3Btn : UIDropDownPanel
 {
 	public SpringPosition panelTween;
 

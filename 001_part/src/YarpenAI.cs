@@ -1,7 +1,7 @@
 using LinqTools;
 using UnityEngine;
 using DigitalOpus.MB.Core;
-using Utils;
+using static Utils;
 
 public class YarpenAI : CharacterAI
 {

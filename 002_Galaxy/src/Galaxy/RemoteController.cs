@@ -706,8 +706,10 @@ namespace Galaxy
             Debug.Log("Galaxy.RemoteController.Authenticate");
             if (!IsAuthenticated())
             {
+                enabled = galaxyInitiated = galaxyInitiated || Api.Init();
                 User.BindAuthListener(OnSingInSucces, OnSingInFailure, OnSingInLost);
                 User.SignIn(username, password);
+                if (!galaxyInitiated) HandleInitError();
             }
             else
             {

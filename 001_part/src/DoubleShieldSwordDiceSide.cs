@@ -1,0 +1,19 @@
+/// <summary>
+/// A shield and a sword on one side at level 1, so it can satisfy a requirement for either of its parts.
+/// </summary>
+[SerializeAll]
+public class DoubleShieldSwordDiceSide : GenericDiceSide
+{
+    public DoubleShieldSwordDiceSide(DiceController.Mode diceType = DiceController.Mode.NONE) : this(Character.Type.NONE, diceType)
+    {
+    }
+
+    public DoubleShieldSwordDiceSide(Character.Type characterType, DiceController.Mode diceType = DiceController.Mode.NONE)
+    {
+        this.characterType = characterType;
+        this.diceType = diceType;
+        level = 1;
+        elementar.Add(new ShieldDiceSide(characterType, diceType));
+        elementar.Add(new SwordDiceSide(characterType, diceType));
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A view of a deck model.
+/// </summary>
+public interface IDeck
+{
+}

@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Sent by the master: the card order of every deck of its scene, keyed by the deck's path in the
+/// hierarchy. The others load the same orders, so every copy draws the same cards.
+/// </summary>
+[SerializeAll]
+public class SyncGameSendDeckRemoteMessage : BasicRemoteMessage {
+	private Dictionary<string, List<string>> orders = new Dictionary<string, List<string>>();
+
+	public SyncGameSendDeckRemoteMessage() {
+		foreach (UIDeck deck in Object.FindObjectsOfType<UIDeck>()) {
+			orders[PathOf(deck.transform)] = deck.DumpOrder();
+		}
+	}
+
+	private static string PathOf(Transform transform) {
+		return transform.parent == null ? transform.name : PathOf(transform.parent) + "/" + transform.name;
+	}
+
+	public override void Execute() {
+		Debug.Log("SyncGameSendDeckRemoteMessage: " + orders.Count);
+		foreach (UIDeck deck in Object.FindObjectsOfType<UIDeck>()) {
+			List<string> order;
+			if (orders.TryGetValue(PathOf(deck.transform), out order) && order != null)
+				deck.LoadOrder(order);
+		}
+		RemoteController.Get.syncStateComand.OnDeckReceived();
+	}
+}

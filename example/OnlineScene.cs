@@ -1,0 +1,37 @@
+using UnityEngine;
+
+/// <summary>
+/// The online part of the game's scene, joined as the scene joins it: the Galaxy backend, the game's
+/// online controllers, the chat window and the achievements. Build it after the board (the chat
+/// follows GameStateController) and before the menu panels (they use OnlineGameController).
+/// </summary>
+public static class OnlineScene
+{
+    public static GameObject Build()
+    {
+        GameObject online = new GameObject("Online");
+        Child(online, "GalaxyRemoteController").AddComponent<Galaxy.RemoteController>();
+        Child(online, "OnlineGameController").AddComponent<OnlineGameController>();
+        Child(online, "RemoteController").AddComponent<RemoteController>();
+        Child(online, "AchievementManager").AddComponent<AchievementManager>();
+
+        // ChatController reads its chat window and camera in Awake, so they are joined first.
+        GameObject chatObject = Child(online, "ChatController");
+        chatObject.SetActive(false);
+        ChatController chat = chatObject.AddComponent<ChatController>();
+        GameObject window = Child(chatObject, "Chat");
+        window.AddComponent<UIAnimatedToogle>();
+        chat.chat = window.AddComponent<UIChat>();
+        chat.chatAlert = Child(chatObject, "chatAlert").AddComponent<UITweenable>();
+        chat.chatCamera.gameObject.AddComponent<Camera>();
+        chatObject.SetActive(true);
+        return online;
+    }
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        GameObject child = new GameObject(name);
+        child.transform.parent = parent.transform;
+        return child;
+    }
+}
