@@ -109,12 +109,13 @@ public class Card : TaskPanert
     }
 
     /// <summary>
-    /// Moves the card on top of deck. In a hero's deck its triggers are bound to that hero unless
-    /// bindTriggers is false.
+    /// Moves the card on top of deck unless it is there already. In a hero's deck its triggers are
+    /// bound to that hero unless bindTriggers is false.
     /// </summary>
     public void Bind(Deck deck, bool bindTriggers = true)
     {
-        deck.AddTop(this);
+        if (parentDeck != deck)
+            deck.AddTop(this);
         Character owner = GetOwner(deck);
         if (owner != null && bindTriggers)
         {

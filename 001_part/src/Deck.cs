@@ -28,10 +28,9 @@ public class Deck
     {
         foreach (Card card in CardFactory.Get.createCards(json))
         {
+            AddBottom(card);
             if (autoDraw)
                 card.Bind(this);
-            else
-                AddBottom(card);
         }
     }
 

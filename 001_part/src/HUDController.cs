@@ -32,6 +32,30 @@ public class HUDController : MonoBehaviour
 		showAction(null);
 	}
 
+	/// <summary>
+	/// The activity feed comes with the first turn of a game and goes with the way back to the menu.
+	/// </summary>
+	private void Start()
+	{
+		GameStateController.Get.onCharacterSwitch += OnCharacterSwitch;
+		GameStateController.Get.onMenu += OnMenu;
+	}
+
+	private void OnCharacterSwitch(bool isNewTurn)
+	{
+		if (!ActivityController.Get.gameObject.activeSelf)
+		{
+			ActivityController.Get.Reset(true);
+		}
+	}
+
+	private void OnMenu()
+	{
+		renderEmpty();
+		hideMapInfo();
+		ActivityController.Get.Reset(false);
+	}
+
 	private static HudMessage.Body Body(string msgText, string buttonLabel = null, Action onClick = null, bool isAction = false, bool isSelector = false, params object[] args)
 	{
 		HudMessage.Body body = new HudMessage.Body();

@@ -188,6 +188,14 @@ public class HandController : MonoBehaviour
 		specialActionSwitch.SetIcons(currentCharacter.SpecialActionIconName);
 	}
 
+	private void OnLocalize(DynamicLocalization localization)
+	{
+		if (currentCharacter != null)
+		{
+			updateUILabels();
+		}
+	}
+
 	public void HideQuest()
 	{
 		if (onHideQuest != null)

@@ -1,7 +1,21 @@
-// Stands in for the NGUI toolkit: rects, widgets (sprites, textures, labels), panels and NGUIText markup.
+// Stands in for the NGUI toolkit: UI roots, rects, widgets (sprites, textures, labels), panels and NGUIText markup.
 using System;
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
+
+// The top of an interface tree; Broadcast sends a message to every object under each enabled root.
+public class UIRoot : MonoBehaviour
+{
+    static readonly List<UIRoot> list = new List<UIRoot>();
+    protected void OnEnable() => list.Add(this);
+    protected void OnDisable() => list.Remove(this);
+
+    public static void Broadcast(string funcName, object param)
+    {
+        foreach (var root in list.ToArray()) if (root) root.gameObject.BroadcastMessage(funcName, param, SendMessageOptions.DontRequireReceiver);
+    }
+}
 
 public abstract class UIRect : MonoBehaviour
 {

@@ -174,14 +174,16 @@ namespace UnityEngine
 
         internal static void Report(Exception ex) => Debug.LogError(ex.GetType().Name + ": " + ex.Message + "\n" + ex.StackTrace);
 
-        // What loading a scene does for the interface: a game script's empty public field of an NGUI
-        // widget type gets a child object named after the field, carrying that widget.
+        // What loading a scene does: a game script's empty public list or array field is empty, and an
+        // empty field of an NGUI widget type gets a child object named after the field, carrying that widget.
         internal static void Fill(Component c)
         {
             if (c is not MonoBehaviour || c.GetType().Assembly == typeof(Engine).Assembly) return;
             foreach (var f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
             {
                 var t = f.FieldType;
+                if (f.GetValue(c) == null && (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
+                    f.SetValue(c, t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t));
                 if (!typeof(Component).IsAssignableFrom(t) || t.Assembly != typeof(Engine).Assembly || t.Namespace == "UnityEngine" || t.IsAbstract
                     || f.GetValue(c) is Object o && o) continue;
                 var child = new GameObject(f.Name);

@@ -120,6 +120,7 @@ namespace UnityEngine
             return copy;
         }
 
+        public static T[] FindObjectsOfType<T>() where T : Object => FindObjects<T>().ToArray();
         internal static IEnumerable<T> FindObjects<T>() =>
             Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).Where(c => !c.dead).OfType<T>().ToList();
     }
