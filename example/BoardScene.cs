@@ -108,6 +108,9 @@ public static class BoardScene
                 location.leadDiplomacy = (int)l[5];
                 location.leadMagic = (int)l[6];
                 location.leadSelectable = (bool)l[7];
+                location.waypointHighlighted = Child(locationObject, "Waypoint");
+                location.waypointHighlighted.AddComponent<UILabel>().text = location.name + " (" + region.name + ")";
+                location.waypointHighlighted.SetActive(false);
                 locations[location.name] = location;
                 regionLocations.Add(location);
             }

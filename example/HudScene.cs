@@ -47,6 +47,7 @@ public static class HudScene
 		prefab.AddComponent<Animation>();
 		HudMessage message = prefab.AddComponent<HudMessage>();
 		message.buttonListener.gameObject.name = "HudButton";
+		message.buttonListener.gameObject.AddComponent<UIButton>();
 		message.buttonListener.gameObject.AddComponent<UIButtonDisabler>();
 		message.buttonLabel.transform.parent = message.buttonListener.transform;
 		return prefab;
@@ -110,7 +111,10 @@ public static class HudScene
 		scroll.AddComponent<UIScrollView>();
 		CardViewController controller = view.AddComponent<CardViewController>();
 		controller.viewItems = Child(scroll, "CardItems").transform;
-		controller.dragCollider = Child(view, "DragCollider");
+		// Behind the shown cards: a click beside them closes the view.
+		controller.dragCollider = Child(view, "CloseCards");
+		controller.dragCollider.AddComponent<UIButton>();
+		UIEventListener.Get(controller.dragCollider).onClick = go => controller.Hide();
 		controller.dragCollider.SetActive(false);
 		view.SetActive(true);
 	}
@@ -120,19 +124,23 @@ public static class HudScene
 		GameObject handObject = Child(hud, "Hand");
 		handObject.SetActive(false);
 		HandController hand = handObject.AddComponent<HandController>();
-		hand.inventory = Inventory(handObject);
-		DelayInfoController delay = Child(handObject, "DelayInfo").AddComponent<DelayInfoController>();
+		GameObject panel = hand.handPanel.gameObject;
+		panel.SetActive(false);
+		foreach (Component label in new Component[] { hand.characterName, hand.goldLabel })
+			label.transform.parent = panel.transform;
+		hand.inventory = Inventory(panel);
+		DelayInfoController delay = Child(panel, "DelayInfo").AddComponent<DelayInfoController>();
 		delay.tweener = Tweened<UITweenable>(delay.gameObject, "DelayTweener");
 		delay.label.transform.parent = delay.tweener.transform;
 		hand.delayedInfo = delay;
-		hand.moveActionSwitch = Action(handObject, "MoveAction", UIAction.ActionTag.Move, "ActionButtonMove");
-		hand.fastMoveActionSwitch = Action(handObject, "FastMoveAction", UIAction.ActionTag.FastMove, "ActionButtonFastMove");
-		hand.investigationActionSwitch = Action(handObject, "InvestigationAction", UIAction.ActionTag.Investigation, "ActionButtonInvestigation");
-		hand.developmentActionSwitch = Action(handObject, "DevelopmentAction", UIAction.ActionTag.Development, "ActionButtonDevelopment");
-		hand.specialActionSwitch = Action(handObject, "SpecialAction", UIAction.ActionTag.Special, null);
-		hand.healActionSwitch = Action(handObject, "HealAction", UIAction.ActionTag.Heal, "ActionButtonHeal");
-		hand.firstWoundSlotActionSwitch = Action(handObject, "FirstWoundSlot", UIAction.ActionTag.FirstWound, null);
-		hand.secondWoundSlotActionSwitch = Action(handObject, "SecondWoundSlot", UIAction.ActionTag.SecondWound, null);
+		hand.moveActionSwitch = Action(panel, "MoveAction", UIAction.ActionTag.Move, "ActionButtonMove");
+		hand.fastMoveActionSwitch = Action(panel, "FastMoveAction", UIAction.ActionTag.FastMove, "ActionButtonFastMove");
+		hand.investigationActionSwitch = Action(panel, "InvestigationAction", UIAction.ActionTag.Investigation, "ActionButtonInvestigation");
+		hand.developmentActionSwitch = Action(panel, "DevelopmentAction", UIAction.ActionTag.Development, "ActionButtonDevelopment");
+		hand.specialActionSwitch = Action(panel, "SpecialAction", UIAction.ActionTag.Special, null);
+		hand.healActionSwitch = Action(panel, "HealAction", UIAction.ActionTag.Heal, "ActionButtonHeal");
+		hand.firstWoundSlotActionSwitch = Action(panel, "FirstWoundSlot", UIAction.ActionTag.FirstWound, null);
+		hand.secondWoundSlotActionSwitch = Action(panel, "SecondWoundSlot", UIAction.ActionTag.SecondWound, null);
 		handObject.SetActive(true);
 	}
 
@@ -141,6 +149,7 @@ public static class HudScene
 		GameObject go = Child(hand, name);
 		go.SetActive(false);
 		go.AddComponent<BoxCollider>();
+		go.AddComponent<UIButton>();
 		UIAction action = go.AddComponent<UIAction>();
 		action.actionTag = tag;
 		action.actionLabel.gameObject.name = name + "Label";

@@ -17,28 +17,26 @@ public static class MenuScene
     {
         prefabs = new GameObject("MenuPrefabs");
         prefabs.SetActive(false);
-        GameObject root = new GameObject("Menu");
+        GameObject root = new GameObject("Setup");
         SetupMain setup = root.AddComponent<SetupMain>();
         setup.resetShowIntro = false;
         setup.menuCamera = Child(root, "MenuCamera").AddComponent<Camera>();
         setup.gameTransition = Panel<UIAnimatedToogle>(root, "GameTransition");
         setup.overlay = Child(root, "Overlay").AddComponent<BoardOverlay>();
+        Child(root, "Audio").AddComponent<SoundSetup>();
 
         SetupMenu menu = setup.menuPanel = Panel<SetupMenu>(root, "MainMenu");
         menu.defaultLayout = Child(menu.gameObject, "Buttons");
         foreach (string entry in new[] { "Offline", "Online", "Options", "More", "Credits", "RuleBook", "Achievements", "Leaderboards", "VideoTutorial" })
-        {
-            MethodInfo handler = typeof(SetupMenu).GetMethod("On" + entry);
-            Button(menu.defaultLayout, entry, go => handler.Invoke(menu, null));
-        }
+            Button(menu.defaultLayout, entry, (EventDelegate.Callback)Delegate.CreateDelegate(typeof(EventDelegate.Callback), menu, "On" + entry));
 
-        SetupIntro intro = setup.introPanel = Panel<SetupIntro>(root, "Intro");
+        SetupIntro intro = setup.introPanel = Panel<SetupIntro>(root, "IntroScreen");
         intro.gameObject.AddComponent<UIWidget>();
         intro.video = Video(intro.gameObject, false);
-        Button(intro.gameObject, "Introduction", go => intro.OnIntroduction());
-        Button(intro.gameObject, "Skip", go => intro.OnMenu());
+        Button(intro.gameObject, "Introduction", intro.OnIntroduction);
+        Button(intro.gameObject, "Skip", intro.OnMenu);
 
-        SetupOffline offline = setup.offlinePanel = Panel<SetupOffline>(root, "OfflineSetup");
+        SetupOffline offline = setup.offlinePanel = Panel<SetupOffline>(root, "OfflineScreen");
         offline.startButton = Button(offline.gameObject, "Start");
         offline.menuButton = Button(offline.gameObject, "Menu");
         offline.geralt = PlayerMode(offline.gameObject, "Geralt", Character.Type.GERALT);
@@ -47,23 +45,23 @@ public static class MenuScene
         offline.dandelion = PlayerMode(offline.gameObject, "Dandelion", Character.Type.DANDELION);
         offline.questGoalSelector = Choice<UIQuestGoal>(offline.gameObject, "QuestGoal", "Quest1", "Quest3", "Quest5");
 
-        SetupOptions options = setup.optionsPanel = Panel<SetupOptions>(root, "Options");
+        SetupOptions options = setup.optionsPanel = Panel<SetupOptions>(root, "OptionsScreen");
         options.menuButton = Button(options.gameObject, "Menu");
         GameObject languages = Child(options.gameObject, "Language");
         foreach (string language in new[] { "PL", "EN" })
             Dress(Child(languages, language).AddComponent<UIToggle>(), language).group = 1;
         languages.AddComponent<DynamicLanguageSelection>();
 
-        SetupMore more = setup.morePanel = Panel<SetupMore>(root, "More");
+        SetupMore more = setup.morePanel = Panel<SetupMore>(root, "MoreScreen");
         more.menuButton = Button(more.gameObject, "Menu");
         more.w3MoreUrl = "MoreUrl";
         more.twbaMoreUrl = "BoardGameUrl";
         more.eulaUrl = "EulaUrl";
-        Button(more.gameObject, "MoreGames", go => more.OnClickW3More());
-        Button(more.gameObject, "BoardGame", go => more.OnClickTwbaMore());
-        Button(more.gameObject, "Eula", go => more.OnClickEula());
+        Button(more.gameObject, "MoreGames", more.OnClickW3More);
+        Button(more.gameObject, "BoardGame", more.OnClickTwbaMore);
+        Button(more.gameObject, "Eula", more.OnClickEula);
 
-        SetupTutorial tutorial = setup.tutorialPanel = Panel<SetupTutorial>(root, "Tutorial");
+        SetupTutorial tutorial = setup.tutorialPanel = Panel<SetupTutorial>(root, "TutorialScreen");
         tutorial.backButton = Button(tutorial.gameObject, "Back");
         tutorial.nextButton = Button(tutorial.gameObject, "Next");
         tutorial.skipButton = Button(tutorial.gameObject, "Skip");
@@ -77,7 +75,7 @@ public static class MenuScene
     // The online menu, the status panel of sign-in and matchmaking, and the name/password sign-in.
     static void BuildOnline(SetupMain setup, GameObject root)
     {
-        MenuOnline online = setup.menuOnlinePanel = Panel<MenuOnline>(root, "OnlineMenu");
+        MenuOnline online = setup.menuOnlinePanel = Panel<MenuOnline>(root, "OnlineScreen");
         online.menuButton = Button(online.gameObject, "Menu");
         Dress(online.publicButtonListener, "Public");
         online.privateButton = Dress(online.privateButtonListener, "Private").gameObject.AddComponent<UIButtonDisabler>();
@@ -86,8 +84,8 @@ public static class MenuScene
         online.customizePanelPrivateToogle = Panel<UIAnimatedToogle>(online.gameObject, "CustomizePrivate");
         online.customizePanelPublic = online.customizePanelPublicToogle.gameObject;
         online.customizePanelPrivate = online.customizePanelPrivateToogle.gameObject;
-        Button(online.gameObject, "CustomizePublic", go => online.OnCustomizePublic());
-        Button(online.gameObject, "CustomizePrivate", go => online.OnCustomizePrivate());
+        Button(online.gameObject, "CustomizePublic", online.OnCustomizePublic);
+        Button(online.gameObject, "CustomizePrivate", online.OnCustomizePrivate);
         GameObject item = Child(prefabs, "Option");
         item.AddComponent<UISprite>();
         item.AddComponent<BoxCollider>();
@@ -98,7 +96,7 @@ public static class MenuScene
                 typeof(MenuOnline).GetField(list + kind + "Variant").SetValue(online,
                     ScrollList<UIVariantList>((kind == "Public" ? online.customizePanelPublic : online.customizePanelPrivate), list + kind, item));
 
-        SetupMatchmaking matchmaking = setup.matchmakingPanel = Panel<SetupMatchmaking>(root, "Matchmaking");
+        SetupMatchmaking matchmaking = setup.matchmakingPanel = Panel<SetupMatchmaking>(root, "MatchmakingScreen");
         matchmaking.menuButton = Button(matchmaking.gameObject, "Menu");
         matchmaking.startButtonListener = Panel<UITweenable>(matchmaking.gameObject, "Vote").gameObject.AddComponent<UIEventListener>();
         Dress(matchmaking.startButtonListener, "Vote");
@@ -110,7 +108,7 @@ public static class MenuScene
         message.AddComponent<SetupMessage>().tweenSpeener = Child(message, "Spinner").AddComponent<TweenScale>();
         matchmaking.messageController.setupMessagePrefab = message;
 
-        SetupLogin login = setup.loginPanel = Panel<SetupLogin>(root, "Login");
+        SetupLogin login = setup.loginPanel = Panel<SetupLogin>(root, "LoginScreen");
         UISignIn signIn = login.GetComponent<UISignIn>();
         login.loginFailed = Panel<UITweenable>(login.gameObject, "LoginFailed");
         Child(login.loginFailed.gameObject, "Label").AddComponent<UILabel>().text = "Sign-in failed";
@@ -124,7 +122,7 @@ public static class MenuScene
     // The screens SetupMain copies from prefabs on every visit.
     static void BuildPrefabs(SetupMain setup)
     {
-        SetupRuleBook ruleBook = Prefab<SetupRuleBook>("RuleBook", out setup.ruleBookPanelPrefab);
+        SetupRuleBook ruleBook = Prefab<SetupRuleBook>("RuleBookScreen", out setup.ruleBookPanelPrefab);
         ruleBook.menuButton = Button(ruleBook.gameObject, "Menu");
         ruleBook.previousButton = Button(ruleBook.gameObject, "Previous");
         ruleBook.nextButton = Button(ruleBook.gameObject, "Next");
@@ -132,12 +130,12 @@ public static class MenuScene
         for (int i = 0; i < ruleBook.pages.Length; i++)
             (ruleBook.pages[i] = Child(ruleBook.gameObject, "Page" + (i + 1))).AddComponent<LocalizeUITexture>();
 
-        SetupCredits credits = Prefab<SetupCredits>("Credits", out setup.creditsPanelPrefab);
+        SetupCredits credits = Prefab<SetupCredits>("CreditsScreen", out setup.creditsPanelPrefab);
         credits.menuButton = Button(credits.gameObject, "Menu");
         Localized(credits.creditsScrollView.gameObject, "CreditsText");
-        Button(credits.creditsScrollView.gameObject, "Website").AddComponent<OpenUrlOnClick>().url = "CreditsUrl";
+        Button(credits.creditsScrollView.gameObject, "Website").gameObject.AddComponent<OpenUrlOnClick>().url = "CreditsUrl";
 
-        SetupAchievements achievements = Prefab<SetupAchievements>("Achievements", out setup.achievementsPanelPrefab);
+        SetupAchievements achievements = Prefab<SetupAchievements>("AchievementsScreen", out setup.achievementsPanelPrefab);
         achievements.menuButton = Button(achievements.gameObject, "Menu");
         achievements.grid = Child(achievements.itemsScrollView.gameObject, "Grid");
         achievements.grid.AddComponent<UIGrid>();
@@ -146,7 +144,7 @@ public static class MenuScene
         achievement.titleLabel.gameObject.AddComponent<UIDynamicLocalize>();
         achievement.descriptionLabel.gameObject.AddComponent<UIDynamicLocalize>();
 
-        SetupLeaderboards leaderboards = Prefab<SetupLeaderboards>("Leaderboards", out setup.leaderboardsPanelPrefab);
+        SetupLeaderboards leaderboards = Prefab<SetupLeaderboards>("LeaderboardsScreen", out setup.leaderboardsPanelPrefab);
         leaderboards.menuButton = Button(leaderboards.gameObject, "Menu");
         leaderboards.grid = Child(leaderboards.itemsScrollView.gameObject, "Grid");
         leaderboards.grid.AddComponent<UIGrid>();
@@ -154,20 +152,21 @@ public static class MenuScene
         leaderboards.itemPrefab.AddComponent<LeaderboardItem>();
         leaderboards.myScore = Child(leaderboards.gameObject, "MyScore").AddComponent<LeaderboardItem>();
 
-        SetupVideoTutorial videos = Prefab<SetupVideoTutorial>("VideoTutorials", out setup.videoTutorialPrefab);
-        Button(videos.gameObject, "Menu", go => videos.OnMenu());
+        SetupVideoTutorial videos = Prefab<SetupVideoTutorial>("VideoTutorialsScreen", out setup.videoTutorialPrefab);
+        Button(videos.gameObject, "Menu", videos.OnMenu);
         videos.tutorials = new[] { "1", "2" };
         videos.videoList = Child(videos.gameObject, "List");
-        videos.itemsScrollView = Child(videos.videoList, "Items").AddComponent<UIScrollView>();
+        videos.itemsScrollView.transform.parent = videos.videoList.transform;
         videos.grid = Child(videos.itemsScrollView.gameObject, "Grid");
         videos.grid.AddComponent<UIGrid>();
         videos.itemPrefab = Child(prefabs, "Tutorial");
+        videos.itemPrefab.AddComponent<UIButton>();
         VideoTutorialItem tutorialItem = videos.itemPrefab.AddComponent<VideoTutorialItem>();
         tutorialItem.titleLabel.gameObject.AddComponent<UIDynamicLocalize>();
         tutorialItem.descriptionLabel.gameObject.AddComponent<UIDynamicLocalize>();
         videos.video = Video(videos.gameObject, true);
 
-        SetupOnline onlineSetup = Prefab<SetupOnline>("OnlineSetup", out setup.onlinePanelPrefab);
+        SetupOnline onlineSetup = Prefab<SetupOnline>("OnlineSetupScreen", out setup.onlinePanelPrefab);
         onlineSetup.readyButton = Button(onlineSetup.gameObject, "Ready");
         onlineSetup.menuButton = Button(onlineSetup.gameObject, "Menu");
         onlineSetup.geralt = Select(onlineSetup.gameObject, "Geralt");
@@ -177,7 +176,7 @@ public static class MenuScene
         onlineSetup.questGoalSelector = Choice<UIQuestGoal>(onlineSetup.gameObject, "QuestGoal", "Quest1", "Quest3", "Quest5");
         onlineSetup.timeLimitSelector = Choice<UITimeLimit>(onlineSetup.gameObject, "TimeLimit", "NoLimit", "Limit3", "Limit1");
 
-        SetupGameEnd gameEnd = Prefab<SetupGameEnd>("GameEnd", out setup.gameEndPanelPrefab);
+        SetupGameEnd gameEnd = Prefab<SetupGameEnd>("GameEndScreen", out setup.gameEndPanelPrefab);
         gameEnd.menuButton = Button(gameEnd.gameObject, "Menu");
         gameEnd.startButton = Button(gameEnd.gameObject, "PlayAgain");
         gameEnd.placePositions = new Transform[4];
@@ -229,10 +228,10 @@ public static class MenuScene
         subtitles.label.name = "Subtitles";
         foreach (Component control in new Component[] { video.progress, video.timeLabel, video.playPauseButton })
             control.transform.parent = video.controls.transform;
-        Dress(video.playPauseButton, "PlayPause");
-        UIEventListener.Get(video.playPauseButton.gameObject).onClick += g => video.onPlayPause();
+        video.progress.name = "Seek";
+        EventDelegate.Add(Dress(video.playPauseButton, "PlayPause").GetComponent<UIButton>().onClick, video.onPlayPause);
         EventDelegate.Add(video.progress.onChange, video.SetVideoProgressTime);
-        Button(video.controls, "Close", g => video.onClose());
+        Button(video.controls, "Close", video.onClose);
         screen.SetActive(!ownScreen);
         go.SetActive(ownScreen);
         return video;
@@ -260,7 +259,8 @@ public static class MenuScene
 
     static UISelectButton Select(GameObject parent, string name)
     {
-        UISelectButton select = Dress(Child(parent, name).AddComponent<UIEventListener>(), name).gameObject.AddComponent<UISelectButton>();
+        UISelectButton select = Dress(Child(parent, name).AddComponent<UISelectButton>(), name);
+        Child(select.selectedMark.gameObject, "Label").AddComponent<UILabel>().text = "(selected)";
         return select;
     }
 
@@ -270,7 +270,7 @@ public static class MenuScene
         list.itemPrefab = itemPrefab;
         list.mButtonList = new List<ScrollDropDownItem>();
         Dress(list.parentButton, name + "List");
-        UIEventListener.Get(list.parentButton.gameObject).onClick += go => list.OnClick();
+        EventDelegate.Add(list.parentButton.GetComponent<UIButton>().onClick, list.OnClick);
         return list;
     }
 
@@ -309,12 +309,13 @@ public static class MenuScene
         return panel;
     }
 
-    // A button: its click reaches the UIEventListener (and the handler given), its label shows its name.
-    static UIButtonDisabler Button(GameObject parent, string name, UIEventListener.VoidDelegate onClick = null)
+    // A button with its UIEventListener; the handler given is joined as the inspector joins it (UIButton.onClick), its label shows its name.
+    static UIButtonDisabler Button(GameObject parent, string name, EventDelegate.Callback onClick = null)
     {
         UIEventListener listener = Child(parent, name).AddComponent<UIEventListener>();
-        listener.onClick += onClick;
-        return Dress(listener, name).gameObject.AddComponent<UIButtonDisabler>();
+        Dress(listener, name);
+        if (onClick != null) EventDelegate.Add(listener.GetComponent<UIButton>().onClick, onClick);
+        return listener.gameObject.AddComponent<UIButtonDisabler>();
     }
 
     // Names a clickable object, gives it a UIButton and a label with its caption.

@@ -9,7 +9,7 @@ public static class OnlineScene
 {
     public static GameObject Build()
     {
-        GameObject online = new GameObject("Online");
+        GameObject online = new GameObject("OnlineControllers");
         Child(online, "GalaxyRemoteController").AddComponent<Galaxy.RemoteController>();
         Child(online, "OnlineGameController").AddComponent<OnlineGameController>();
         Child(online, "RemoteController").AddComponent<RemoteController>();
@@ -19,9 +19,13 @@ public static class OnlineScene
         GameObject chatObject = Child(online, "ChatController");
         chatObject.SetActive(false);
         ChatController chat = chatObject.AddComponent<ChatController>();
-        GameObject window = Child(chatObject, "Chat");
+        chat.chatButton.name = "ChatButton";
+        chat.chatButton.gameObject.AddComponent<UIButton>().tweenTarget = chat.chatButton.gameObject;
+        GameObject window = Child(chatObject, "ChatWindow");
         window.AddComponent<UIAnimatedToogle>();
         chat.chat = window.AddComponent<UIChat>();
+        chat.chat.input.name = "ChatInput";
+        chat.chat.textList.name = "ChatLines";
         chat.chatAlert = Child(chatObject, "chatAlert").AddComponent<UITweenable>();
         chat.chatCamera.gameObject.AddComponent<Camera>();
         chatObject.SetActive(true);

@@ -1,18 +1,30 @@
 /// <summary>
-/// Puts the card being played into the current hero's inventory, e.g. as the last step of a
-/// draw task, or after a use that keeps the card.
+/// Puts the card being played into the current hero's inventory, e.g. as the last step of a draw
+/// task, or after a use that keeps the card. A person's card is bound while still shown, so that
+/// closing the view lays it on its pile; for a passive hero the view is closed first, because the
+/// pile takes the card at once and drops its view.
 /// </summary>
-class BindCardCommand : Command
+class BindCardCommand : ModedCommand
 {
     public BindCardCommand(Command next = null)
     {
         this.next = next;
     }
 
-    public override Command execute()
+    void Bind()
     {
         GameStateController.Get.currentCharacter.BindCard(GameStateController.Get.currentlyPlayedTask.CurrentCard());
-        return next;
+    }
+
+    public override Command executeInteractive()
+    {
+        Bind();
+        return new HideCardViewCommand(next);
+    }
+
+    public override Command executePassive()
+    {
+        return new HideCardViewCommand(new DelegateCommand(Bind, next));
     }
 
     public static Command create(System.Collections.Hashtable json, Command success, Command fail)

@@ -185,22 +185,23 @@ public class HUDController : MonoBehaviour
 	#region dice
 
 	/// <summary>
-	/// Before the throw the player rolls; with the results shown, dice are placed on the slots and
-	/// the roll can be ended as it is.
+	/// Before a throw (a roll or a reroll waits for it in DiceController.onRoll) the player rolls;
+	/// with the results shown, dice are placed on the slots and the roll can be ended as it is.
 	/// </summary>
 	public void showRollDice()
 	{
-		if (RollDiceController.Get.isOpen)
+		DiceController dice = DiceController.Get;
+		if (RollDiceController.Get.isOpen && dice.onRoll == null)
 		{
 			Render(Body("MsgHudPlaceDice", "MsgHudEndRoll", () => RollDiceController.Get.Hide()));
 		}
-		else if ((DiceController.Get.mode & DiceController.Mode.AUTO) == DiceController.Mode.AUTO)
+		else if ((dice.mode & DiceController.Mode.AUTO) == DiceController.Mode.AUTO)
 		{
 			Render(Body("MsgHudRolling"));
 		}
 		else
 		{
-			Render(Body("MsgHudRollDice", "MsgHudRoll", () => DiceController.Get.AutoRoll()));
+			Render(Body("MsgHudRollDice", "MsgHudRoll", () => dice.AutoRoll()));
 		}
 	}
 

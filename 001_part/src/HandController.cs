@@ -32,6 +32,7 @@ public class HandController : MonoBehaviour
 	public UIAction firstWoundSlotActionSwitch;
 	public UIAction secondWoundSlotActionSwitch;
 
+	public UIWidget handPanel;
 	public UILabel characterName;
 	public UILabel goldLabel;
 
@@ -110,10 +111,11 @@ public class HandController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Each owner disables the hand until it enables it again. Without refresh only the lock
-	/// changes and the hand is not redrawn (a notification over it).
+	/// Each owner disables the hand until it enables it again; the buttons follow whenever the hand
+	/// turns on or off. Without updateInventory the piles are left as they are (a notification over
+	/// them).
 	/// </summary>
-	public void SetEnabled(bool isEnable, object owner, bool refresh = true)
+	public void SetEnabled(bool isEnable, object owner, bool updateInventory = true)
 	{
 		bool wasEnabled = IsEnabled();
 		if (isEnable)
@@ -124,9 +126,12 @@ public class HandController : MonoBehaviour
 		{
 			disablers.Add(owner);
 		}
-		if (refresh)
+		if (updateInventory)
 		{
 			RefreshInventory();
+		}
+		if (updateInventory || wasEnabled != IsEnabled())
+		{
 			updateActionIcons();
 		}
 		if (wasEnabled != IsEnabled() && onEnableChange != null)
@@ -167,10 +172,14 @@ public class HandController : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The hand panel shows once a hero's decks are bound to it.
+	/// </summary>
 	public void switchCharcter(Character character)
 	{
 		currentCharacter = character;
 		inventory.init();
+		NGUITools.SetActive(handPanel.gameObject, true);
 		updateUILabels();
 		updateActionIcons();
 		RefreshInventory();

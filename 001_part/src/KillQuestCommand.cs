@@ -17,7 +17,7 @@ class KillQuestCommand : Command {
 
 		ResourceSet resources = new ResourceSet();
 		resources.Add(new VictoryPointsResource(quest.currentVictoryPoints));
-		resources.Add(new CompletedQuestsResource());
+		resources.Add(new CompletedQuestsResource(1));
 		resources.Add(new BattleWonResource(0, ch, true));
 		resources.Add(new BattleEngadedResource(0, ch, true));
 		// The quest is destroyed now, but the resources above already captured its victory points.

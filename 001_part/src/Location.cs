@@ -24,6 +24,10 @@ public class Location : MonoBehaviour
     public int leadMagic;
     public bool leadSelectable;
     public List<LocationPath> waypoints = new List<LocationPath>();
+    /// <summary>
+    /// Marker shown while the location is offered as a destination.
+    /// </summary>
+    public GameObject waypointHighlighted;
 
     public float moveTime = 1f;
     public float slotSpacing = 1f;
@@ -122,7 +126,7 @@ public class Location : MonoBehaviour
         Location.isFastActionMove = isFastActionMove;
         foreach (Location location in GetDistances(radius).Keys)
         {
-            location.state = State.HIGHLIGHTED;
+            location.SetState(State.HIGHLIGHTED);
         }
     }
 
@@ -142,12 +146,18 @@ public class Location : MonoBehaviour
         if (isPending)
             MapSelectionInfoController.Get.Hide();
         isPending = false;
-        state = State.IDLE;
+        SetState(State.IDLE);
     }
 
     public void SetSelected()
     {
-        state = State.SELECTED;
+        SetState(State.SELECTED);
+    }
+
+    private void SetState(State state)
+    {
+        this.state = state;
+        NGUITools.SetActive(waypointHighlighted, state == State.HIGHLIGHTED);
     }
 
     void OnClick()

@@ -401,7 +401,7 @@ public class OnlineGameController : MonoBehaviour
     Dictionary<string, int> stats = PlatformServices.Platform.Stats(playerIdentifier());
     HashSet<string> unlocked = PlatformServices.Platform.Achievements(playerIdentifier());
     if (stats != null && onUserStatsReceived != null)
-      onUserStatsReceived(AchievementData.remoteIds.Values.Select(id => new AchievementMetadata { achievementId = id, unlocked = unlocked.Contains(id) }).ToList(), stats.ToDictionary(s => (AllGamesCounter)Enum.Parse(typeof(AllGamesCounter), s.Key), s => s.Value));
+      onUserStatsReceived(AchievementManager.Get.achievements.Select(a => new AchievementMetadata { achievementId = a.remoteId, unlocked = unlocked.Contains(a.remoteId) }).ToList(), stats.ToDictionary(s => (AllGamesCounter)Enum.Parse(typeof(AllGamesCounter), s.Key), s => s.Value));
   }
 
   /*

@@ -10,7 +10,7 @@ using Devdog.General.UI;
 /// Base view for one card on the table: fills the face from the card model, drives highlight and
 /// touch from a State, and plays named animations for draw, show, hide and discard.
 /// </summary>
-public abstract class UICardBase : MonoBehaviour
+public abstract partial class UICardBase : MonoBehaviour
 {
     public enum State : int {
         DISABLED,
@@ -425,6 +425,7 @@ public abstract class UICardBase : MonoBehaviour
 
             CardViewController.Get.BindCard(this);
             isVisible = true;
+            if (onShow != null) onShow();
             onComplet();
         });
     }
@@ -677,6 +678,7 @@ public abstract class UICardBase : MonoBehaviour
 
     public bool Execute(Action action, int deckSize, int index, Position postion, System.Action onComplet)
     {
+        if (onCardAction != null) onCardAction(action);
         if(action == Action.Hide || action == Action.Show || action == Action.Discard)
         {
             deckSize = 1;

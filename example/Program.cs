@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// The start: builds the game's scene as loading it would, then runs the engine's frame loop while a
+/// person drives it through standard input (click NAME, type NAME TEXT, show, quit).
+/// </summary>
+public static class Program
+{
+    // The whole scene, in the order its objects rely on each other; the first frame starts the menu.
+    public static void BuildScene(bool debug = false)
+    {
+        BoardScene.Build();
+        UtilsSingleton.Get.debug = debug;
+        HudScene.Build();
+        OnlineScene.Build();
+        MenuScene.Build();
+    }
+
+    public static void Main(string[] args)
+    {
+        BuildScene(args.Contains("--debug"));
+        var lines = new ConcurrentQueue<string>();
+        new Thread(() => { string line; while ((line = Console.ReadLine()) != null) lines.Enqueue(line); }) { IsBackground = true }.Start();
+        while (true)
+        {
+            while (lines.TryDequeue(out string line))
+                if (!Command(line.Trim())) return;
+            Engine.Step();
+            Thread.Sleep((int)(Engine.frameTime * 1000));
+        }
+    }
+
+    // One line of input; false ends the program.
+    public static bool Command(string line)
+    {
+        string[] words = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        string verb = words.Length > 0 ? words[0] : "", rest = words.Length > 1 ? words[1] : "";
+        string[] typed = rest.Split(' ', 2);
+        string name = verb == "type" ? typed[0] : rest;
+        GameObject target = name != "" ? Find(name) : null;
+        if (verb == "quit") return false;
+        if (verb == "show") Show();
+        else if (name == "" || (verb != "click" && verb != "type")) Console.WriteLine("click NAME | type NAME TEXT | show | quit");
+        else if (target == null) Console.WriteLine("no active object " + name);
+        else if (verb == "click") UICamera.Click(target);
+        else Type(target, typed.Length > 1 ? typed[1] : "");
+        return true;
+    }
+
+    // The active object of that name, or else the one whose label reads so (list entries share a name).
+    static GameObject Find(string name)
+    {
+        GameObject go = GameObject.Find(name);
+        UILabel label = go == null ? Object.FindObjectsOfType<UILabel>().FirstOrDefault(l => l.text == name && l.transform.parent != null) : null;
+        return go ?? (label != null ? label.transform.parent.gameObject : null);
+    }
+
+    // An input takes the text and submits it; a slider takes the number as a drag would.
+    static void Type(GameObject target, string text)
+    {
+        UIInput input = target.GetComponent<UIInput>();
+        UISlider slider = target.GetComponent<UISlider>();
+        if (input != null) { input.value = text; input.Submit(); }
+        else if (slider != null && float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float value))
+        {
+            UICamera.currentTouch = new UICamera.MouseOrTouch { current = target };
+            slider.value = value;
+            UICamera.currentTouch = null;
+        }
+        else Console.WriteLine("not an input or slider: " + target.name);
+    }
+
+    // The renderer's plain stand-in: the buttons (with their labels and state), the other labels and the on-screen log.
+    static void Show()
+    {
+        foreach (UIButton button in Object.FindObjectsOfType<UIButton>())
+        {
+            var texts = button.GetComponentsInChildren<UILabel>().Select(l => l.text.Trim().Replace("\n", " / ")).Where(t => t != "" && t != button.name);
+            UIToggle toggle = button.GetComponent<UIToggle>();
+            Console.WriteLine(("[" + button.name + "] " + string.Join(" ", texts)).TrimEnd() + (toggle != null && toggle.value ? " (on)" : "") + (button.isEnabled ? "" : " (disabled)"));
+        }
+        foreach (UILabel label in Object.FindObjectsOfType<UILabel>())
+            if (label.text != "" && NGUITools.FindInParents<UIButton>(label.gameObject) == null)
+                Console.WriteLine(label.name + ": " + label.text.Trim().Replace("\n", " / "));
+        var drawn = (System.Collections.IEnumerable)typeof(GUILayout).GetField("labels", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        foreach (object text in drawn)
+            Console.WriteLine("log: " + ((ValueTuple<string, Color>)text).Item1);
+    }
+}

@@ -1,0 +1,201 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The menus and screens, driven through the scene the example builds.
+public class MenuTests
+{
+    static readonly string dataDir = Path.Combine(Path.GetTempPath(), "menu-tests-" + Environment.ProcessId);
+
+    public MenuTests()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+        if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
+        Engine.Reset();
+    }
+
+    static void Start(bool debug = false)
+    {
+        Program.BuildScene(debug);
+        Engine.RunSeconds(0.5f);
+    }
+
+    static GameObject Active(string name) => GameObject.Find(name);
+
+    static void Click(string name)
+    {
+        GameObject go = Active(name);
+        Assert.True(go != null, "no active " + name);
+        UICamera.Click(go);
+        Engine.RunSeconds(0.5f);
+    }
+
+    static GameStateController StartGame(bool debug, params string[] choices)
+    {
+        Start(debug);
+        Click("Skip");
+        Click("Offline");
+        Click("Skip");
+        foreach (string choice in choices) Click(choice);
+        Click("Start");
+        Engine.RunSeconds(1f);
+        return GameStateController.Get;
+    }
+
+    // Clicks the card once the game shows it.
+    static void Pick(Card card)
+    {
+        for (int i = 0; i < 20 && card.view == null; i++) Engine.RunSeconds(0.5f);
+        UICamera.Click(card.view.gameObject);
+        Engine.RunSeconds(5f);
+    }
+
+    [Fact]
+    public void Start_PlaysTheIntroOnceThenTheMenu()
+    {
+        Start();
+        Click("Introduction");
+        Assert.NotNull(Active("MovieTexture"));
+        Engine.RunSeconds((float)MMT.MobileMovieTexture.ClipDuration + 0.5f);
+        Assert.Null(Active("IntroScreen"));
+        Assert.NotNull(Active("MainMenu"));
+
+        Engine.Reset();
+        Start();
+        Assert.Null(Active("IntroScreen"));
+        Assert.NotNull(Active("MainMenu"));
+    }
+
+    [Fact]
+    public void MenuButtons_OpenTheirScreenAndMenuComesBack()
+    {
+        Start();
+        Click("Skip");
+        TextWriter stdout = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        foreach (string screen in new[] { "Options", "More", "Credits", "RuleBook", "Achievements", "Leaderboards", "VideoTutorial" })
+        {
+            Click(screen);
+            string name = screen == "VideoTutorial" ? "VideoTutorialsScreen(Clone)" : screen + "Screen";
+            GameObject panel = Active(name) ?? Active(name + "(Clone)");
+            Assert.True(panel != null, screen);
+            if (screen == "More") Click("Eula");
+            if (screen == "RuleBook") Click("Next");
+            if (screen == "RuleBook") Assert.Equal("2 / 3", panel.GetComponent<SetupRuleBook>().pageLabel.text);
+            Click("Menu");
+            Assert.False(panel != null && panel.activeInHierarchy, screen);
+            Assert.NotNull(Active("MainMenu"));
+        }
+        Console.SetOut(stdout);
+        Assert.Contains("OpenURL: " + DynamicLocalization.Localize("EulaUrl"), log.ToString());
+    }
+
+    [Fact]
+    public void Options_VolumeIsKeptForTheNextStart()
+    {
+        Start();
+        Click("Skip");
+        Click("Options");
+        Active("OptionsScreen").GetComponent<SetupOptions>().musicVolume.value = 0.25f;
+        Click("Menu");
+        Engine.Reset();
+        MasterAudio.PlaylistMasterVolume = 1f;
+        Start();
+        Assert.Equal(0.25f, MasterAudio.PlaylistMasterVolume);
+    }
+
+    [Fact]
+    public void VideoTutorial_PlaysPausesSeeksWithSubtitles()
+    {
+        Start();
+        Click("Skip");
+        Click("VideoTutorial");
+        Click("Item-00");
+        MMT.MobileMovieTexture movie = Active("MovieTexture").GetComponent<MMT.MobileMovieTexture>();
+        UILabel subtitles = Active("Subtitles").GetComponent<UILabel>();
+        Engine.RunSeconds(0.5f);
+        Assert.StartsWith("Move your hero", subtitles.text);
+
+        Click("PlayPause");
+        double pausedAt = movie.playPosition;
+        Engine.RunSeconds(1f);
+        Assert.Equal(pausedAt, movie.playPosition);
+        Click("PlayPause");
+
+        Program.Command("type Seek 0.6");
+        Assert.Equal(6, movie.playPosition, 1);
+        Engine.RunSeconds(0.2f);
+        Assert.StartsWith("A fast move", subtitles.text);
+
+        Engine.RunSeconds(5f);
+        Assert.Null(Active("MovieTexture"));
+        Assert.NotNull(Active("Item-01"));
+    }
+
+    [Fact]
+    public void OfflineSetup_HeroModesAndQuestGoalStartTheGame()
+    {
+        GameStateController game = StartGame(false, "TrissAI", "YarpenOff", "DandelionOff", "Quest5");
+        Assert.True(game.gameStarted);
+        Assert.Equal(5, game.questGoal);
+        Assert.Equal(new[] { Character.Type.GERALT, Character.Type.TRISS }, game.orderedPlaingCharacters);
+        Assert.Equal(Character.PlayerMode.AI, game.GetCharacterByType(Character.Type.TRISS).playerMode);
+        Assert.Equal(Character.PlayerMode.Disabled, game.GetCharacterByType(Character.Type.YARPEN).playerMode);
+    }
+
+    [Fact]
+    public void OfflineSetup_StartWithoutAPersonIsRefused()
+    {
+        GameStateController game = StartGame(false, "GeraltAI", "TrissOff", "YarpenOff", "DandelionAI");
+        Assert.False(game.gameStarted);
+        Assert.NotNull(Active("OfflineScreen"));
+    }
+
+    [Fact]
+    public void GameEnd_ShowsThePlacesThenPlaysAgainOrGoesBack()
+    {
+        GameStateController game = StartGame(false, "DandelionOff");
+        game.GetCharacterByType(Character.Type.GERALT).victoryPoints = 2;
+        game.GetCharacterByType(Character.Type.TRISS).victoryPoints = 5;
+        game.GameOver();
+        Engine.RunSeconds(1.5f);
+        SetupGameEnd end = Active("GameEndScreen(Clone)").GetComponent<SetupGameEnd>();
+        Assert.Contains(game.GetCharacterByType(Character.Type.TRISS).avatarName, end.winnerLabel.text);
+        Assert.Equal(end.placePositions[0].position.x, end.triss.transform.position.x);
+        Assert.Equal(end.placePositions[1].position.x, end.geralt.transform.position.x);
+        Assert.False(end.dandelion.gameObject.activeSelf);
+
+        Click("PlayAgain");
+        Engine.RunSeconds(1f);
+        Assert.True(game.gameStarted);
+        game.GameOver();
+        Engine.RunSeconds(1.5f);
+        Click("Menu");
+        Engine.RunSeconds(1f);
+        Assert.NotNull(Active("MainMenu"));
+    }
+
+    [Fact]
+    public void DebugMode_TestCardsDrawAChosenCardAndTheOverlayShowsTheLastLines()
+    {
+        GameStateController game = StartGame(true, "TrissOff", "YarpenOff", "DandelionOff");
+        Pick(game.QuestCombatDeck.GetModel().FindById("QCC01"));
+        TestCards testCards = Active("TestCards").GetComponent<TestCards>();
+        Click("ShowTestCards");
+        Click("DecksList");
+        Program.Command("click Good Fortune");
+        string id = testCards.cardScrollList.mButtonList.First(i => i.value != "Select Card").value;
+        Click("CardsList");
+        UICamera.Click(testCards.cardScrollList.mButtonList.First(i => i.value == id).gameObject);
+        Click("Draw");
+        Pick(game.FindCardById(id));
+        Assert.NotNull(game.currentCharacter.inventoryFate.GetModel().FindById(id));
+
+        for (int i = 0; i < 12; i++) Util.Debug.Log("line " + i);
+        Engine.Step();
+        Assert.Equal(Enumerable.Range(1, 11).Select(i => "line " + i), Engine.GuiLabels);
+    }
+}
