@@ -111,10 +111,8 @@ public static class HudScene
 		scroll.AddComponent<UIScrollView>();
 		CardViewController controller = view.AddComponent<CardViewController>();
 		controller.viewItems = Child(scroll, "CardItems").transform;
-		// Behind the shown cards: a click beside them closes the view.
-		controller.dragCollider = Child(view, "CloseCards");
-		controller.dragCollider.AddComponent<UIButton>();
-		UIEventListener.Get(controller.dragCollider).onClick = go => controller.Hide();
+		controller.dragCollider = Child(view, "DragCollider");
+		controller.dragCollider.AddComponent<UIDragScrollView>();
 		controller.dragCollider.SetActive(false);
 		view.SetActive(true);
 	}

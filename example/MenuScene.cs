@@ -11,13 +11,19 @@ using UnityEngine;
 /// </summary>
 public static class MenuScene
 {
-    static GameObject prefabs;
+    static GameObject prefabs, listItem;
 
     public static SetupMain Build()
     {
         prefabs = new GameObject("MenuPrefabs");
         prefabs.SetActive(false);
+        listItem = Child(prefabs, "ListItem");
+        listItem.AddComponent<UISprite>();
+        listItem.AddComponent<BoxCollider>();
+        listItem.AddComponent<ScrollDropDownItem>();
+        Child(listItem, "Label").AddComponent<UILabel>();
         GameObject root = new GameObject("Setup");
+        root.AddComponent<UIRoot>();
         SetupMain setup = root.AddComponent<SetupMain>();
         setup.resetShowIntro = false;
         setup.menuCamera = Child(root, "MenuCamera").AddComponent<Camera>();
@@ -86,15 +92,10 @@ public static class MenuScene
         online.customizePanelPrivate = online.customizePanelPrivateToogle.gameObject;
         Button(online.gameObject, "CustomizePublic", online.OnCustomizePublic);
         Button(online.gameObject, "CustomizePrivate", online.OnCustomizePrivate);
-        GameObject item = Child(prefabs, "Option");
-        item.AddComponent<UISprite>();
-        item.AddComponent<BoxCollider>();
-        item.AddComponent<ScrollDropDownItem>();
-        Child(item, "Label").AddComponent<UILabel>();
         foreach (string list in new[] { "players", "questGoal", "timeLimit" })
             foreach (string kind in new[] { "Public", "Private" })
                 typeof(MenuOnline).GetField(list + kind + "Variant").SetValue(online,
-                    ScrollList<UIVariantList>((kind == "Public" ? online.customizePanelPublic : online.customizePanelPrivate), list + kind, item));
+                    ScrollList<UIVariantList>(kind == "Public" ? online.customizePanelPublic : online.customizePanelPrivate, list + kind));
 
         SetupMatchmaking matchmaking = setup.matchmakingPanel = Panel<SetupMatchmaking>(root, "MatchmakingScreen");
         matchmaking.menuButton = Button(matchmaking.gameObject, "Menu");
@@ -137,17 +138,13 @@ public static class MenuScene
 
         SetupAchievements achievements = Prefab<SetupAchievements>("AchievementsScreen", out setup.achievementsPanelPrefab);
         achievements.menuButton = Button(achievements.gameObject, "Menu");
-        achievements.grid = Child(achievements.itemsScrollView.gameObject, "Grid");
-        achievements.grid.AddComponent<UIGrid>();
+        achievements.grid = Grid(achievements.itemsScrollView);
         achievements.itemPrefab = Child(prefabs, "Achievement");
         AchievementItem achievement = achievements.itemPrefab.AddComponent<AchievementItem>();
-        achievement.titleLabel.gameObject.AddComponent<UIDynamicLocalize>();
-        achievement.descriptionLabel.gameObject.AddComponent<UIDynamicLocalize>();
 
         SetupLeaderboards leaderboards = Prefab<SetupLeaderboards>("LeaderboardsScreen", out setup.leaderboardsPanelPrefab);
         leaderboards.menuButton = Button(leaderboards.gameObject, "Menu");
-        leaderboards.grid = Child(leaderboards.itemsScrollView.gameObject, "Grid");
-        leaderboards.grid.AddComponent<UIGrid>();
+        leaderboards.grid = Grid(leaderboards.itemsScrollView);
         leaderboards.itemPrefab = Child(prefabs, "Score");
         leaderboards.itemPrefab.AddComponent<LeaderboardItem>();
         leaderboards.myScore = Child(leaderboards.gameObject, "MyScore").AddComponent<LeaderboardItem>();
@@ -157,22 +154,21 @@ public static class MenuScene
         videos.tutorials = new[] { "1", "2" };
         videos.videoList = Child(videos.gameObject, "List");
         videos.itemsScrollView.transform.parent = videos.videoList.transform;
-        videos.grid = Child(videos.itemsScrollView.gameObject, "Grid");
-        videos.grid.AddComponent<UIGrid>();
+        videos.grid = Grid(videos.itemsScrollView);
         videos.itemPrefab = Child(prefabs, "Tutorial");
         videos.itemPrefab.AddComponent<UIButton>();
         VideoTutorialItem tutorialItem = videos.itemPrefab.AddComponent<VideoTutorialItem>();
-        tutorialItem.titleLabel.gameObject.AddComponent<UIDynamicLocalize>();
-        tutorialItem.descriptionLabel.gameObject.AddComponent<UIDynamicLocalize>();
+        foreach (UILabel label in new[] { achievement.titleLabel, achievement.descriptionLabel, tutorialItem.titleLabel, tutorialItem.descriptionLabel })
+            label.gameObject.AddComponent<UIDynamicLocalize>();
         videos.video = Video(videos.gameObject, true);
 
         SetupOnline onlineSetup = Prefab<SetupOnline>("OnlineSetupScreen", out setup.onlinePanelPrefab);
         onlineSetup.readyButton = Button(onlineSetup.gameObject, "Ready");
         onlineSetup.menuButton = Button(onlineSetup.gameObject, "Menu");
-        onlineSetup.geralt = Select(onlineSetup.gameObject, "Geralt");
-        onlineSetup.triss = Select(onlineSetup.gameObject, "Triss");
-        onlineSetup.yarpen = Select(onlineSetup.gameObject, "Yarpen");
-        onlineSetup.dandelion = Select(onlineSetup.gameObject, "Dandelion");
+        onlineSetup.geralt = Select(onlineSetup.gameObject, "ChooseGeralt");
+        onlineSetup.triss = Select(onlineSetup.gameObject, "ChooseTriss");
+        onlineSetup.yarpen = Select(onlineSetup.gameObject, "ChooseYarpen");
+        onlineSetup.dandelion = Select(onlineSetup.gameObject, "ChooseDandelion");
         onlineSetup.questGoalSelector = Choice<UIQuestGoal>(onlineSetup.gameObject, "QuestGoal", "Quest1", "Quest3", "Quest5");
         onlineSetup.timeLimitSelector = Choice<UITimeLimit>(onlineSetup.gameObject, "TimeLimit", "NoLimit", "Limit3", "Limit1");
 
@@ -200,13 +196,8 @@ public static class MenuScene
         TestCards testCards = panel.AddComponent<TestCards>();
         testCards.GameStateController = GameStateController.Get;
         testCards.tweenPanel = Panel<UITweenable>(panel, "Lists");
-        GameObject item = Child(prefabs, "Entry");
-        item.AddComponent<UISprite>();
-        item.AddComponent<BoxCollider>();
-        item.AddComponent<ScrollDropDownItem>();
-        Child(item, "Label").AddComponent<UILabel>();
-        testCards.deckScrollList = ScrollList<ButtonScrollList>(testCards.tweenPanel.gameObject, "Decks", item);
-        testCards.cardScrollList = ScrollList<ButtonScrollList>(testCards.tweenPanel.gameObject, "Cards", item);
+        testCards.deckScrollList = ScrollList<ButtonScrollList>(testCards.tweenPanel.gameObject, "Decks");
+        testCards.cardScrollList = ScrollList<ButtonScrollList>(testCards.tweenPanel.gameObject, "Cards");
         Dress(testCards.shwoToogle, "ShowTestCards");
         Dress(testCards.UIDrawButton, "Draw");
         EventDelegate.Add(testCards.UIDrawButton.onClick, testCards.HandleDrawCardClick);
@@ -264,14 +255,22 @@ public static class MenuScene
         return select;
     }
 
-    static T ScrollList<T>(GameObject parent, string name, GameObject itemPrefab) where T : ButtonScrollList
+    static T ScrollList<T>(GameObject parent, string name) where T : ButtonScrollList
     {
         T list = Child(parent, name).AddComponent<T>();
-        list.itemPrefab = itemPrefab;
+        list.itemPrefab = listItem;
         list.mButtonList = new List<ScrollDropDownItem>();
+        list.scrollBar.gameObject.AddComponent<UISprite>();
         Dress(list.parentButton, name + "List");
         EventDelegate.Add(list.parentButton.GetComponent<UIButton>().onClick, list.OnClick);
         return list;
+    }
+
+    static GameObject Grid(UIScrollView view)
+    {
+        GameObject grid = Child(view.gameObject, "Grid");
+        grid.AddComponent<UIGrid>();
+        return grid;
     }
 
     static void Input(UIInput input, EventDelegate.Callback onChange, EventDelegate.Callback onSubmit)

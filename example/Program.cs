@@ -1,13 +1,15 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
 /// <summary>
 /// The start: builds the game's scene as loading it would, then runs the engine's frame loop while a
-/// person drives it through standard input (click NAME, type NAME TEXT, show, quit).
+/// person drives it through standard input (click NAME, type NAME TEXT, show, quit); a click on the dice throws them.
 /// </summary>
 public static class Program
 {
@@ -47,6 +49,7 @@ public static class Program
         if (verb == "show") Show();
         else if (name == "" || (verb != "click" && verb != "type")) Console.WriteLine("click NAME | type NAME TEXT | show | quit");
         else if (target == null) Console.WriteLine("no active object " + name);
+        else if (verb == "click" && target.GetComponent<TapRecognizer>() != null) target.GetComponent<TapRecognizer>().Raise(new TapGesture());
         else if (verb == "click") UICamera.Click(target);
         else Type(target, typed.Length > 1 ? typed[1] : "");
         return true;
@@ -87,8 +90,11 @@ public static class Program
         foreach (UILabel label in Object.FindObjectsOfType<UILabel>())
             if (label.text != "" && NGUITools.FindInParents<UIButton>(label.gameObject) == null)
                 Console.WriteLine(label.name + ": " + label.text.Trim().Replace("\n", " / "));
-        var drawn = (System.Collections.IEnumerable)typeof(GUILayout).GetField("labels", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-        foreach (object text in drawn)
-            Console.WriteLine("log: " + ((ValueTuple<string, Color>)text).Item1);
+        foreach (string text in Drawn())
+            Console.WriteLine("log: " + text);
     }
+
+    // What OnGUI drew in the last frame (the debug overlay); the engine stand-in keeps it internally.
+    public static IEnumerable<string> Drawn() =>
+        ((IEnumerable<(string text, Color color)>)typeof(GUILayout).GetField("labels", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Select(l => l.text);
 }

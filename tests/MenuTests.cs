@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -66,6 +68,7 @@ public class MenuTests
         Start();
         Assert.Null(Active("IntroScreen"));
         Assert.NotNull(Active("MainMenu"));
+        Assert.Empty(Program.Drawn());
     }
 
     [Fact]
@@ -179,6 +182,31 @@ public class MenuTests
     }
 
     [Fact]
+    public void OnlineSetup_PlayersPickInTheirOrderAndTheFirstChoosesTheGoal()
+    {
+        Start();
+        Click("Skip");
+        string me = OnlineGameController.Get.playerIdentifier();
+        OnlineGameController.Get.players = new List<OnlinePlayer> { new OnlinePlayer(me, "Alice"), new OnlinePlayer("7", "Peer") };
+        Type state = typeof(SetupMain).GetNestedType("OnlineSetupState", BindingFlags.NonPublic);
+        typeof(SetupMain).GetMethod("SetState", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(SetupMain.Get, new[] { Activator.CreateInstance(state) });
+        Engine.RunSeconds(0.5f);
+        Click("ChooseTriss");
+        Click("Quest1");
+        Click("Ready");
+        new SetupPlayerSelectionRemoteMessage("7", Character.Type.GERALT, 5, 60f).Execute();
+        Engine.RunSeconds(1f);
+
+        GameStateController game = GameStateController.Get;
+        Assert.True(game.remoteGame);
+        Assert.Equal(1, game.questGoal);
+        Assert.Equal(new[] { Character.Type.TRISS, Character.Type.GERALT }, game.orderedPlaingCharacters);
+        Assert.Equal(Character.PlayerMode.Remote, game.GetCharacterByType(Character.Type.GERALT).playerMode);
+        Assert.Equal("Peer", game.GetCharacterByType(Character.Type.GERALT).remoteName);
+        Assert.Equal(Character.PlayerMode.Disabled, game.GetCharacterByType(Character.Type.YARPEN).playerMode);
+    }
+
+    [Fact]
     public void DebugMode_TestCardsDrawAChosenCardAndTheOverlayShowsTheLastLines()
     {
         GameStateController game = StartGame(true, "TrissOff", "YarpenOff", "DandelionOff");
@@ -196,6 +224,6 @@ public class MenuTests
 
         for (int i = 0; i < 12; i++) Util.Debug.Log("line " + i);
         Engine.Step();
-        Assert.Equal(Enumerable.Range(1, 11).Select(i => "line " + i), Engine.GuiLabels);
+        Assert.Equal(Enumerable.Range(1, 11).Select(i => "line " + i), Program.Drawn().Skip(1));
     }
 }

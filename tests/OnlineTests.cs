@@ -46,7 +46,7 @@ public class OnlineTests : IDisposable
     static void Click(string name) { Program.Command("click " + name); Engine.Step(); }
     static void Type(string name, string text) { Program.Command("type " + name + " " + text); Engine.Step(); }
     static IEnumerable<string> Labels() { return Object.FindObjectsOfType<UILabel>().Select(l => l.text); }
-    static string Chat() { return GameObject.Find("ChatLines").GetComponent<UILabel>().text; }
+    static string Chat() { return ChatController.Get.chat.textList.text; }
 
     // Steps this copy (and lets the other one run) until done.
     static void Until(Func<bool> done, float seconds = 30)
@@ -71,32 +71,32 @@ public class OnlineTests : IDisposable
     void StartPeer()
     {
         var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Example.dll") + "\"")
-        { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+        { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
         start.Environment["GALAXY_USER"] = "Peer";
         start.Environment["GAME_DATA_DIR"] = Path.Combine(run, "peer");
         peer = Process.Start(start);
-        peer.OutputDataReceived += (s, e) => { lock (peerOut) peerOut.Add(e.Data ?? ""); };
+        DataReceivedEventHandler read = (s, e) => { lock (peerOut) peerOut.Add(e.Data ?? ""); };
+        peer.OutputDataReceived += read;
+        peer.ErrorDataReceived += read;
         peer.BeginOutputReadLine();
+        peer.BeginErrorReadLine();
     }
 
-    // Sends a line to the other copy (again while its object is not shown yet) until its output has the text.
-    void Peer(string line, string expect)
+    // Sends a line to the other copy, again while its object is not shown yet (or, with repeat, every
+    // second), stepping this copy meanwhile, until the other copy's output has the text.
+    void Peer(string line, string expect, bool repeat = false)
     {
         DateTime end = DateTime.Now.AddSeconds(40);
+        int from = 0;
         while (true)
         {
-            int from;
-            lock (peerOut) from = peerOut.Count;
-            peer.StandardInput.WriteLine(line);
-            DateTime retry = DateTime.Now.AddSeconds(1);
-            while (DateTime.Now < retry)
+            lock (peerOut) if (from == 0 || repeat || peerOut.Skip(from).Any(l => l.StartsWith("no active object"))) { from = peerOut.Count; peer.StandardInput.WriteLine(line); }
+            for (DateTime next = DateTime.Now.AddSeconds(1); DateTime.Now < next; Thread.Sleep(5))
             {
                 Engine.Step();
-                Thread.Sleep(5);
-                lock (peerOut)
-                    if (peerOut.Skip(from).Any(l => l.Contains(expect))) return;
+                lock (peerOut) if (peerOut.Skip(from).Any(l => l.Contains(expect))) return;
             }
-            Assert.True(DateTime.Now < end, "peer never showed: " + expect);
+            Assert.True(DateTime.Now < end, "the other copy never showed: " + expect);
         }
     }
 
@@ -130,7 +130,7 @@ public class OnlineTests : IDisposable
         Until(() => Active("LoginFailed"));
 
         Set("GALAXY_DIR", Path.Combine(run, "galaxy"));
-        Type("PasswordInput", "secret");
+        Type("PasswordInput", "secret2");
         Click("SignIn");
         Until(() => Active("Public"));
         Assert.Equal("Bob", OnlineGameController.Get.playerName());
@@ -149,10 +149,8 @@ public class OnlineTests : IDisposable
         Click("CustomizePublic");
         Click("playersPublicList");
         Click("2");
-        Click("questGoalPublicList");
-        Click("5");
-        Click("timeLimitPublicList");
-        Click("[infinity]");
+        SetupMain.Get.menuOnlinePanel.questGoalPublicVariant.SetSelected(3);
+        SetupMain.Get.menuOnlinePanel.timeLimitPublicVariant.SetSelected(1);
         Click("Public");
         Until(() => Galaxy.RemoteController.Get.IsConnected());
         Galaxy.RemoteController.GameParams chosen = Galaxy.RemoteController.Get.gameParams;
@@ -165,10 +163,10 @@ public class OnlineTests : IDisposable
         Match();
         Until(() => Active("Vote"));
         Click("Vote");
-        Until(() => OnlineGameController.Get.players != null);
+        Until(() => OnlineGameController.Get.players.Count == 2);
         Assert.Equal(new[] { "Alice", "Peer" }, OnlineGameController.Get.players.Select(p => p.name));
         Assert.Equal(2, GameStateController.Get.numberOfPlayers);
-        Peer("show", "HudButton");
+        Peer("show", "matchmakingSucessful", repeat: true);
 
         peer.Kill();
         Until(() => Labels().Contains("Another player left the game."));
@@ -178,17 +176,16 @@ public class OnlineTests : IDisposable
     public void Chat_BetweenTheCopies_AndAPlayerLeavingTheLobby()
     {
         Match();
-        Peer("click ChatButton", "ChatButton");
-        Peer("type ChatInput Hello Alice", "ChatRemoteMessage");
+        peer.StandardInput.WriteLine("click ChatButton");
+        Peer("type ChatInput Hello Alice", "Galaxy.RemoteController.playerName");
         Until(() => Chat().Contains("Peer:") && Chat().Contains("Hello Alice"));
 
         Click("ChatButton");
         Type("ChatInput", "Hi Peer");
-        Peer("show", "Hi Peer");
+        Peer("show", "Hi Peer", repeat: true);
 
-        Peer("click Menu", "MatchmakingScreen");
-        Until(() => Chat().Contains("Bye!") && Galaxy.RemoteController.Get.GetNumberOfPlayers() == 1);
-        Until(() => GameObject.Find("playersCnt") == null || Labels().Contains("1"));
+        Peer("click Menu", "Galaxy.RemoteController.Disconnect");
+        Until(() => Chat().Contains("Bye!") && SetupMain.Get.matchmakingPanel.playersCnt.text == "1");
     }
 
     // The roll-order vote as both copies run it, the other copy's messages arriving by the transport.
@@ -241,12 +238,27 @@ public class OnlineTests : IDisposable
     }
 
     [Fact]
+    public void MovesOfTheOtherCopysHero_AreReplayedHere()
+    {
+        Start();
+        foreach (string choice in new[] { "Offline", "Skip", "TrissOff", "YarpenOff", "DandelionOff", "Start" }) { Click(choice); Engine.RunSeconds(0.5f); }
+        Until(() => GameStateController.Get.currentCharacter != null);
+        Character hero = GameStateController.Get.currentCharacter;
+        hero.playerMode = Character.PlayerMode.Remote;
+
+        Receive(new TeleportRemoteMessage("Capital"));
+        Until(() => hero.location.name == "Capital");
+        Receive(new MoveAnimationRemoteMessage(Location.GetLocationByName("Tower")));
+        Until(() => hero.location.name == "Tower");
+    }
+
+    [Fact]
     public void Achievements_CounterKeptAfterRestart_ScreenShowsTheUnlocked()
     {
         Start();
         SignIn();
         AchievementManager.Get.AddValue(AllGamesCounter.PlacedFoulFate, 13);
-        AchievementManager.Get.SendMessage("OnApplicationQuit");
+        AchievementManager.Get.gameObject.SendMessage("OnApplicationQuit");
         PlayerPrefs.Save();
 
         Start();

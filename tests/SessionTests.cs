@@ -27,6 +27,15 @@ public class SessionTests
         Engine.RunSeconds(0.5f);
     }
 
+    // A shown card, by a label of its face (title or ribbon).
+    static void ClickCard(string text)
+    {
+        UILabel label = UnityEngine.Object.FindObjectsOfType<UILabel>().FirstOrDefault(l => l.text == text && l.GetComponentInParent<UICardBase>() != null);
+        Assert.True(label != null, "no card " + text);
+        UICamera.Click(label.GetComponentInParent<UICardBase>().gameObject);
+        Engine.RunSeconds(0.5f);
+    }
+
     static GameStateController StartGame(params string[] choices)
     {
         Program.BuildScene();
@@ -45,7 +54,47 @@ public class SessionTests
     {
         GameStateController game = StartGame("TrissAI", "YarpenOff", "DandelionOff");
         Engine.RunSeconds(8f);
-        HandController h = HandController.Get;
-        output.WriteLine($"cur={game.currentCharacter.name} enabled={h.IsEnabled()} action={h.IsActionMode()} inter={h.isInteractiveMode()} left={game.actionsInThisTurn}");
+        Character geralt = game.currentCharacter;
+        UICamera.Click(UnityEngine.Object.FindObjectsOfType<UILabel>().First(l => l.name == "Title").transform.parent.gameObject);
+        Engine.RunSeconds(5f);
+        geralt.characterActions.placeWound(ActionSlot.Wound, UIAction.ActionTag.Investigation);
+        geralt.characterActions.autoPoisonWounds(1);
+        Region.GetRegionByName("Marshes").isFate = true;
+        HandController.Get.ResetActions();
+        Console.WriteLine("=== MOVE");
+        Click("MoveAction");
+        Engine.RunSeconds(1f);
+        Console.WriteLine("HL " + string.Join(",", Location.getHightlightedLocations().Select(l => l.name)));
+        Click("Temple"); Click("Temple");
+        Engine.RunSeconds(5f);
+        Console.WriteLine("LOC " + geralt.location.name + " wounds " + geralt.characterActions.getRegularAndSevereWoundNumber() + " left " + game.actionsInThisTurn);
+        Program.Command("show");
+        Console.WriteLine("=== HEAL");
+        Click("SubmitPanelSubmit");
+        Engine.RunSeconds(3f);
+        Console.WriteLine("LOC " + geralt.location.name + " wounds " + geralt.characterActions.getRegularAndSevereWoundNumber() + " sev " + geralt.characterActions.getSevereWoundNumber() + " left " + game.actionsInThisTurn);
+        Program.Command("show");
+        Console.WriteLine("=== DEVELOP");
+        Click("DevelopmentAction");
+        Engine.RunSeconds(5f);
+        Program.Command("show");
+        Console.WriteLine("STATE left " + game.actionsInThisTurn + " phase " + geralt.obsticlePhase + " cur " + game.currentCharacter.name);
+        Console.WriteLine("=== DRAW OK");
+        Click("DrawPanelSubmit");
+        Engine.RunSeconds(5f);
+        Program.Command("show");
+        Console.WriteLine("STATE left " + game.actionsInThisTurn + " phase " + geralt.obsticlePhase + " cur " + game.currentCharacter.name + " xp " + geralt.inventoryXP.GetCount());
+        Console.WriteLine("=== PICK");
+        ClickCard("Geralt Development");
+        Engine.RunSeconds(6f);
+        Program.Command("show");
+        Console.WriteLine("STATE left " + game.actionsInThisTurn + " phase " + geralt.obsticlePhase + " cur " + game.currentCharacter.name + " xp " + geralt.inventoryXP.GetCount());
+        Console.WriteLine("=== ROBBED");
+        ClickCard("Foul Fate");
+        Engine.RunSeconds(6f);
+        Program.Command("show");
+        Console.WriteLine("STATE left " + game.actionsInThisTurn + " phase " + geralt.obsticlePhase + " cur " + game.currentCharacter.name + " gold " + geralt.gold + " fate " + Region.GetRegionByName("Marshes").isFate);
+        Engine.RunSeconds(30f);
+        Console.WriteLine("STATE left " + game.actionsInThisTurn + " cur " + game.currentCharacter.name + " turn " + game.turnCounter);
     }
 }

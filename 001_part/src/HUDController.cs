@@ -25,6 +25,8 @@ public class HUDController : MonoBehaviour
 
 	private HudMessage message;
 	private HudMessage mapInfo;
+	private HudMessage.Body messageBody;
+	private HudMessage.Body mapInfoBody;
 
 	private void Awake()
 	{
@@ -96,7 +98,29 @@ public class HUDController : MonoBehaviour
 	private void Render(HudMessage.Body body)
 	{
 		CancelInvoke("renderDefault");
+		messageBody = body;
 		message = Show(message, messageAnchor, body);
+	}
+
+	private void ShowMapInfo(HudMessage.Body body)
+	{
+		mapInfoBody = body;
+		mapInfo = Show(mapInfo, mapInfoAnchor, body);
+	}
+
+	/// <summary>
+	/// The shown hints are written again in the new language.
+	/// </summary>
+	private void OnLocalize(DynamicLocalization localization)
+	{
+		if (message != null)
+		{
+			message.SetMessage(messageBody);
+		}
+		if (mapInfo != null)
+		{
+			mapInfo.SetMessage(mapInfoBody);
+		}
 	}
 
 	#region hint line
@@ -224,20 +248,20 @@ public class HUDController : MonoBehaviour
 
 	public void showSelectMoveMapInfo()
 	{
-		mapInfo = Show(mapInfo, mapInfoAnchor, Body("MsgHudSelectMove", null, null, true));
+		ShowMapInfo(Body("MsgHudSelectMove", null, null, true));
 	}
 
 	public void showPlaceBadFateMapInfo(int amount, int current, Region.PlaceMode mode)
 	{
 		string key = mode == Region.PlaceMode.FATE_REMOVE ? "MsgHudMapRemoveBadFate" : "MsgHudMapPlaceBadFate";
-		mapInfo = Show(mapInfo, mapInfoAnchor, Body(key, null, null, true, false, current + 1, amount));
+		ShowMapInfo(Body(key, null, null, true, false, current + 1, amount));
 	}
 
 	public void showPlaceEnemyMapInfo(int amount, Card.Type type, bool separateRegions, int current, Region.PlaceMode mode)
 	{
 		string key = mode == Region.PlaceMode.ENEMY_REMOVE ? "MsgHudMapRemoveEnemy" : "MsgHudMapPlaceEnemy";
 		string separate = separateRegions ? DynamicLocalization.Localize("MsgHudSeparateRegions") : string.Empty;
-		mapInfo = Show(mapInfo, mapInfoAnchor, Body(key, null, null, true, false, current + 1, amount, string.Format("[{0}]", type), separate));
+		ShowMapInfo(Body(key, null, null, true, false, current + 1, amount, string.Format("[{0}]", type), separate));
 	}
 
 	public void hideMapInfo()

@@ -177,7 +177,12 @@ public class HandController : MonoBehaviour
 	/// </summary>
 	public void switchCharcter(Character character)
 	{
+		if (currentCharacter != null)
+		{
+			currentCharacter.onGoldChanged -= OnGoldChanged;
+		}
 		currentCharacter = character;
+		character.onGoldChanged += OnGoldChanged;
 		inventory.init();
 		NGUITools.SetActive(handPanel.gameObject, true);
 		updateUILabels();
@@ -187,6 +192,11 @@ public class HandController : MonoBehaviour
 		{
 			onHandCharacterSwitch();
 		}
+	}
+
+	private void OnGoldChanged(bool isAdd)
+	{
+		goldLabel.text = currentCharacter.gold.ToString();
 	}
 
 	public void updateUILabels()
@@ -341,19 +351,16 @@ public class HandController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// An action whose result is not submitted yet can be taken back; its chain is dropped by the
-	/// onCancelAction handler and the hand is idle again.
+	/// An action that waits for a choice (a move's destination) can be taken back before it is
+	/// submitted; its chain is dropped by the onCancelAction handler and the hand is idle again.
 	/// </summary>
 	public void OnCancelAction()
 	{
-		if (isActionSubmit)
+		if (isActionSubmit || onCancelAction == null)
 		{
 			return;
 		}
-		if (onCancelAction != null)
-		{
-			onCancelAction(gameObject);
-		}
+		onCancelAction(gameObject);
 		onCancelAction = null;
 		HUDController.Get.hideMapInfo();
 		SetActionMode(false, true);

@@ -38,10 +38,11 @@ class KillCardCommand : Command
     }
 
     /// <summary>
-    /// Discards the card being played to the shared deck of its type.
+    /// Discards the card being played to the shared deck of its type, once the card view is closed
+    /// (a shown card's view goes with it).
     /// </summary>
     public static Command create(System.Collections.Hashtable json, Command success, Command fail)
     {
-        return new KillCardCommand((UIDeck)null, success);
+        return new HideCardViewCommand(new KillCardCommand((UIDeck)null, success));
     }
 }

@@ -1,0 +1,191 @@
+// The in-game interface driven through the scene the example builds: hand, dice, actions, notifications, activity, language.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class UiTests
+{
+    static readonly string dataDir = Path.Combine(Path.GetTempPath(), "ui-tests-" + Environment.ProcessId);
+
+    public UiTests()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+        if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
+        Engine.Reset();
+    }
+
+    static void Click(string name)
+    {
+        GameObject go = GameObject.Find(name);
+        Assert.True(go != null, "no active " + name);
+        UICamera.Click(go);
+        Engine.RunSeconds(0.5f);
+    }
+
+    static string Hint() => UnityEngine.Object.FindObjectsOfType<HudMessage>().SelectMany(m => m.GetComponentsInChildren<UILabel>())
+        .Where(l => l.name.StartsWith("label") && l.text != "").Select(l => l.text).LastOrDefault();
+
+    static UIRollResultItem[] Results() => RollDiceController.Get.resultPanel.grid.GetComponentsInChildren<UIRollResultItem>();
+
+    // Geralt (a person) against Triss (AI); Geralt holds a quest already, so his turn starts with the actions.
+    static Character Game()
+    {
+        Program.BuildScene();
+        Engine.RunSeconds(0.5f);
+        foreach (string name in new[] { "Skip", "Offline", "Skip", "TrissAI", "YarpenOff", "DandelionOff", "Start" }) Click(name);
+        Engine.RunSeconds(1f);
+        Character geralt = GameStateController.Get.GetCharacterByType(Character.Type.GERALT);
+        GameStateController.Get.QuestCombatDeck.GetModel().GetTop().Bind(geralt.inventoryQuset.GetModel());
+        Engine.RunSeconds(6f);
+        return geralt;
+    }
+
+    static DiceRollCondition Needs(params GenericDiceSide[] sides)
+    {
+        DiceSidesSet set = new DiceSidesSet();
+        set.diceSet.AddRange(sides);
+        return new DiceRollCondition(set);
+    }
+
+    [Fact]
+    public void Hand_ShowsTheDrawnCardAndUsesItFromTheOpenedPile()
+    {
+        Character geralt = Game();
+        Card purse = GameStateController.Get.FindCardById("FGC01");
+        CommandDispatcher.Get.InsertCommand(new ShowCardCommand(purse, UICardBase.State.SELECT_SIMPLE, null, true, UICardBase.Action.Draw));
+        Engine.RunSeconds(1f);
+        UICamera.Click(purse.view.gameObject);
+        Engine.RunSeconds(1f);
+        Assert.Equal("1", HandController.Get.inventory.Fate.counterLabel.text);
+
+        UICamera.Click(purse.view.gameObject);
+        Engine.RunSeconds(1f);
+        Assert.True(CardViewController.Get.isVisible);
+        UICamera.Click(purse.view.gameObject);
+        Engine.RunSeconds(2f);
+        Assert.True(geralt.gold >= 3);
+        Assert.Equal(geralt.gold.ToString(), HandController.Get.goldLabel.text);
+        Assert.Equal("0", HandController.Get.inventory.Fate.counterLabel.text);
+        Assert.False(CardViewController.Get.isVisible);
+    }
+
+    [Fact]
+    public void DicePanel_RollsPlacesOnSlotsRerollsAndDodges()
+    {
+        Game();
+        DiceSidesSet rolled = null;
+        DiceController.Get.onDiceResult += result => rolled = result;
+        DiceController.Get.SetRollDiceMode(DiceController.Mode.UNIVERSAL);
+        Assert.Equal("Roll the dice", Hint());
+        Click("HudButton");
+        Engine.RunSeconds(3f);
+        Assert.Equal(3, rolled.diceSet.Count);
+
+        DiceSidesSet sides = new DiceSidesSet();
+        sides.diceSet.AddRange(new GenericDiceSide[] { new SwordDiceSide(DiceController.Mode.UNIVERSAL_1), new DodgeDiceSide(DiceController.Mode.UNIVERSAL_2), new SwordDiceSide(DiceController.Mode.UNIVERSAL_3) });
+        RollDiceController.Get.showBattleRollResult(sides, Needs(new SwordDiceSide()), Needs(new ShieldDiceSide()), Needs());
+        Engine.RunSeconds(1f);
+        RollDiceController.Get.SetReRoll(DiceController.Mode.UNIVERSAL_3, 1);
+        Engine.Step();
+        UICamera.Click(Results()[2].gameObject);
+        Click("ResultConfirm");
+        Click("HudButton");
+        Engine.RunSeconds(3f);
+        Assert.Equal(3, Results().Length);
+        Assert.False(RollDiceController.Get.resultPanel.isReRoll);
+
+        UICamera.Click(Results().First(item => item.IsDodge(item.ds)).gameObject);
+        Click("ResultConfirm");
+        Assert.Contains(Results(), item => item.IsShield(item.ds));
+        List<UIRollSuccesSlot> slots = RollDiceController.Get.succesPanel.AvailableSlots();
+        UICamera.DragAndDrop(Results().First(item => item.IsShield(item.ds)).gameObject, slots.First(slot => slot.ds is ShieldDiceSide).gameObject);
+        Engine.RunSeconds(0.5f);
+        Assert.False(slots.First(slot => slot.ds is ShieldDiceSide).available);
+    }
+
+    [Fact]
+    public void ActionButtons_ShowWoundPoisonAndBadFateCoversAndTakeAPlacement()
+    {
+        Character geralt = Game();
+        HandController hand = HandController.Get;
+        CommandDispatcher.Get.InsertCommand(new PlaceBadFateOnActionCommand(1));
+        Engine.RunSeconds(1f);
+        Click("SubmitPanelSubmit");
+        Engine.RunSeconds(1f);
+        Assert.True(hand.moveActionSwitch.placeState.inProgress);
+        Click("MoveAction");
+        Click("MoveActionPlaceConfirm");
+        Engine.RunSeconds(1f);
+        Assert.Equal(ActionSlot.BadFate, geralt.characterActions.actionMove & ActionSlot.BadFate);
+        Assert.True(hand.moveActionSwitch.badFate.cover.gameObject.activeInHierarchy);
+
+        CommandDispatcher.Get.InsertCommand(new PlaceWoundCommand(WoundState.REGULAR, 1, null, UIAction.ActionTag.Investigation));
+        Engine.RunSeconds(1f);
+        Click("SubmitPanelSubmit");
+        Engine.RunSeconds(1f);
+        Assert.True(hand.investigationActionSwitch.wound.cover.gameObject.activeInHierarchy);
+        CommandDispatcher.Get.InsertCommand(new PlacePoisonWoundCommand(1));
+        Engine.RunSeconds(1f);
+        Click("SubmitPanelSubmit");
+        Engine.RunSeconds(1f);
+        Assert.True(hand.investigationActionSwitch.poison.cover.gameObject.activeInHierarchy);
+        Assert.False(hand.investigationActionSwitch.wound.cover.gameObject.activeInHierarchy);
+        Assert.False(GameObject.Find("InvestigationAction").GetComponent<UIButton>().isEnabled);
+    }
+
+    [Fact]
+    public void Notifications_ShowOneAtATimeAutoOnesCloseActionOnesWaitForTheAnswer()
+    {
+        Game();
+        NotificationSystem notifications = HUDController.Get.notificationSystem;
+        List<string> answers = new List<string>();
+        CommandDispatcher.Get.InsertCommand(new NotificationCommand(new NotificationSystem.MessageConfirm("MsgFightBigEnemyConfirm"),
+            new DelegateCommand(() => answers.Add("fight")), new DelegateCommand(() => answers.Add("flee"))));
+        CommandDispatcher.Get.InsertCommand(new NotificationCommand(NotificationSystem.MessageFactory.createMsgRollAgain()));
+        Engine.RunSeconds(1f);
+        Assert.Equal("Roll again", notifications.title.text);
+        Engine.RunSeconds(3f);
+        Assert.Equal("Fight the big enemy?", notifications.title.text);
+        Engine.RunSeconds(5f);
+        Assert.True(notifications.isOpen());
+        Assert.Empty(answers);
+        Click("ConfirmationPanelCancel");
+        Engine.RunSeconds(1f);
+        Assert.False(notifications.isOpen());
+        Assert.Equal(new[] { "flee" }, answers);
+    }
+
+    [Fact]
+    public void ActivityFeed_ListsTheEventsFiltersByHeroAndSendsALike()
+    {
+        Character geralt = Game();
+        ActivityController.Get.Submit("Activity-Gold", "ActivityReceivedGold", false, true, Character.Type.TRISS, true, 2);
+        Click("ActivityButton");
+        Func<string[]> feed = () => ActivityController.Get.activityPanel.grid.GetComponentsInChildren<UIActivityItem>().Select(item => item.label.text).ToArray();
+        Assert.Contains(feed(), text => text.Contains("received 2 gold"));
+        Click("FilterGeralt");
+        Assert.DoesNotContain(feed(), text => text.Contains("received 2 gold"));
+        Click("FilterGeralt");
+
+        GameStateController.Get.remoteGame = true;
+        geralt.playerMode = Character.PlayerMode.Remote;
+        ActivityController.Get.Submit("Activity-Add-Quest", "ActivityCompletedQuest", true, true, Character.Type.GERALT, true, "QuestTitle");
+        Engine.RunSeconds(0.5f);
+        Click("LikeButton");
+        Assert.Contains("likes what Geralt did", ChatController.Get.chat.textList.text);
+    }
+
+    [Fact]
+    public void Language_SwitchingToPolishChangesTheLabels()
+    {
+        Game();
+        UILabel move = HandController.Get.moveActionSwitch.actionLabel;
+        Assert.Equal("Move", move.text);
+        DynamicLocalization.instance.currentLanguage = "Polish";
+        Assert.Equal("Ruch", move.text);
+        Assert.Equal("Wybierz akcję (pozostało 2)", Hint());
+    }
+}
