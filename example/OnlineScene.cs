@@ -21,15 +21,23 @@ public static class OnlineScene
         ChatController chat = chatObject.AddComponent<ChatController>();
         chat.chatButton.name = "ChatButton";
         chat.chatButton.gameObject.AddComponent<UIButton>().tweenTarget = chat.chatButton.gameObject;
-        GameObject window = Child(chatObject, "ChatWindow");
+        GameObject window = Tweened(chatObject, "ChatWindow");
         window.AddComponent<UIAnimatedToogle>();
         chat.chat = window.AddComponent<UIChat>();
         chat.chat.input.name = "ChatInput";
         chat.chat.textList.name = "ChatLines";
-        chat.chatAlert = Child(chatObject, "chatAlert").AddComponent<UITweenable>();
+        chat.chatAlert = Tweened(chatObject, "chatAlert").AddComponent<UITweenable>();
         chat.chatCamera.gameObject.AddComponent<Camera>();
         chatObject.SetActive(true);
         return online;
+    }
+
+    // UITweenable finds its tween when it wakes; showing and hiding take the tween's time.
+    static GameObject Tweened(GameObject parent, string name)
+    {
+        GameObject go = Child(parent, name);
+        go.AddComponent<TweenAlpha>().duration = 0.25f;
+        return go;
     }
 
     static GameObject Child(GameObject parent, string name)

@@ -40,6 +40,7 @@ public class OnlineTests : IDisposable
     {
         if (peer != null && !peer.HasExited) peer.Kill();
         Galaxy.Api.Shutdown();
+        if (Directory.Exists(run)) Directory.Delete(run, true);
     }
 
     static bool Active(string name) { return GameObject.Find(name) != null; }
@@ -149,8 +150,10 @@ public class OnlineTests : IDisposable
         Click("CustomizePublic");
         Click("playersPublicList");
         Click("2");
-        SetupMain.Get.menuOnlinePanel.questGoalPublicVariant.SetSelected(3);
-        SetupMain.Get.menuOnlinePanel.timeLimitPublicVariant.SetSelected(1);
+        Click("questGoalPublicList");
+        Click("5");
+        Click("timeLimitPublicList");
+        Click("[infinity]");
         Click("Public");
         Until(() => Galaxy.RemoteController.Get.IsConnected());
         Galaxy.RemoteController.GameParams chosen = Galaxy.RemoteController.Get.gameParams;
@@ -176,6 +179,7 @@ public class OnlineTests : IDisposable
     public void Chat_BetweenTheCopies_AndAPlayerLeavingTheLobby()
     {
         Match();
+        Peer("show", "[ChatButton]", repeat: true);
         peer.StandardInput.WriteLine("click ChatButton");
         Peer("type ChatInput Hello Alice", "Galaxy.RemoteController.playerName");
         Until(() => Chat().Contains("Peer:") && Chat().Contains("Hello Alice"));

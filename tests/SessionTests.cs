@@ -3,17 +3,14 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 // The game session on the board, driven through the scene the example builds.
 public class SessionTests
 {
     static readonly string dataDir = Path.Combine(Path.GetTempPath(), "session-tests-" + Environment.ProcessId);
-    readonly ITestOutputHelper output;
 
-    public SessionTests(ITestOutputHelper output)
+    public SessionTests()
     {
-        this.output = output;
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
         if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
         Engine.Reset();
@@ -24,77 +21,151 @@ public class SessionTests
         GameObject go = GameObject.Find(name);
         Assert.True(go != null, "no active " + name);
         UICamera.Click(go);
-        Engine.RunSeconds(0.5f);
+        Engine.RunSeconds(1f);
     }
 
     // A shown card, by a label of its face (title or ribbon).
     static void ClickCard(string text)
     {
-        UILabel label = UnityEngine.Object.FindObjectsOfType<UILabel>().FirstOrDefault(l => l.text == text && l.GetComponentInParent<UICardBase>() != null);
-        Assert.True(label != null, "no card " + text);
-        UICamera.Click(label.GetComponentInParent<UICardBase>().gameObject);
-        Engine.RunSeconds(0.5f);
+        Func<UILabel> label = () => UnityEngine.Object.FindObjectsOfType<UILabel>().FirstOrDefault(l => l.text == text && l.transform.parent.GetComponent<UICardBase>() != null);
+        RunUntil(() => label() != null, 20);
+        UICamera.Click(label().transform.parent.gameObject);
+        Engine.RunSeconds(3f);
     }
 
-    static GameStateController StartGame(params string[] choices)
+    static void RunUntil(Func<bool> done, float seconds)
     {
-        Program.BuildScene();
+        for (float t = 0; t < seconds && !done(); t += 1f) Engine.RunSeconds(1f);
+        Assert.True(done());
+    }
+
+    static Character Hero(Character.Type type) => GameStateController.Get.GetCharacterByType(type);
+
+    static GameStateController StartGame(bool debug, float timeLimit, params string[] choices)
+    {
+        Program.BuildScene(debug);
         Engine.RunSeconds(0.5f);
         Click("Skip");
         Click("Offline");
         Click("Skip");
         foreach (string choice in choices) Click(choice);
+        GameStateController.Get.timeLimit = timeLimit;
         Click("Start");
-        Engine.RunSeconds(1f);
+        Engine.RunSeconds(4f);
         return GameStateController.Get;
     }
 
     [Fact]
-    public void Explore()
+    public void OfflineGame_StartsInTheOrderOfPlay()
     {
-        GameStateController game = StartGame("TrissAI", "YarpenOff", "DandelionOff");
-        Engine.RunSeconds(8f);
+        GameStateController game = StartGame(false, -1, "TrissAI", "YarpenOff", "DandelionOff");
+        Assert.True(game.gameStarted);
+        Assert.Same(Hero(Character.Type.GERALT), game.currentCharacter);
+        Assert.Equal(1, game.turnCounter);
+        Assert.Equal(0, Hero(Character.Type.GERALT).orderIndex);
+        Assert.Equal(1, Hero(Character.Type.TRISS).orderIndex);
+        Assert.False(Hero(Character.Type.YARPEN).gameObject.activeSelf);
+        Assert.True(HandController.Get.isInteractiveMode());
+        Assert.True(Location.GetLocationByName("Fortress").region.areEnemies);
+    }
+
+    [Fact]
+    public void Turn_MovesHealsDrawsMeetsFoulFateAndPassesOn()
+    {
+        GameStateController game = StartGame(false, -1, "TrissAI", "YarpenOff", "DandelionOff");
         Character geralt = game.currentCharacter;
-        UICamera.Click(UnityEngine.Object.FindObjectsOfType<UILabel>().First(l => l.name == "Title").transform.parent.gameObject);
-        Engine.RunSeconds(5f);
+        ClickCard("Combat Quest");
         geralt.characterActions.placeWound(ActionSlot.Wound, UIAction.ActionTag.Investigation);
         geralt.characterActions.autoPoisonWounds(1);
         Region.GetRegionByName("Marshes").isFate = true;
-        HandController.Get.ResetActions();
-        Console.WriteLine("=== MOVE");
+        Card robbed = game.FateBadDeck.GetModel().FindById("FBC03");
+        game.FateBadDeck.Remove(robbed);
+        game.FateBadDeck.AddTop(robbed);
+
         Click("MoveAction");
-        Engine.RunSeconds(1f);
-        Console.WriteLine("HL " + string.Join(",", Location.getHightlightedLocations().Select(l => l.name)));
-        Click("Temple"); Click("Temple");
-        Engine.RunSeconds(5f);
-        Console.WriteLine("LOC " + geralt.location.name + " wounds " + geralt.characterActions.getRegularAndSevereWoundNumber() + " left " + game.actionsInThisTurn);
-        Program.Command("show");
-        Console.WriteLine("=== HEAL");
-        Click("SubmitPanelSubmit");
+        Assert.Equal(new[] { "Temple", "Watchtower" }, Location.getHightlightedLocations().Select(l => l.name).OrderBy(n => n));
+        Click("Temple");
+        Click("Temple");
         Engine.RunSeconds(3f);
-        Console.WriteLine("LOC " + geralt.location.name + " wounds " + geralt.characterActions.getRegularAndSevereWoundNumber() + " sev " + geralt.characterActions.getSevereWoundNumber() + " left " + game.actionsInThisTurn);
-        Program.Command("show");
-        Console.WriteLine("=== DEVELOP");
+        Click("SubmitPanelSubmit");
+        Assert.Same(Location.GetLocationByName("Temple"), geralt.location);
+        Assert.Equal(0, geralt.characterActions.getSevereWoundNumber());
+        Assert.Equal(1, game.actionsInThisTurn);
+
         Click("DevelopmentAction");
-        Engine.RunSeconds(5f);
-        Program.Command("show");
-        Console.WriteLine("STATE left " + game.actionsInThisTurn + " phase " + geralt.obsticlePhase + " cur " + game.currentCharacter.name);
-        Console.WriteLine("=== DRAW OK");
         Click("DrawPanelSubmit");
-        Engine.RunSeconds(5f);
-        Program.Command("show");
-        Console.WriteLine("STATE left " + game.actionsInThisTurn + " phase " + geralt.obsticlePhase + " cur " + game.currentCharacter.name + " xp " + geralt.inventoryXP.GetCount());
-        Console.WriteLine("=== PICK");
         ClickCard("Geralt Development");
-        Engine.RunSeconds(6f);
-        Program.Command("show");
-        Console.WriteLine("STATE left " + game.actionsInThisTurn + " phase " + geralt.obsticlePhase + " cur " + game.currentCharacter.name + " xp " + geralt.inventoryXP.GetCount());
-        Console.WriteLine("=== ROBBED");
+        Assert.Equal(1, geralt.inventoryXP.GetCount());
+        Assert.Equal(Character.ObsticlePhase.READY, geralt.obsticlePhase);
         ClickCard("Foul Fate");
+        Assert.False(Region.GetRegionByName("Marshes").isFate);
+        Assert.Equal(0, geralt.gold);
+        Assert.Same(Hero(Character.Type.TRISS), game.currentCharacter);
+
+        RunUntil(() => game.currentCharacter == geralt, 120);
+        Assert.Equal(2, game.turnCounter);
+        Click("FastMoveAction");
+        Assert.Equal(4, Location.getHightlightedLocations().Count);
+        Click("Watchtower");
+        Click("Watchtower");
+        Engine.RunSeconds(3f);
+        Assert.Same(Location.GetLocationByName("Watchtower"), geralt.location);
+    }
+
+    [Fact]
+    public void Fight_RollsTheDiceAndSettlesTheBattle()
+    {
+        GameStateController game = StartGame(true, -1, "GeraltAI", "TrissOff", "YarpenAI", "DandelionOff");
+        Character geralt = Hero(Character.Type.GERALT);
+        int enemies = game.GetEnemyCount(null);
+        int wounds = geralt.characterActions.getRegularAndSevereWoundNumber();
+        RunUntil(() => geralt.battleEngaded > 0 && !geralt.isInBattle && game.currentCharacter != geralt, 300);
+        Assert.Equal(1, geralt.battleEngaded);
+        if (geralt.battleWon > 0)
+            Assert.Equal(enemies - 1, game.GetEnemyCount(null));
+        else
+            Assert.True(geralt.characterActions.getRegularAndSevereWoundNumber() > wounds);
+    }
+
+    [Fact]
+    public void AIHeroes_PlayTheirTurnsWithoutHelp()
+    {
+        GameStateController game = StartGame(true, -1, "GeraltAI", "TrissAI", "YarpenOff", "DandelionOff");
+        RunUntil(() => game.turnCounter >= 3, 300);
+        Assert.NotSame(Location.GetLocationByName("Fortress"), Hero(Character.Type.GERALT).location);
+        Assert.NotSame(Location.GetLocationByName("Tower"), Hero(Character.Type.TRISS).location);
+    }
+
+    [Fact]
+    public void QuestGoal_EndsTheGameWithTheRound()
+    {
+        GameStateController game = StartGame(true, -1, "GeraltAI", "TrissAI", "YarpenOff", "DandelionOff", "Quest1");
+        bool ended = false;
+        int turnsAfterGoal = 0;
+        game.onEndGame += () => ended = true;
+        game.onCharacterSwitch += isNewTurn => { if (game.gameOver) turnsAfterGoal++; };
+        RunUntil(() => ended, 900);
+        Character first = game.GetAllCharacters().Single(c => c.gameCompletedAsFirst);
+        Assert.Equal(1, first.completedQuests);
+        Assert.True(first.victoryPoints > 0);
+        Assert.Equal(first == Hero(Character.Type.GERALT) ? 1 : 0, turnsAfterGoal);
+        Assert.NotNull(GameObject.Find("GameEndScreen(Clone)"));
+    }
+
+    [Fact]
+    public void TimeLimit_CountsDownAnIdleTurnAndPassesIt()
+    {
+        GameStateController game = StartGame(false, 60, "TrissAI", "YarpenOff", "DandelionOff");
+        Character geralt = game.currentCharacter;
         Engine.RunSeconds(6f);
-        Program.Command("show");
-        Console.WriteLine("STATE left " + game.actionsInThisTurn + " phase " + geralt.obsticlePhase + " cur " + game.currentCharacter.name + " gold " + geralt.gold + " fate " + Region.GetRegionByName("Marshes").isFate);
+        UILabel countdown = game.invactivityController.timeLabel;
+        Assert.True(countdown.gameObject.activeInHierarchy);
+        string shown = countdown.text;
         Engine.RunSeconds(30f);
-        Console.WriteLine("STATE left " + game.actionsInThisTurn + " cur " + game.currentCharacter.name + " turn " + game.turnCounter);
+        Assert.NotEqual(shown, countdown.text);
+        Assert.Same(geralt, game.currentCharacter);
+        Engine.RunSeconds(35f);
+        Assert.Equal(1, geralt.timeLimitReachedCounter);
+        Assert.Same(Hero(Character.Type.TRISS), game.currentCharacter);
     }
 }

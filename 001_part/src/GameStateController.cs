@@ -78,6 +78,8 @@ public class GameStateController : MonoBehaviour
             Destroy(gameObject);
             return;
         }
+        // A new session starts with an empty command queue.
+        CommandDispatcher.Get.Clear();
         turnSwitcher.onCharacterSwitch += OnCharacterSwitch;
         turnSwitcher.onGameOver += OnGameOver;
         UIEventListener.Get(menuButton.gameObject).onClick += OnMenu;
@@ -127,6 +129,9 @@ public class GameStateController : MonoBehaviour
         if (onStartGame != null) onStartGame();
 
         StartTurn(true);
+        // The set-up puts a small enemy in every region; online every peer draws the same ones
+        // from the agreed deck order.
+        CommandDispatcher.Get.InsertCommand(new RegionPlaceEnemyCommand(Card.Type.EnemySmall, Region.GetAllRegions(), null));
     }
 
     /// <summary>
