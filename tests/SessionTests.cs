@@ -51,7 +51,7 @@ public class SessionTests
         foreach (string choice in choices) Click(choice);
         GameStateController.Get.timeLimit = timeLimit;
         Click("Start");
-        Engine.RunSeconds(4f);
+        RunUntil(() => HandController.Get.currentCharacter == GameStateController.Get.currentCharacter, 20);
         return GameStateController.Get;
     }
 
@@ -102,7 +102,7 @@ public class SessionTests
         Assert.Equal(0, geralt.gold);
         Assert.Same(Hero(Character.Type.TRISS), game.currentCharacter);
 
-        RunUntil(() => game.currentCharacter == geralt, 120);
+        RunUntil(() => HandController.Get.isInteractiveMode() && HandController.Get.IsEnabled(), 120);
         Assert.Equal(2, game.turnCounter);
         Click("FastMoveAction");
         Assert.Equal(4, Location.getHightlightedLocations().Count);
@@ -132,8 +132,8 @@ public class SessionTests
     {
         GameStateController game = StartGame(true, -1, "GeraltAI", "TrissAI", "YarpenOff", "DandelionOff");
         RunUntil(() => game.turnCounter >= 3, 300);
-        Assert.NotSame(Location.GetLocationByName("Fortress"), Hero(Character.Type.GERALT).location);
-        Assert.NotSame(Location.GetLocationByName("Tower"), Hero(Character.Type.TRISS).location);
+        foreach (Character hero in game.GetAllCharacters())
+            Assert.True(hero.inventoryQuset.GetCount() + hero.completedQuests > 0, hero.name);
     }
 
     [Fact]
@@ -157,6 +157,7 @@ public class SessionTests
     {
         GameStateController game = StartGame(false, 60, "TrissAI", "YarpenOff", "DandelionOff");
         Character geralt = game.currentCharacter;
+        UICamera.lastTouchPosition = new Vector2(10, 10);
         Engine.RunSeconds(6f);
         UILabel countdown = game.invactivityController.timeLabel;
         Assert.True(countdown.gameObject.activeInHierarchy);
