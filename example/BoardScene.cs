@@ -159,7 +159,7 @@ public static class BoardScene
         hero.inventoryQuset = Deck(heroObject, "InventoryQuest", null, hero, typeof(UIQuest));
         hero.XPDeck = Deck(heroObject, "XPDeck", "XP" + name, hero, typeof(UIXp));
         if (hero is Yarpen)
-            (hero as Yarpen).team = Deck(heroObject, "Team", null, hero);
+            (hero as Yarpen).team = Deck(heroObject, "Team", "XPYarpenTeam", hero, null, true);
         heroObject.AddComponent<TAI>();
         heroObject.SetActive(true);
         return hero;
@@ -167,15 +167,16 @@ public static class BoardScene
 
     /// <summary>
     /// A deck with its cards from Resources/Decks/&lt;id&gt; (none without id), whose cards show
-    /// through the given card face.
+    /// through the given card face; an autoDraw deck starts in its owner's hand.
     /// </summary>
-    static UIDeck Deck(GameObject parent, string name, string id, Character owner, Type face = null)
+    static UIDeck Deck(GameObject parent, string name, string id, Character owner, Type face = null, bool autoDraw = false)
     {
         GameObject deckObject = Child(parent, name);
         deckObject.SetActive(false);
         UIDeck deck = deckObject.AddComponent<UIDeck>();
         deck.id = id;
         deck.owner = owner;
+        deck.autoDraw = autoDraw;
         deck.cardPrefab = CardPrefab(face ?? typeof(UICard));
         if (id != null)
             deck.definitionJson = Resources.Load<TextAsset>("Decks/" + id);
@@ -193,6 +194,8 @@ public static class BoardScene
         card = cardPrefabs[face] = Child(prefabs, face.Name);
         foreach (Type component in new[] { typeof(UIPanel), typeof(UIDragScrollView), typeof(SpringPosition), typeof(BoxCollider), typeof(Animation) })
             card.AddComponent(component);
+        // A card takes touches on its "Touch" child; the root's collider keeps taking the pile's click.
+        Child(card, "Touch").AddComponent<BoxCollider>();
         GameObject highlite = Child(card, "Highlite");
         highlite.AddComponent<ColorablePlaygroundPresetLaserC>();
         UICardBase view = (UICardBase)card.AddComponent(face);

@@ -149,7 +149,8 @@ public class SessionTests
         Assert.Equal(1, first.completedQuests);
         Assert.True(first.victoryPoints > 0);
         Assert.Equal(first == Hero(Character.Type.GERALT) ? 1 : 0, turnsAfterGoal);
-        Assert.NotNull(GameObject.Find("GameEndScreen(Clone)"));
+        Click("PlayAgain");
+        RunUntil(() => game.gameStarted && first.completedQuests == 0, 10);
     }
 
     [Fact]

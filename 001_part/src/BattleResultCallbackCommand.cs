@@ -178,7 +178,7 @@ internal class BattleResultCallbackCommand : DiceRollCallbackCommand
         {
             subcommands.Add(next);
             MasterAudio.PlaySound("Dice-Roll-Win");
-            new BattleWonResource().applay();
+            new BattleWonResource(1).applay();
         }
         else
         {
@@ -191,7 +191,7 @@ internal class BattleResultCallbackCommand : DiceRollCallbackCommand
 
         isDone = true;
 
-        new BattleEngadedResource().applay();
+        new BattleEngadedResource(1).applay();
 
         if (GameStateController.Get.currentCharacter != null)
         {

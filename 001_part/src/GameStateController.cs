@@ -83,6 +83,7 @@ public class GameStateController : MonoBehaviour
         turnSwitcher.onCharacterSwitch += OnCharacterSwitch;
         turnSwitcher.onGameOver += OnGameOver;
         UIEventListener.Get(menuButton.gameObject).onClick += OnMenu;
+        NGUITools.SetActive(menuButton.gameObject, false);
     }
 
     /// <summary>
@@ -122,6 +123,7 @@ public class GameStateController : MonoBehaviour
         gameStarted = true;
         warTrack = new WarTrack();
         gameStartTransition.expand(subdialogMode: true);
+        NGUITools.SetActive(menuButton.gameObject, true);
 
         if (announceStart)
             CommandDispatcher.Get.SubmitCommand(new NotificationCommand(NotificationSystem.MessageFactory.createMsgGameStart()));
@@ -129,8 +131,8 @@ public class GameStateController : MonoBehaviour
         if (onStartGame != null) onStartGame();
 
         StartTurn(true);
-        // The set-up puts a small enemy in every region; online every peer draws the same ones
-        // from the agreed deck order.
+        // The set-up puts a small enemy in each region, as far as they go; online every peer draws
+        // the same ones from the agreed deck order.
         CommandDispatcher.Get.InsertCommand(new RegionPlaceEnemyCommand(Card.Type.EnemySmall, Region.GetAllRegions(), null));
     }
 
@@ -154,6 +156,7 @@ public class GameStateController : MonoBehaviour
         announceStart = notifyStart;
         gameStarted = false;
         gameOver = false;
+        NGUITools.SetActive(menuButton.gameObject, false);
         invactivityController.StopMonitoring();
         CommandDispatcher.Get.Clear();
         currentlyPlayedTask.Clear();
@@ -393,9 +396,12 @@ public class GameStateController : MonoBehaviour
         return characters;
     }
 
+    /// <summary>
+    /// Outside a turn (no current hero) every playing hero counts as another.
+    /// </summary>
     public List<Character> GetOtherCharacters(CharacterFilter filter = CharacterFilter.ALL)
     {
-        return turnSwitcher.GetOtherPlayingCharacters(currentCharacter);
+        return GetAllCharacters(filter, currentCharacter);
     }
 
     #endregion
