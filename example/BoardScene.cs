@@ -194,8 +194,6 @@ public static class BoardScene
         card = cardPrefabs[face] = Child(prefabs, face.Name);
         foreach (Type component in new[] { typeof(UIPanel), typeof(UIDragScrollView), typeof(SpringPosition), typeof(BoxCollider), typeof(Animation) })
             card.AddComponent(component);
-        // A card takes touches on its "Touch" child; the root's collider keeps taking the pile's click.
-        Child(card, "Touch").AddComponent<BoxCollider>();
         GameObject highlite = Child(card, "Highlite");
         highlite.AddComponent<ColorablePlaygroundPresetLaserC>();
         UICardBase view = (UICardBase)card.AddComponent(face);

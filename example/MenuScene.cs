@@ -35,6 +35,7 @@ public static class MenuScene
         menu.defaultLayout = Child(menu.gameObject, "Buttons");
         foreach (string entry in new[] { "Offline", "Online", "Options", "More", "Credits", "RuleBook", "Achievements", "Leaderboards", "VideoTutorial" })
             Button(menu.defaultLayout, entry, (EventDelegate.Callback)Delegate.CreateDelegate(typeof(EventDelegate.Callback), menu, "On" + entry));
+        Button(menu.defaultLayout, "Quit").gameObject.AddComponent<Quit>();
 
         SetupIntro intro = setup.introPanel = Panel<SetupIntro>(root, "IntroScreen");
         intro.gameObject.AddComponent<UIWidget>();

@@ -2,14 +2,13 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
 /// <summary>
 /// The start: builds the game's scene as loading it would, then runs the engine's frame loop while a
-/// person drives it through standard input (click NAME, type NAME TEXT, show, quit); a click on the dice throws them.
+/// person drives it through standard input (click NAME, type NAME TEXT, drag NAME TARGET, show, quit); a click on the dice throws them.
 /// </summary>
 public static class Program
 {
@@ -31,24 +30,25 @@ public static class Program
         while (true)
         {
             while (lines.TryDequeue(out string line))
-                if (!Command(line.Trim())) return;
+                if (!Command(line.Trim())) Application.Quit();
             Engine.Step();
             Thread.Sleep((int)(Engine.frameTime * 1000));
         }
     }
 
-    // One line of input; false ends the program.
+    // One line of input; false ends the program (as the player quits: scripts told, progress saved).
     public static bool Command(string line)
     {
         string[] words = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
         string verb = words.Length > 0 ? words[0] : "", rest = words.Length > 1 ? words[1] : "";
         string[] typed = rest.Split(' ', 2);
-        string name = verb == "type" ? typed[0] : rest;
+        string name = verb == "type" || verb == "drag" ? typed[0] : rest;
         GameObject target = name != "" ? Find(name) : null;
         if (verb == "quit") return false;
         if (verb == "show") Show();
-        else if (name == "" || (verb != "click" && verb != "type")) Console.WriteLine("click NAME | type NAME TEXT | show | quit");
+        else if (name == "" || (verb != "click" && verb != "type" && verb != "drag")) Console.WriteLine("click NAME | type NAME TEXT | drag NAME TARGET | show | quit");
         else if (target == null) Console.WriteLine("no active object " + name);
+        else if (verb == "drag") { GameObject drop = typed.Length > 1 ? Find(typed[1]) : null; if (drop != null) UICamera.DragAndDrop(target, drop); else Console.WriteLine("no drop target"); }
         else if (verb == "click" && target.GetComponent<TapRecognizer>() != null) target.GetComponent<TapRecognizer>().Raise(new TapGesture());
         else if (verb == "click") UICamera.Click(target);
         else Type(target, typed.Length > 1 ? typed[1] : "");
@@ -60,7 +60,10 @@ public static class Program
     {
         GameObject go = GameObject.Find(name);
         UILabel label = go == null ? Object.FindObjectsOfType<UILabel>().FirstOrDefault(l => l.text == name && l.transform.parent != null) : null;
-        return go ?? (label != null ? label.transform.parent.gameObject : null);
+        // A die or a success slot goes by the face it shows (show lists them), the first free one.
+        Component face = go != null || label != null ? null : (Component)Object.FindObjectsOfType<UIRollResultItem>().FirstOrDefault(i => i.available && i.background.spriteName == name)
+            ?? Object.FindObjectsOfType<UIRollSuccesSlot>().FirstOrDefault(s => s.available && s.background.spriteName == name);
+        return go ?? (label != null ? label.transform.parent.gameObject : face != null ? face.gameObject : null);
     }
 
     // An input takes the text and submits it; a slider takes the number as a drag would.
@@ -90,11 +93,14 @@ public static class Program
         foreach (UILabel label in Object.FindObjectsOfType<UILabel>())
             if (label.text != "" && NGUITools.FindInParents<UIButton>(label.gameObject) == null)
                 Console.WriteLine(label.name + ": " + label.text.Trim().Replace("\n", " / "));
+        foreach (UIRollResultItem die in Object.FindObjectsOfType<UIRollResultItem>())
+            Console.WriteLine("die: " + die.background.spriteName + (die.available ? "" : " (used)"));
+        foreach (UIRollSuccesSlot slot in Object.FindObjectsOfType<UIRollSuccesSlot>())
+            if (slot.available) Console.WriteLine("slot: " + slot.background.spriteName);
         foreach (string text in Drawn())
             Console.WriteLine("log: " + text);
     }
 
-    // What OnGUI drew in the last frame (the debug overlay); the engine stand-in keeps it internally.
-    public static IEnumerable<string> Drawn() =>
-        ((IEnumerable<(string text, Color color)>)typeof(GUILayout).GetField("labels", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Select(l => l.text);
+    // What OnGUI drew in the last frame (the debug overlay), without its blank spacer line.
+    public static IEnumerable<string> Drawn() => GUILayout.labels.Select(l => l.text).Where(t => t != "");
 }

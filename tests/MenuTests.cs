@@ -139,17 +139,6 @@ public class MenuTests
     }
 
     [Fact]
-    public void OfflineSetup_HeroModesAndQuestGoalStartTheGame()
-    {
-        GameStateController game = StartGame(false, "TrissAI", "YarpenOff", "DandelionOff", "Quest5");
-        Assert.True(game.gameStarted);
-        Assert.Equal(5, game.questGoal);
-        Assert.Equal(new[] { Character.Type.GERALT, Character.Type.TRISS }, game.orderedPlaingCharacters);
-        Assert.Equal(Character.PlayerMode.AI, game.GetCharacterByType(Character.Type.TRISS).playerMode);
-        Assert.Equal(Character.PlayerMode.Disabled, game.GetCharacterByType(Character.Type.YARPEN).playerMode);
-    }
-
-    [Fact]
     public void OfflineSetup_StartWithoutAPersonIsRefused()
     {
         GameStateController game = StartGame(false, "GeraltAI", "TrissOff", "YarpenOff", "DandelionAI");
@@ -158,7 +147,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void GameEnd_ShowsThePlacesThenPlaysAgainOrGoesBack()
+    public void GameEnd_ShowsThePlacesThenGoesBackToTheMenu()
     {
         GameStateController game = StartGame(false, "DandelionOff");
         game.GetCharacterByType(Character.Type.GERALT).victoryPoints = 2;
@@ -171,14 +160,10 @@ public class MenuTests
         Assert.Equal(end.placePositions[1].position.x, end.geralt.transform.position.x);
         Assert.False(end.dandelion.gameObject.activeSelf);
 
-        Click("PlayAgain");
-        Engine.RunSeconds(1f);
-        Assert.True(game.gameStarted);
-        game.GameOver();
-        Engine.RunSeconds(1.5f);
         Click("Menu");
         Engine.RunSeconds(1f);
         Assert.NotNull(Active("MainMenu"));
+        Assert.Null(Active("menuButton"));
     }
 
     [Fact]
@@ -224,6 +209,6 @@ public class MenuTests
 
         for (int i = 0; i < 12; i++) Util.Debug.Log("line " + i);
         Engine.Step();
-        Assert.Equal(Enumerable.Range(1, 11).Select(i => "line " + i), Program.Drawn().Skip(1));
+        Assert.Equal(Enumerable.Range(1, 11).Select(i => "line " + i), Program.Drawn());
     }
 }

@@ -1,6 +1,7 @@
 // Online play through the native Galaxy stand-in: this process is one copy of the game; a second copy,
 // where one is needed, is the example program driven through its standard input.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -161,18 +162,33 @@ public class OnlineTests : IDisposable
     }
 
     [Fact]
-    public void Matchmaking_SecondCopyJoinsTheFirstsLobby_StartVoteStartsBoth_LeavingEndsIt()
+    public void Matchmaking_StartVote_OrderRoll_HeroSelection_ALeavingPlayerIsDropped()
     {
         Match();
         Until(() => Active("Vote"));
         Click("Vote");
-        Until(() => OnlineGameController.Get.players.Count == 2);
+        Until(() => Active("HudButton"));
         Assert.Equal(new[] { "Alice", "Peer" }, OnlineGameController.Get.players.Select(p => p.name));
-        Assert.Equal(2, GameStateController.Get.numberOfPlayers);
-        Peer("show", "matchmakingSucessful", repeat: true);
+        Click("HudButton");
+        Engine.RunSeconds(1.5f);
+        Click("Dice");
+        Until(() => Active("ChooseGeralt"), 90); // the other copy's roll comes by itself after 10 s
+
+        Click("ChooseGeralt");
+        Peer("show", "[ChooseTriss]", repeat: true);
+        peer.StandardInput.WriteLine("click ChooseTriss");
+        DateTime next = DateTime.Now;
+        Until(() =>
+        {
+            if (DateTime.Now > next) { next = DateTime.Now.AddSeconds(1); peer.StandardInput.WriteLine("click Ready"); Click("Ready"); }
+            return GameStateController.Get.gameStarted;
+        }, 60);
+        Character triss = GameStateController.Get.GetCharacterByType(Character.Type.TRISS);
+        Assert.Equal((Character.PlayerMode.Remote, "Peer"), (triss.playerMode, triss.remoteName));
+        Assert.True(GameStateController.Get.GetCharacterByType(Character.Type.GERALT).isInteractiveMode());
 
         peer.Kill();
-        Until(() => Labels().Contains("Another player left the game."));
+        Until(() => GameStateController.Get.numberOfPlayers == 1 && GameStateController.Get.gameStarted);
     }
 
     [Fact]
@@ -242,7 +258,7 @@ public class OnlineTests : IDisposable
     }
 
     [Fact]
-    public void MovesOfTheOtherCopysHero_AreReplayedHere()
+    public void MovesAndDispatchedTasksOfTheOtherCopy_AreReplayedHere()
     {
         Start();
         foreach (string choice in new[] { "Offline", "Skip", "TrissOff", "YarpenOff", "DandelionOff", "Start" }) { Click(choice); Engine.RunSeconds(0.5f); }
@@ -254,6 +270,14 @@ public class OnlineTests : IDisposable
         Until(() => hero.location.name == "Capital");
         Receive(new MoveAnimationRemoteMessage(Location.GetLocationByName("Tower")));
         Until(() => hero.location.name == "Tower");
+
+        // A card's task dispatched by the other copy (whole numbers inside) runs here.
+        int gold = hero.gold;
+        var task = new ArrayList { new Hashtable { { "type", "ResourceCommand" }, { "params", new Hashtable { { "Gold", 1 } } } } };
+        Receive(new DispatchRemoteMessage(hero, hero, "FBX_EVENT", task, new Hashtable { { "title", "Found Coins" } }));
+        Until(() => !hero.enqueuedCommands.Empty);
+        CommandDispatcher.Get.SubmitCommand(hero.enqueuedCommands);
+        Until(() => hero.gold == gold + 1);
     }
 
     [Fact]

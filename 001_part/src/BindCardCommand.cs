@@ -1,8 +1,8 @@
 /// <summary>
 /// Puts the card being played into the current hero's inventory, e.g. as the last step of a draw
 /// task, or after a use that keeps the card. A person's card is bound while still shown, so that
-/// closing the view lays it on its pile; for a passive hero the view is closed first, because the
-/// pile takes the card at once and drops its view.
+/// closing the view (Close: back under its deck) lays it on its pile; for a passive hero the view
+/// is closed first, because the pile takes the card at once and drops its view.
 /// </summary>
 class BindCardCommand : ModedCommand
 {
@@ -19,7 +19,7 @@ class BindCardCommand : ModedCommand
     public override Command executeInteractive()
     {
         Bind();
-        return new HideCardViewCommand(next);
+        return new HideCardViewCommand(next, UICardBase.Action.Close);
     }
 
     public override Command executePassive()

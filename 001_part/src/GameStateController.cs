@@ -158,7 +158,7 @@ public class GameStateController : MonoBehaviour
         gameOver = false;
         NGUITools.SetActive(menuButton.gameObject, false);
         invactivityController.StopMonitoring();
-        CommandDispatcher.Get.Clear();
+        if (notifyStart) CommandDispatcher.Get.Clear(); // leaving the roll phase keeps the roll-order vote going
         currentlyPlayedTask.Clear();
         HandController.Get.SetEnabled(false, this);
         disableActivitesForAutoPlace = true;
@@ -173,7 +173,7 @@ public class GameStateController : MonoBehaviour
     /// </summary>
     private void ResetBoard()
     {
-        CommandDispatcher.Get.Clear();
+        if (!remoteGame) CommandDispatcher.Get.Clear(); // online the roll-order vote is already queued
         currentlyPlayedTask.Clear();
         discardedGoodFateCardsByNotDadnelion.Clear();
         disableActivitesForAutoPlace = true;

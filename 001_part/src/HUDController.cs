@@ -35,12 +35,14 @@ public class HUDController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The activity feed comes with the first turn of a game and goes with the way back to the menu.
+	/// The activity feed comes with the first turn of a game and goes with the way back to the menu;
+	/// an empty hint line asks for an action again once the hand is free (a drawn quest picked).
 	/// </summary>
 	private void Start()
 	{
 		GameStateController.Get.onCharacterSwitch += OnCharacterSwitch;
 		GameStateController.Get.onMenu += OnMenu;
+		HandController.Get.onEnableChange += () => { if (message == null && HandController.Get.IsEnabled() && !HandController.Get.IsActionMode()) renderDefault(); };
 	}
 
 	private void OnCharacterSwitch(bool isNewTurn)

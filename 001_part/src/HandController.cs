@@ -142,7 +142,7 @@ public class HandController : MonoBehaviour
 
 	/// <summary>
 	/// Action mode lasts while an action, a roll or a placement on the board runs. Leaving it with
-	/// updateActions ends the current action and redraws the buttons.
+	/// updateActions ends the current action, redraws the buttons and asks for the next action.
 	/// </summary>
 	public void SetActionMode(bool isActionMode, bool updateActions = false)
 	{
@@ -152,6 +152,7 @@ public class HandController : MonoBehaviour
 			lastAction = currentAction;
 			currentAction = null;
 			HUDController.Get.showAction(null);
+			HUDController.Get.renderDefault();
 		}
 		RefreshInventory();
 		if (updateActions)
@@ -364,7 +365,6 @@ public class HandController : MonoBehaviour
 		onCancelAction = null;
 		HUDController.Get.hideMapInfo();
 		SetActionMode(false, true);
-		HUDController.Get.renderDefault();
 	}
 
 	#endregion

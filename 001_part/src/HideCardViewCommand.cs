@@ -3,9 +3,12 @@
 /// </summary>
 class HideCardViewCommand : Command
 {
-    public HideCardViewCommand(Command next = null)
+    UICardBase.Action action;
+
+    public HideCardViewCommand(Command next = null, UICardBase.Action action = UICardBase.Action.Hide)
     {
         this.next = next;
+        this.action = action;
     }
 
     public override Command execute()
@@ -14,7 +17,7 @@ class HideCardViewCommand : Command
             return next;
         DelegateCallbackCommand callback = new DelegateCallbackCommand(null, next);
         CardViewController.Get.onHide += callback.OnDone;
-        CardViewController.Get.Hide();
+        CardViewController.Get.Hide(action);
         return callback;
     }
 }

@@ -89,7 +89,7 @@ public class InventoryPile : MonoBehaviour
         // applies isEnabled once the pile is closed again.
         if (IsCardView(topCard) && isShow == false)
         {
-			topCard.view.Dispatch(isEnable ? UICardBase.State.VIEW : UICardBase.State.DISABLED);
+			topCard.view.Dispatch(isEnable ? UICardBase.State.DECK : UICardBase.State.DISABLED);
         }
     }
 
@@ -232,7 +232,7 @@ public class InventoryPile : MonoBehaviour
             } else if(topCard.view.GetState() == UICardBase.State.DECK) {
 				topCard.view.OnInventoryBind(this.scale);
             }
-			topCard.view.Dispatch(isEnabled ? UICardBase.State.VIEW : UICardBase.State.DISABLED);
+			topCard.view.Dispatch(isEnabled ? UICardBase.State.DECK : UICardBase.State.DISABLED);
             topCard.view.onCardSelected = c =>
             {
                 // Invoked with a short delay instead of directly, so the current selection

@@ -24,7 +24,19 @@ namespace Serialization
         public static byte[] Serialize(object item) { return Encoding.UTF8.GetBytes(JSONSerialize(item)); }
         public static T Deserialize<T>(byte[] data) { return JSONDeserialize<T>(Encoding.UTF8.GetString(data)); }
         public static string JSONSerialize(object item) { return JsonConvert.SerializeObject(item, typeof(object), settings); }
-        public static T JSONDeserialize<T>(string data) { return JsonConvert.DeserializeObject<T>(data, settings); }
+        public static T JSONDeserialize<T>(string data) { return JsonSerializer.Create(settings).Deserialize<T>(new IntReader(data)); }
+
+        // A whole number read into an object (message data such as a card's task) is an int again when it fits, as it was sent.
+        class IntReader : JsonTextReader
+        {
+            public IntReader(string data) : base(new System.IO.StringReader(data)) { }
+            public override bool Read()
+            {
+                bool read = base.Read();
+                if (Value is long l && l >= int.MinValue && l <= int.MaxValue) SetToken(JsonToken.Integer, (int)l);
+                return read;
+            }
+        }
 
         // Every instance field, public or private, inherited too; no properties. Delegates and
         // scene objects (UnityEngine.Object) are not data and are left out.

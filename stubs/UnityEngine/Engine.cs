@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Example")]
 
 namespace UnityEngine
 {
