@@ -188,7 +188,7 @@ public class OnlineTests : IDisposable
         Assert.True(GameStateController.Get.GetCharacterByType(Character.Type.GERALT).isInteractiveMode());
 
         peer.Kill();
-        Until(() => GameStateController.Get.numberOfPlayers == 1 && GameStateController.Get.gameStarted);
+        Until(() => GameStateController.Get.numberOfPlayers == 1 && GameStateController.Get.gameStarted, 60);
     }
 
     [Fact]

@@ -202,7 +202,7 @@ public class RollDiceController : MonoBehaviour {
     {
         CommandDispatcher.Get.InsertCommand(new DispatchTriggersCommand(
             TaskDispatcher.Trigger.Event.RollResultStart, 
-            new DelegateCommand(() => HandController.Get.inventory.SetEnable(true, true))));
+            new DelegateCommand(() => HandController.Get.inventory.SetEnable(true, true)), false));
     }
 
     /// <summary>

@@ -65,7 +65,7 @@ namespace UnityEngine
             while (time < end) Step();
         }
 
-        // Drops every object at once (no callbacks), resets time and forgets the PlayerPrefs read into memory.
+        // Drops every object at once (no callbacks), resets time, forgets the PlayerPrefs read into memory and seeds Random, so that a run repeats.
         public static void Reset()
         {
             foreach (var g in objects) { g.dead = true; foreach (var c in g.components) c.dead = true; }
@@ -73,6 +73,7 @@ namespace UnityEngine
             time = 0;
             frame = 0;
             PlayerPrefs.prefs = null;
+            Random.rng = new System.Random(1);
         }
 
         static List<MonoBehaviour> Live() => objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
