@@ -206,7 +206,12 @@ public static class BoardScene
             quest.supportQuests = SubQuest(card, "SupportQuest");
         }
         if (view is UIXp)
-            ((UIXp)view).bribeButton = Child(Child(card, "Bribe"), "BribeButton").AddComponent<UIButtonDisabler>();
+        {
+            GameObject bribe = Child(Child(card, "Bribe"), "BribeButton");
+            bribe.AddComponent<UIButton>();
+            bribe.AddComponent<UIEventListener>();
+            ((UIXp)view).bribeButton = bribe.AddComponent<UIButtonDisabler>();
+        }
         return card;
     }
 

@@ -140,6 +140,8 @@ public static class HudScene
 		hand.firstWoundSlotActionSwitch = Action(panel, "FirstWoundSlot", UIAction.ActionTag.FirstWound, null);
 		hand.secondWoundSlotActionSwitch = Action(panel, "SecondWoundSlot", UIAction.ActionTag.SecondWound, null);
 		handObject.SetActive(true);
+		// The hand belongs to the board's view, which folds away on the way back to the menu.
+		handObject.transform.parent = GameStateController.Get.gameStartTransition.transform;
 	}
 
 	static UIAction Action(GameObject hand, string name, UIAction.ActionTag tag, string labelKey)
@@ -294,9 +296,11 @@ public static class HudScene
 		go.SetActive(true);
 	}
 
+	// A hide button: shown (faded in) while its pile or quest is open.
 	static UITweenable Tweened(GameObject go)
 	{
 		go.SetActive(false);
+		go.AddComponent<UIButton>();
 		go.AddComponent<TweenAlpha>().duration = 0.2f;
 		return go.AddComponent<UITweenable>();
 	}

@@ -81,7 +81,7 @@ public static class Program
         else Console.WriteLine("not an input or slider: " + target.name);
     }
 
-    // The renderer's plain stand-in: the buttons (with their labels and state), the other labels and the on-screen log.
+    // The renderer's plain stand-in: the buttons (with their labels and state), the other labels, the dice results and free success slots (by face), the on-screen log.
     static void Show()
     {
         foreach (UIButton button in Object.FindObjectsOfType<UIButton>())

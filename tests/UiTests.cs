@@ -179,13 +179,16 @@ public class UiTests
     }
 
     [Fact]
-    public void Language_SwitchingToPolishChangesTheLabels()
+    public void HintAfterAnAction_AndSwitchingToPolishChangesTheLabels()
     {
         Game();
         UILabel move = HandController.Get.moveActionSwitch.actionLabel;
+        foreach (string name in new[] { "MoveAction", "Watchtower", "MapConfirm" }) Click(name);
+        Engine.RunSeconds(3f);
+        Assert.Equal("Choose an action (1 left)", Hint());
         Assert.Equal("Move", move.text);
         DynamicLocalization.instance.currentLanguage = "Polish";
         Assert.Equal("Ruch", move.text);
-        Assert.Equal("Wybierz akcję (pozostało 2)", Hint());
+        Assert.Equal("Wybierz akcję (pozostało 1)", Hint());
     }
 }

@@ -135,6 +135,6 @@ class CommandDispatcher
 
     public void Clear()
     {
-        commands.Clear();
+        commands = new CommandsList(); // also drops a nested list that is running now
     }
 }

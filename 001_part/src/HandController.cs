@@ -328,6 +328,7 @@ public class HandController : MonoBehaviour
 		currentAction = action;
 		action.button.DispatchInUse();
 		HUDController.Get.showAction(action);
+		HUDController.Get.renderEmpty();
 		SetActionMode(true);
 		CommandDispatcher.Get.SubmitCommand(CreateCommand(action));
 	}
