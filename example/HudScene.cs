@@ -140,8 +140,11 @@ public static class HudScene
 		hand.firstWoundSlotActionSwitch = Action(panel, "FirstWoundSlot", UIAction.ActionTag.FirstWound, null);
 		hand.secondWoundSlotActionSwitch = Action(panel, "SecondWoundSlot", UIAction.ActionTag.SecondWound, null);
 		handObject.SetActive(true);
-		// The hand belongs to the board's view, which folds away on the way back to the menu.
-		handObject.transform.parent = GameStateController.Get.gameStartTransition.transform;
+		// The hand belongs to the board's view (an interface root of its own), which folds away on the
+		// way back to the menu.
+		GameObject view = GameStateController.Get.gameStartTransition.gameObject;
+		view.AddComponent<UIRoot>();
+		handObject.transform.parent = view.transform;
 	}
 
 	static UIAction Action(GameObject hand, string name, UIAction.ActionTag tag, string labelKey)
