@@ -217,6 +217,7 @@ public static class HudScene
 		roll.rollExecutionCardSlot = Child(rollObject, "RollExecutionCardSlot");
 		roll.rollResultCardSlot = Child(rollObject, "RollResultCardSlot");
 		roll.rollResultPanel = Tweened<UIAnimatedToogle>(rollObject, "RollResultPanel");
+		roll.rollResultPanel.resetOnPlay = false; // plays on from where it is, so a later roll opens it after isOpen is set
 		GameObject panel = roll.rollResultPanel.gameObject;
 
 		roll.succesPanel = Child(panel, "SuccessPanel").AddComponent<UIRollSuccesPanel>();

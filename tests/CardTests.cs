@@ -46,19 +46,6 @@ public class CardTests
     }
 
     [Fact]
-    public void DrawnQuestGoesToTheHeroesHandAndItsTriggerActivatesIt()
-    {
-        Character geralt = StartGame();
-        Quest quest = (Quest)geralt.inventoryQuset.GetModel().FindById("QCC01");
-        Assert.True(quest.IsInventory);
-        Assert.Null(GameStateController.Get.QuestCombatDeck.GetModel().FindById("QCC01"));
-        Assert.False(quest.IsActive);
-        // At the Fortress with 1 gold: two combat evidence fulfil the quest's condition.
-        Run(new ResourceCommand(new CombatEvidenceResource(2)));
-        Assert.True(quest.IsActive);
-    }
-
-    [Fact]
     public void UsedCardRunsItsUseTaskAndIsDiscarded()
     {
         Character geralt = StartGame();

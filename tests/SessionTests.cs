@@ -56,24 +56,13 @@ public class SessionTests
     }
 
     [Fact]
-    public void OfflineGame_StartsInTheOrderOfPlay()
-    {
-        GameStateController game = StartGame(false, -1, "TrissAI", "YarpenOff", "DandelionOff");
-        Assert.True(game.gameStarted);
-        Assert.Same(Hero(Character.Type.GERALT), game.currentCharacter);
-        Assert.Equal(1, game.turnCounter);
-        Assert.Equal(0, Hero(Character.Type.GERALT).orderIndex);
-        Assert.Equal(1, Hero(Character.Type.TRISS).orderIndex);
-        Assert.False(Hero(Character.Type.YARPEN).gameObject.activeSelf);
-        Assert.True(HandController.Get.isInteractiveMode());
-        Assert.True(Location.GetLocationByName("Fortress").region.areEnemies);
-    }
-
-    [Fact]
-    public void Turn_MovesHealsDrawsMeetsFoulFateAndPassesOn()
+    public void Turn_OrderMovesHealsDrawsMeetsFoulFateAndPassesOn()
     {
         GameStateController game = StartGame(false, -1, "TrissAI", "YarpenOff", "DandelionOff");
         Character geralt = game.currentCharacter;
+        Assert.Equal(new[] { 0, 1 }, new[] { geralt.orderIndex, Hero(Character.Type.TRISS).orderIndex });
+        Assert.False(Hero(Character.Type.YARPEN).gameObject.activeSelf);
+        Assert.True(Location.GetLocationByName("Fortress").region.areEnemies);
         ClickCard("Combat Quest");
         geralt.characterActions.placeWound(ActionSlot.Wound, UIAction.ActionTag.Investigation);
         geralt.characterActions.autoPoisonWounds(1);
@@ -106,25 +95,56 @@ public class SessionTests
         Assert.Equal(2, game.turnCounter);
         Click("FastMoveAction");
         Assert.Equal(4, Location.getHightlightedLocations().Count);
-        Click("Watchtower");
-        Click("Watchtower");
+        // Triss: 1 gold, 1 from the event Robbed sent her, 1 from her own turn.
+        Assert.Equal(3, Hero(Character.Type.TRISS).gold);
+        Click("Fortress");
+        Click("Fortress");
         Engine.RunSeconds(3f);
-        Assert.Same(Location.GetLocationByName("Watchtower"), geralt.location);
+        Assert.Same(Location.GetLocationByName("Fortress"), geralt.location);
+        Assert.Equal(1, geralt.lead.combatLead);
     }
 
     [Fact]
-    public void Fight_RollsTheDiceAndSettlesTheBattle()
+    public void EndOfTurn_DropsWhatTheTurnLeftQueued()
     {
-        GameStateController game = StartGame(true, -1, "GeraltAI", "TrissOff", "YarpenAI", "DandelionOff");
-        Character geralt = Hero(Character.Type.GERALT);
-        int enemies = game.GetEnemyCount(null);
-        int wounds = geralt.characterActions.getRegularAndSevereWoundNumber();
-        RunUntil(() => geralt.battleEngaded > 0 && !geralt.isInBattle && game.currentCharacter != geralt, 300);
-        Assert.Equal(1, geralt.battleEngaded);
-        if (geralt.battleWon > 0)
+        StartGame(false, -1, "TrissAI", "YarpenOff", "DandelionOff");
+        ClickCard("Combat Quest");
+        bool ran = false;
+        // As a quest completed late in a turn queues its next draw, and a notification goes first.
+        CommandDispatcher.Get.SubmitCommand(new DelegateCommand(() =>
+        {
+            CommandDispatcher.Get.SubmitCommand(new DelegateCommand(() => ran = true));
+            CommandDispatcher.Get.InsertCommand(new DelegateCommand(() => { }));
+        }, new EndTurnCommand()));
+        Engine.RunSeconds(3f);
+        Assert.Same(Hero(Character.Type.TRISS), GameStateController.Get.currentCharacter);
+        Assert.False(ran);
+    }
+
+    [Fact]
+    public void Fight_APersonRollsTheDiceAndWinsEachBattle()
+    {
+        GameStateController game = StartGame(false, -1, "TrissAI", "YarpenOff", "DandelionOff");
+        Character geralt = game.currentCharacter;
+        ClickCard("Combat Quest");
+        Region region = geralt.location.region;
+        // Two obstacle phases against an enemy in the hero's region: a later roll ends as the first.
+        for (int fight = 1; fight <= 2; fight++)
+        {
+            if (!region.areEnemies) region.enemies.Bind((Enemy)game.EnemySmallDeck.GetModel().GetTop());
+            int enemies = game.GetEnemyCount(null);
+            CommandDispatcher.Get.SubmitCommand(new ObsticlePhaseCommand());
+            Engine.RunSeconds(3f);
+            UICamera.Click(UnityEngine.Object.FindObjectsOfType<UICardBase>().First(v => v.GetState() == UICardBase.State.SELECT_SIMPLE).gameObject);
+            Engine.RunSeconds(3f);
+            Click("HudButton");
+            Engine.RunSeconds(2f);
+            Click("HudButton");
+            Engine.RunSeconds(2f);
+            Assert.False(geralt.isInBattle);
+            Assert.Equal(new[] { fight, fight, fight }, new[] { geralt.battleEngaded, geralt.battleWon, geralt.victoryPoints });
             Assert.Equal(enemies - 1, game.GetEnemyCount(null));
-        else
-            Assert.True(geralt.characterActions.getRegularAndSevereWoundNumber() > wounds);
+        }
     }
 
     [Fact]
