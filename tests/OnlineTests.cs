@@ -162,7 +162,7 @@ public class OnlineTests : IDisposable
     }
 
     [Fact]
-    public void Matchmaking_StartVote_OrderRoll_HeroSelection_ALeavingPlayerIsDropped()
+    public void Matchmaking_StartVote_OrderRoll_HeroSelection_TimedOutTurnSendsDecks_ALeavingPlayerIsDropped()
     {
         Match();
         Until(() => Active("Vote"));
@@ -175,8 +175,10 @@ public class OnlineTests : IDisposable
         Until(() => Active("ChooseGeralt"), 90); // the other copy's roll comes by itself after 10 s
 
         Click("ChooseGeralt");
+        Click("Limit1");
         Peer("show", "[ChooseTriss]", repeat: true);
         peer.StandardInput.WriteLine("click ChooseTriss");
+        peer.StandardInput.WriteLine("click Limit1");
         DateTime next = DateTime.Now;
         Until(() =>
         {
@@ -186,6 +188,16 @@ public class OnlineTests : IDisposable
         Character triss = GameStateController.Get.GetCharacterByType(Character.Type.TRISS);
         Assert.Equal((Character.PlayerMode.Remote, "Peer"), (triss.playerMode, triss.remoteName));
         Assert.True(GameStateController.Get.GetCharacterByType(Character.Type.GERALT).isInteractiveMode());
+
+        // An idle turn ends at the time limit, and its copy sends its decks along: a deck reordered here
+        // (reversed) is back in the other copy's order once its hero's turn has ended.
+        Character geralt = GameStateController.Get.GetCharacterByType(Character.Type.GERALT);
+        Until(() => GameStateController.Get.currentCharacter == triss, 100);
+        UIDeck deck = GameStateController.Get.FateGoodDeck;
+        List<string> order = deck.DumpOrder();
+        deck.LoadOrder(Enumerable.Reverse(order).ToList());
+        Until(() => GameStateController.Get.currentCharacter == geralt, 100);
+        Assert.Equal(order, deck.DumpOrder());
 
         peer.Kill();
         Until(() => GameStateController.Get.numberOfPlayers == 1 && GameStateController.Get.gameStarted, 60);

@@ -354,12 +354,13 @@ public class GameStateController : MonoBehaviour
     }
 
     /// <summary>
-    /// Peers learn of the end of a local hero's turn; then the next hero plays, or the game ends with
-    /// the round.
+    /// Peers learn of the end of a local hero's turn, with the decks as the turn left them (its
+    /// draws and discards); then the next hero plays, or the game ends with the round.
     /// </summary>
     public void endCurrentTurn()
     {
         invactivityController.StopMonitoring();
+        if (remoteGame) RemoteController.Get.BroadcastMessage(new SyncGameSendDeckRemoteMessage());
         RemoteController.Get.BroadcastMessage(new TurnEndRemoteMessage());
         turnSwitcher.Next();
     }

@@ -2,8 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Sent by the master: the card order of every deck of its scene, keyed by the deck's path in the
-/// hierarchy. The others load the same orders, so every copy draws the same cards.
+/// Sent by the master after the vote, and by a hero's copy at the end of its turn: the card order of
+/// every deck of its scene, keyed by the deck's path in the hierarchy. The others load the same
+/// orders, so every copy draws the same cards.
 /// </summary>
 [SerializeAll]
 public class SyncGameSendDeckRemoteMessage : BasicRemoteMessage {
@@ -26,6 +27,8 @@ public class SyncGameSendDeckRemoteMessage : BasicRemoteMessage {
 			if (orders.TryGetValue(PathOf(deck.transform), out order) && order != null)
 				deck.LoadOrder(order);
 		}
-		RemoteController.Get.syncStateComand.OnDeckReceived();
+		// Sent again at the end of each turn, when no vote is running.
+		if (RemoteController.Get.syncStateComand != null)
+			RemoteController.Get.syncStateComand.OnDeckReceived();
 	}
 }

@@ -70,8 +70,9 @@ public class UICamera : MonoBehaviour
         if (!NGUITools.GetActive(go) || (c != null ? !c.enabled : b != null && !b.colliderEnabled)) return false;
         currentTouch = new MouseOrTouch { current = go };
         hoveredObject = go;
+        // In screen pixels, as a UI camera centred on the screen sees the object.
         var p = go.transform.position;
-        lastTouchPosition = new Vector2(p.x, p.y);
+        lastTouchPosition = new Vector2(Screen.width / 2 + p.x, Screen.height / 2 + p.y);
         if (onPress != null) onPress(go, true);
         Notify(go, "OnPress", true);
         selectedObject = go;
