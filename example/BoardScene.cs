@@ -49,10 +49,10 @@ public static class BoardScene
         heroes.SetActive(false);
         List<Character> characters = new List<Character>
         {
-            Hero<Geralt, GeraltAI>(heroes, "Geralt", locations["Fortress"]),
-            Hero<Triss, TrissAI>(heroes, "Triss", locations["Tower"]),
-            Hero<Yarpen, YarpenAI>(heroes, "Yarpen", locations["Temple"]),
-            Hero<Dandelion, DandelionAI>(heroes, "Dandelion", locations["Harbour"]),
+            Hero<Geralt, GeraltAI>(heroes, "Geralt", locations["Fortress"], new Color(0.75f, 0.75f, 0.8f)),
+            Hero<Triss, TrissAI>(heroes, "Triss", locations["Tower"], new Color(0.9f, 0.3f, 0.2f)),
+            Hero<Yarpen, YarpenAI>(heroes, "Yarpen", locations["Temple"], new Color(0.9f, 0.65f, 0.2f)),
+            Hero<Dandelion, DandelionAI>(heroes, "Dandelion", locations["Harbour"], new Color(0.3f, 0.55f, 1f)),
         };
 
         GameObject switcherObject = Child(board, "PlayerTurnSwitcher");
@@ -139,7 +139,7 @@ public static class BoardScene
         return locations;
     }
 
-    static T Hero<T, TAI>(GameObject heroes, string name, Location start) where T : Character where TAI : CharacterAI
+    static T Hero<T, TAI>(GameObject heroes, string name, Location start, Color color) where T : Character where TAI : CharacterAI
     {
         GameObject heroObject = Child(heroes, name);
         heroObject.SetActive(false);
@@ -149,6 +149,7 @@ public static class BoardScene
         T hero = heroObject.AddComponent<T>();
         hero.figurine = figurine;
         hero.location = start;
+        hero.color = color;
         hero.initGold = 1;
         hero.lead = new LeadModel { magicEvidenceRatio = 3, diplomacyEvidenceRatio = 3, combatEvidenceRatio = 3 };
         hero.characterActions = new CharacterActions(hero is Yarpen);

@@ -78,6 +78,7 @@ public class UiTests
         Game();
         DiceSidesSet rolled = null;
         DiceController.Get.onDiceResult += result => rolled = result;
+        DiceController.Get.onRoll = () => DiceController.Get.onRoll = null; // a throw is awaited, as a roll command sets it
         DiceController.Get.SetRollDiceMode(DiceController.Mode.UNIVERSAL);
         Assert.Equal("Roll the dice", Hint());
         Click("HudButton");
@@ -87,6 +88,8 @@ public class UiTests
         DiceSidesSet sides = new DiceSidesSet();
         sides.diceSet.AddRange(new GenericDiceSide[] { new SwordDiceSide(DiceController.Mode.UNIVERSAL_1), new DodgeDiceSide(DiceController.Mode.UNIVERSAL_2), new SwordDiceSide(DiceController.Mode.UNIVERSAL_3) });
         RollDiceController.Get.showBattleRollResult(sides, Needs(new SwordDiceSide()), Needs(new ShieldDiceSide()), Needs());
+        Engine.Step();
+        Assert.Equal("Drag the results onto the success slots", Hint()); // not a new throw while the results open
         Engine.RunSeconds(1f);
         RollDiceController.Get.SetReRoll(DiceController.Mode.UNIVERSAL_3, 1);
         Engine.Step();

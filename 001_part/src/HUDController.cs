@@ -211,13 +211,14 @@ public class HUDController : MonoBehaviour
 	#region dice
 
 	/// <summary>
-	/// Before a throw (a roll or a reroll waits for it in DiceController.onRoll) the player rolls;
-	/// with the results shown, dice are placed on the slots and the roll can be ended as it is.
+	/// Before a throw (a roll or a reroll waits for it in DiceController.onRoll; the order roll has
+	/// none) the player rolls; with the results shown, also while their panel still opens, dice are
+	/// placed on the slots and the roll can be ended as it is.
 	/// </summary>
 	public void showRollDice()
 	{
 		DiceController dice = DiceController.Get;
-		if (RollDiceController.Get.isOpen && dice.onRoll == null)
+		if (dice.onRoll == null && !dice.IsRollDiceMode(DiceController.Mode.ORDER))
 		{
 			Render(Body("MsgHudPlaceDice", "MsgHudEndRoll", () => RollDiceController.Get.Hide()));
 		}
