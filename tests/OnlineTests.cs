@@ -168,6 +168,7 @@ public class OnlineTests : IDisposable
         Until(() => Active("Vote"));
         Click("Vote");
         Until(() => Active("HudButton"));
+        Assert.True(Active("menuButton"));
         Assert.Equal(new[] { "Alice", "Peer" }, OnlineGameController.Get.players.Select(p => p.name));
         Click("HudButton");
         Engine.RunSeconds(1.5f);

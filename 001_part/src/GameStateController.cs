@@ -138,13 +138,14 @@ public class GameStateController : MonoBehaviour
 
     /// <summary>
     /// Online: the board is cleared and the decks shuffled before the order roll, so that the master
-    /// can send its deck order to the others.
+    /// can send its deck order to the others. The menu button lets a player leave the roll.
     /// </summary>
     public void InitRollOrder()
     {
         currentCharacter = null;
         ResetBoard();
         gameStartTransition.expand(subdialogMode: true);
+        NGUITools.SetActive(menuButton.gameObject, true);
     }
 
     /// <summary>
