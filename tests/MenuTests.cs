@@ -7,17 +7,8 @@ using UnityEngine;
 using Xunit;
 
 // The menus and screens, driven through the scene the example builds.
-public class MenuTests
+public class MenuTests : SceneTest
 {
-    static readonly string dataDir = Path.Combine(Path.GetTempPath(), "menu-tests-" + Environment.ProcessId);
-
-    public MenuTests()
-    {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-        if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
-        Engine.Reset();
-    }
-
     static void Start(bool debug = false)
     {
         Program.BuildScene(debug);
@@ -26,13 +17,7 @@ public class MenuTests
 
     static GameObject Active(string name) => GameObject.Find(name);
 
-    static void Click(string name)
-    {
-        GameObject go = Active(name);
-        Assert.True(go != null, "no active " + name);
-        UICamera.Click(go);
-        Engine.RunSeconds(0.5f);
-    }
+    static void Click(string name) => Click(name, 0.5f);
 
     static GameStateController StartGame(bool debug, params string[] choices)
     {

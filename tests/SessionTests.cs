@@ -5,24 +5,9 @@ using UnityEngine;
 using Xunit;
 
 // The game session on the board, driven through the scene the example builds.
-public class SessionTests
+public class SessionTests : SceneTest
 {
-    static readonly string dataDir = Path.Combine(Path.GetTempPath(), "session-tests-" + Environment.ProcessId);
-
-    public SessionTests()
-    {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-        if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
-        Engine.Reset();
-    }
-
-    static void Click(string name)
-    {
-        GameObject go = GameObject.Find(name);
-        Assert.True(go != null, "no active " + name);
-        UICamera.Click(go);
-        Engine.RunSeconds(1f);
-    }
+    static void Click(string name) => Click(name, 1f);
 
     // A shown card, by a label of its face (title or ribbon).
     static void ClickCard(string text)

@@ -6,24 +6,9 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class UiTests
+public class UiTests : SceneTest
 {
-    static readonly string dataDir = Path.Combine(Path.GetTempPath(), "ui-tests-" + Environment.ProcessId);
-
-    public UiTests()
-    {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-        if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
-        Engine.Reset();
-    }
-
-    static void Click(string name)
-    {
-        GameObject go = GameObject.Find(name);
-        Assert.True(go != null, "no active " + name);
-        UICamera.Click(go);
-        Engine.RunSeconds(0.5f);
-    }
+    static void Click(string name) => Click(name, 0.5f);
 
     static string Hint() => UnityEngine.Object.FindObjectsOfType<HudMessage>().SelectMany(m => m.GetComponentsInChildren<UILabel>())
         .Where(l => l.name.StartsWith("label") && l.text != "").Select(l => l.text).LastOrDefault();
