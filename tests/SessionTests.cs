@@ -112,6 +112,10 @@ public class SessionTests : SceneTest
         GameStateController game = StartGame(false, -1, "TrissAI", "YarpenOff", "DandelionOff");
         Character geralt = game.currentCharacter;
         ClickCard("Combat Quest");
+        // A card that adds a sword, used at the first roll's prompt: the sword joins those results.
+        Card blade = game.FindCardById("FGC03");
+        geralt.BindCard(blade);
+        Engine.RunSeconds(1f);
         Region region = geralt.location.region;
         // Two obstacle phases against an enemy in the hero's region: a later roll ends as the first.
         for (int fight = 1; fight <= 2; fight++)
@@ -122,8 +126,16 @@ public class SessionTests : SceneTest
             Engine.RunSeconds(3f);
             UICamera.Click(UnityEngine.Object.FindObjectsOfType<UICardBase>().First(v => v.GetState() == UICardBase.State.SELECT_SIMPLE).gameObject);
             Engine.RunSeconds(3f);
+            if (fight == 1)
+            {
+                UICamera.Click(blade.view.gameObject); // opens the fate pile
+                Engine.RunSeconds(1f);
+                UICamera.Click(blade.view.gameObject);
+                Engine.RunSeconds(1f);
+            }
             Click("HudButton");
             Engine.RunSeconds(2f);
+            Assert.Equal(fight == 1 ? 7 : 6, RollDiceController.Get.resultPanel.grid.GetComponentsInChildren<UIRollResultItem>().Length);
             Click("HudButton");
             Engine.RunSeconds(2f);
             Assert.False(geralt.isInBattle);
