@@ -167,7 +167,10 @@ public class SessionTests : SceneTest
         Assert.True(first.victoryPoints > 0);
         Assert.Equal(first == Hero(Character.Type.GERALT) ? 1 : 0, turnsAfterGoal);
         Click("PlayAgain");
-        RunUntil(() => game.gameStarted && first.completedQuests == 0, 10);
+        RunUntil(() => game.gameStarted && first.completedQuests == 0 && HandController.Get.currentCharacter == game.currentCharacter, 10);
+        // The quest pile shows the playing hero's quest, or none before it is drawn.
+        Quest quest = HandController.Get.currentCharacter.inventoryQuset.GetModel().GetTop() as Quest;
+        Assert.Equal(quest == null ? "" : string.Format(DynamicLocalization.instance.Get("GOTO"), quest.locationCondition), HandController.Get.inventory.Quest.Name.text);
     }
 
     [Fact]

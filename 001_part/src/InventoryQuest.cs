@@ -182,6 +182,8 @@ public class InventoryQuest : MonoBehaviour
         Card top = deck.GetModel().GetTop();
         if(top != null) {
             BindCard(top as Quest);
+        } else {
+            renderEmpty();
         }
 	}
 
