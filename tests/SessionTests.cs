@@ -122,6 +122,8 @@ public class SessionTests : SceneTest
         {
             if (!region.areEnemies) region.enemies.Bind((Enemy)game.EnemySmallDeck.GetModel().GetTop());
             int enemies = game.GetEnemyCount(null);
+            Card purse = game.FindCardById("FGC01");
+            if (fight == 2) { geralt.BindCard(purse); Engine.RunSeconds(1f); }
             CommandDispatcher.Get.SubmitCommand(new ObsticlePhaseCommand());
             Engine.RunSeconds(3f);
             UICamera.Click(UnityEngine.Object.FindObjectsOfType<UICardBase>().First(v => v.GetState() == UICardBase.State.SELECT_SIMPLE).gameObject);
@@ -136,6 +138,13 @@ public class SessionTests : SceneTest
             Click("HudButton");
             Engine.RunSeconds(2f);
             Assert.Equal(fight == 1 ? 7 : 6, RollDiceController.Get.resultPanel.grid.GetComponentsInChildren<UIRollResultItem>().Length);
+            if (fight == 2)
+            {
+                UICamera.Click(purse.view.gameObject); // a pile opened over the results puts them away
+                Engine.RunSeconds(1f);
+                Assert.Null(GameObject.Find("HudButton"));
+                Click("HideFatePile");
+            }
             Click("HudButton");
             Engine.RunSeconds(2f);
             Assert.False(geralt.isInBattle);

@@ -213,14 +213,15 @@ public class HUDController : MonoBehaviour
 	/// <summary>
 	/// Before a throw (a roll or a reroll waits for it in DiceController.onRoll; the order roll has
 	/// none) the player rolls; with the results shown, also while their panel still opens, dice are
-	/// placed on the slots and the roll can be ended as it is.
+	/// placed on the slots and the roll can be ended as it is, but not while a pile's card view has
+	/// put the results away.
 	/// </summary>
 	public void showRollDice()
 	{
 		DiceController dice = DiceController.Get;
 		if (dice.onRoll == null && !dice.IsRollDiceMode(DiceController.Mode.ORDER))
 		{
-			Render(Body("MsgHudPlaceDice", "MsgHudEndRoll", () => RollDiceController.Get.Hide()));
+			Render(Body("MsgHudPlaceDice", CardViewController.Get.isVisible ? null : "MsgHudEndRoll", () => RollDiceController.Get.Hide()));
 		}
 		else if ((dice.mode & DiceController.Mode.AUTO) == DiceController.Mode.AUTO)
 		{
