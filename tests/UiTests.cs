@@ -167,7 +167,7 @@ public class UiTests : SceneTest
     }
 
     [Fact]
-    public void HintAfterAnAction_AndSwitchingToPolishChangesTheLabels()
+    public void HintAfterAnAction_AndSwitchingToPolishChangesTheLabelsAndCards()
     {
         Game();
         UILabel move = HandController.Get.moveActionSwitch.actionLabel;
@@ -178,5 +178,8 @@ public class UiTests : SceneTest
         DynamicLocalization.instance.currentLanguage = "Polish";
         Assert.Equal("Ruch", move.text);
         Assert.Equal("Wybierz akcję (pozostało 1)", Hint());
+        CardViewController.Get.Show(GameStateController.Get.FindCardById("FGC01"));
+        Engine.RunSeconds(1f);
+        Assert.Contains("Sakiewka złota", UnityEngine.Object.FindObjectsOfType<UILabel>().Select(l => l.text));
     }
 }
