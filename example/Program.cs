@@ -29,8 +29,8 @@ public static class Program
         new Thread(() => { string line; while ((line = Console.ReadLine()) != null) lines.Enqueue(line); }) { IsBackground = true }.Start();
         while (true)
         {
-            while (lines.TryDequeue(out string line))
-                if (!Command(line.Trim())) Application.Quit();
+            // One line a frame, as a person's taps come.
+            if (lines.TryDequeue(out string line) && !Command(line.Trim())) Application.Quit();
             Engine.Step();
             Thread.Sleep((int)(Engine.frameTime * 1000));
         }
