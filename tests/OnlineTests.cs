@@ -271,7 +271,7 @@ public class OnlineTests : IDisposable
     }
 
     [Fact]
-    public void MovesAndDispatchedTasksOfTheOtherCopy_AreReplayedHere()
+    public void MovesDispatchedTasksAndCardsOfTheOtherCopy_AreReplayedHere()
     {
         Start();
         foreach (string choice in new[] { "Offline", "Skip", "TrissOff", "YarpenOff", "DandelionOff", "Start" }) { Click(choice); Engine.RunSeconds(0.5f); }
@@ -291,6 +291,14 @@ public class OnlineTests : IDisposable
         Until(() => !hero.enqueuedCommands.Empty);
         CommandDispatcher.Get.SubmitCommand(hero.enqueuedCommands);
         Until(() => hero.gold == gold + 1);
+
+        // Its turn ends with its cards where it left them: the card its hero drew is in that hero's hand here.
+        Card purse = GameStateController.Get.FindCardById("FGC01");
+        purse.Bind(hero.inventoryFate.GetModel(), false);
+        BasicRemoteMessage cards = new SyncGameSendDeckRemoteMessage();
+        GameStateController.Get.FateGoodDeck.KillCard(purse);
+        Receive(cards);
+        Assert.Same(hero.inventoryFate.GetModel(), purse.parentDeck);
     }
 
     [Fact]
