@@ -198,5 +198,7 @@ public class SessionTests : SceneTest
         Engine.RunSeconds(35f);
         Assert.Equal(1, geralt.timeLimitReachedCounter);
         Assert.Same(Hero(Character.Type.TRISS), game.currentCharacter);
+        Click("menuButton");
+        Assert.Equal(-1, game.timeLimit); // not kept for the next game
     }
 }

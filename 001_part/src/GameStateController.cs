@@ -160,6 +160,7 @@ public class GameStateController : MonoBehaviour
         NGUITools.SetActive(menuButton.gameObject, false);
         invactivityController.StopMonitoring();
         if (notifyStart) CommandDispatcher.Get.Clear(); // leaving the roll phase keeps the roll-order vote going
+        if (notifyStart) timeLimit = -1; // a game's time limit ends with it (only the online set-up chooses one)
         currentlyPlayedTask.Clear();
         HandController.Get.SetEnabled(false, this);
         disableActivitesForAutoPlace = true;
