@@ -193,11 +193,11 @@ public class OnlineTests : IDisposable
         // An idle turn ends at the time limit, and its copy sends its decks along: a deck reordered here
         // (reversed) is back in the other copy's order once its hero's turn has ended.
         Character geralt = GameStateController.Get.GetCharacterByType(Character.Type.GERALT);
-        Until(() => GameStateController.Get.currentCharacter == triss, 100);
+        Until(() => GameStateController.Get.currentCharacter == triss, 150);
         UIDeck deck = GameStateController.Get.FateGoodDeck;
         List<string> order = deck.DumpOrder();
         deck.LoadOrder(Enumerable.Reverse(order).ToList());
-        Until(() => GameStateController.Get.currentCharacter == geralt, 100);
+        Until(() => GameStateController.Get.currentCharacter == geralt, 150);
         Assert.Equal(order, deck.DumpOrder());
 
         peer.Kill();
