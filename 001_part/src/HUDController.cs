@@ -212,18 +212,19 @@ public class HUDController : MonoBehaviour
 
 	/// <summary>
 	/// Before a throw (a roll or a reroll waits for it in DiceController.onRoll; the order roll has
-	/// none) the player rolls; with the results shown, also while their panel still opens, dice are
-	/// placed on the slots and the roll can be ended as it is, but not while a pile's card view has
-	/// put the results away.
+	/// none) the player rolls, an automatic roll rolls by itself; with a person's results shown, also
+	/// while their panel still opens, dice are placed on the slots and the roll can be ended as it
+	/// is, but not while a pile's card view has put the results away.
 	/// </summary>
 	public void showRollDice()
 	{
 		DiceController dice = DiceController.Get;
-		if (dice.onRoll == null && !dice.IsRollDiceMode(DiceController.Mode.ORDER))
+		bool auto = (dice.mode & DiceController.Mode.AUTO) == DiceController.Mode.AUTO;
+		if (dice.onRoll == null && !dice.IsRollDiceMode(DiceController.Mode.ORDER) && (RollDiceController.Get.isOpen || !auto))
 		{
 			Render(Body("MsgHudPlaceDice", CardViewController.Get.isVisible ? null : "MsgHudEndRoll", () => RollDiceController.Get.Hide()));
 		}
-		else if ((dice.mode & DiceController.Mode.AUTO) == DiceController.Mode.AUTO)
+		else if (auto)
 		{
 			Render(Body("MsgHudRolling"));
 		}
