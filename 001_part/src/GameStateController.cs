@@ -159,8 +159,13 @@ public class GameStateController : MonoBehaviour
         gameOver = false;
         NGUITools.SetActive(menuButton.gameObject, false);
         invactivityController.StopMonitoring();
-        if (notifyStart) CommandDispatcher.Get.Clear(); // leaving the roll phase keeps the roll-order vote going
-        if (notifyStart) timeLimit = -1; // a game's time limit ends with it (only the online set-up chooses one)
+        // Leaving the roll phase keeps the roll-order vote going; leaving a game ends its time limit
+        // (only the online set-up chooses one).
+        if (notifyStart)
+        {
+            CommandDispatcher.Get.Clear();
+            timeLimit = -1;
+        }
         currentlyPlayedTask.Clear();
         HandController.Get.SetEnabled(false, this);
         disableActivitesForAutoPlace = true;
