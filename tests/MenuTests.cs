@@ -120,7 +120,14 @@ public class MenuTests : SceneTest
 
         Engine.RunSeconds(5f);
         Assert.Null(Active("MovieTexture"));
-        Assert.NotNull(Active("Item-01"));
+
+        // The next clip starts unfinished: it pauses and seeks.
+        Click("Item-01");
+        movie = Active("MovieTexture").GetComponent<MMT.MobileMovieTexture>();
+        Click("PlayPause");
+        Assert.True(movie.pause);
+        Program.Command("type Seek 0.6");
+        Assert.Equal(6, movie.playPosition, 1);
     }
 
     [Fact]

@@ -57,10 +57,11 @@ public class OnlineTests : IDisposable
         while (!done()) { Assert.True(DateTime.Now < end, "timed out"); Engine.Step(); Thread.Sleep(2); }
     }
 
+    // Signs in and waits, as a person would, until the sign-in panel has faded out.
     void SignIn()
     {
         Click("Online");
-        Until(() => Active("Public"));
+        Until(() => Active("Public") && !Active("MatchmakingScreen"));
     }
 
     // A message as the other copy sends it: serialized, compressed, handed over by the transport.
@@ -112,6 +113,7 @@ public class OnlineTests : IDisposable
         StartPeer();
         Peer("click Skip", "Galaxy.RemoteController.Reset");
         Peer("click Online", "SignIn : onSucces");
+        Peer("click MatchmakingScreen", "no active object MatchmakingScreen", repeat: true); // the sign-in panel has faded out
         Peer("click Public", "LobbyEntered : onSucces");
         Until(() => Galaxy.RemoteController.Get.GetNumberOfPlayers() == 2);
     }
@@ -147,7 +149,12 @@ public class OnlineTests : IDisposable
         Assert.True(Active("Public"));
         Type("GameNameInput", "Tavern");
         Assert.True(SetupMain.Get.menuOnlinePanel.privateButton.isEnabled);
+        Click("Private");
+        Until(() => Labels().Contains("Tavern"));
+        Assert.Contains("Private game", Labels());
 
+        Click("Menu");
+        SignIn();
         Click("CustomizePublic");
         Click("playersPublicList");
         Click("2");

@@ -115,6 +115,7 @@ public class UiTests : SceneTest
         Click("SubmitPanelSubmit");
         Engine.RunSeconds(1f);
         Assert.True(hand.investigationActionSwitch.wound.cover.gameObject.activeInHierarchy);
+        Assert.Equal(1, AchievementManager.Get.allGamesCounters[AllGamesCounter.ReceivedWound]);
         CommandDispatcher.Get.InsertCommand(new PlacePoisonWoundCommand(1));
         Engine.RunSeconds(1f);
         Click("SubmitPanelSubmit");

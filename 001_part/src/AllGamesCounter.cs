@@ -24,6 +24,4 @@ public enum AllGamesCounter
     VictoryOffline = 17,
     VP = 18,
     LooseVP = 19,
-    Wound = 20,
-    SevereWound = 21,
 }

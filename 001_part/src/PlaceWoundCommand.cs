@@ -115,7 +115,7 @@ class PlaceWoundCommand : Command
                 ActivityController.Get.SubmitAndBrodcast(placeType == HandPlaceType.Wound ? "Activity-Wound" : "Activity-Wound-Severe", placeType == HandPlaceType.Wound ? "ActivityReceivedWounds" : "ActivityReceivedSevereWounds", false, amount);
                 if (GameStateController.Get.currentCharacter.isInteractiveMode())
                 {
-                    AchievementManager.Get.AddValue(placeType == HandPlaceType.Wound ? AllGamesCounter.Wound : AllGamesCounter.SevereWound, amount);
+                    AchievementManager.Get.AddValue(placeType == HandPlaceType.Wound ? AllGamesCounter.ReceivedWound : AllGamesCounter.ReceivedSevereWound, amount);
                 }
             }
             , next);

@@ -133,6 +133,7 @@ public class SetupVideo : MonoBehaviour {
 		movieTexture.SeekKeyFrame = true;
 		
 		movieTexture.onFinished += onFinished;
+		movieFinished = false;
 		
 		progress.value = 0;
 		

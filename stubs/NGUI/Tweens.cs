@@ -37,12 +37,13 @@ public abstract class UITweener : MonoBehaviour
 
     public AnimationOrTween.Direction direction => amountPerDelta < 0 ? AnimationOrTween.Direction.Reverse : AnimationOrTween.Direction.Forward;
 
-    // Advances by the frame time once the delay has passed; when it runs past an end it stops and raises onFinished.
+    // Advances by the frame time once the delay has passed (not in the frame it starts, as NGUI); when it runs past an end it stops and raises onFinished.
     protected void Update()
     {
-        if (!mStarted) { mStarted = true; mStartTime = Time.time + delay; }
+        float delta = Time.deltaTime;
+        if (!mStarted) { delta = 0; mStarted = true; mStartTime = Time.time + delay; }
         if (Time.time < mStartTime) return;
-        mFactor += amountPerDelta * Time.deltaTime;
+        mFactor += amountPerDelta * delta;
         if (duration == 0 || mFactor > 1 || mFactor < 0)
         {
             mFactor = Mathf.Clamp01(mFactor);
