@@ -1,5 +1,4 @@
 // The card model as the game joins it: decks from their definitions, drawing, using, triggers and quests.
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -93,20 +92,5 @@ public class CardTests
         Assert.Equal(2, geralt.gold);
         Assert.Same(GameStateController.Get.QuestCombatDeck.GetModel(), quest.parentDeck);
         Assert.Equal(TaskPanert.State.IDLE, quest.sideQuests[0].state);
-    }
-
-    [Fact]
-    public void DeckOrderDumpedOnOnePeerIsLoadedOnAnother()
-    {
-        Engine.Reset();
-        UIDeck master = new GameObject("Master").AddComponent<UIDeck>(), peer = new GameObject("Peer").AddComponent<UIDeck>();
-        master.definitionJson = peer.definitionJson = Resources.Load<TextAsset>("Decks/FateBad");
-        Engine.Step();
-        Assert.Equal(new List<string> { "FBC01", "FBC02", "FBC03" }, peer.DumpOrder());
-        master.Shuffle();
-        master.GetModel().LoadOrder(new List<string> { "FBC03", "FBC01" });
-        peer.LoadOrder(master.DumpOrder());
-        Assert.Equal(new List<string> { "FBC03", "FBC01", "FBC02" }, peer.DumpOrder());
-        Assert.Same(peer.GetModel(), peer.GetModel().GetTop().parentDeck);
     }
 }

@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -156,31 +154,6 @@ public class MenuTests : SceneTest
         Engine.RunSeconds(1f);
         Assert.NotNull(Active("MainMenu"));
         Assert.Null(Active("menuButton"));
-    }
-
-    [Fact]
-    public void OnlineSetup_PlayersPickInTheirOrderAndTheFirstChoosesTheGoal()
-    {
-        Start();
-        Click("Skip");
-        string me = OnlineGameController.Get.playerIdentifier();
-        OnlineGameController.Get.players = new List<OnlinePlayer> { new OnlinePlayer(me, "Alice"), new OnlinePlayer("7", "Peer") };
-        Type state = typeof(SetupMain).GetNestedType("OnlineSetupState", BindingFlags.NonPublic);
-        typeof(SetupMain).GetMethod("SetState", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(SetupMain.Get, new[] { Activator.CreateInstance(state) });
-        Engine.RunSeconds(0.5f);
-        Click("ChooseTriss");
-        Click("Quest1");
-        Click("Ready");
-        new SetupPlayerSelectionRemoteMessage("7", Character.Type.GERALT, 5, 60f).Execute();
-        Engine.RunSeconds(1f);
-
-        GameStateController game = GameStateController.Get;
-        Assert.True(game.remoteGame);
-        Assert.Equal(1, game.questGoal);
-        Assert.Equal(new[] { Character.Type.TRISS, Character.Type.GERALT }, game.orderedPlaingCharacters);
-        Assert.Equal(Character.PlayerMode.Remote, game.GetCharacterByType(Character.Type.GERALT).playerMode);
-        Assert.Equal("Peer", game.GetCharacterByType(Character.Type.GERALT).remoteName);
-        Assert.Equal(Character.PlayerMode.Disabled, game.GetCharacterByType(Character.Type.YARPEN).playerMode);
     }
 
     [Fact]

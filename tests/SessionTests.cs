@@ -153,17 +153,9 @@ public class SessionTests : SceneTest
         }
     }
 
+    // AI heroes play their turns without help until one completes the quest goal.
     [Fact]
-    public void AIHeroes_PlayTheirTurnsWithoutHelp()
-    {
-        GameStateController game = StartGame(true, -1, "GeraltAI", "TrissAI", "YarpenOff", "DandelionOff");
-        RunUntil(() => game.turnCounter >= 3, 300);
-        foreach (Character hero in game.GetAllCharacters())
-            Assert.True(hero.inventoryQuset.GetCount() + hero.completedQuests > 0, hero.name);
-    }
-
-    [Fact]
-    public void QuestGoal_EndsTheGameWithTheRound()
+    public void AIHeroes_PlayUntilTheQuestGoalEndsTheGameWithTheRound()
     {
         GameStateController game = StartGame(true, -1, "GeraltAI", "TrissAI", "YarpenOff", "DandelionOff", "Quest1");
         bool ended = false;
@@ -171,6 +163,8 @@ public class SessionTests : SceneTest
         game.onEndGame += () => ended = true;
         game.onCharacterSwitch += isNewTurn => { if (game.gameOver) turnsAfterGoal++; };
         RunUntil(() => ended, 900);
+        foreach (Character hero in game.GetAllCharacters())
+            Assert.True(hero.inventoryQuset.GetCount() + hero.completedQuests > 0, hero.name);
         Character first = game.GetAllCharacters().Single(c => c.gameCompletedAsFirst);
         Assert.Equal(1, first.completedQuests);
         Assert.True(first.victoryPoints > 0);

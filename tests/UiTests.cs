@@ -51,7 +51,7 @@ public class UiTests : SceneTest
         Assert.True(CardViewController.Get.isVisible);
         UICamera.Click(purse.view.gameObject);
         Engine.RunSeconds(2f);
-        Assert.True(geralt.gold >= 3);
+        Assert.Equal(4, geralt.gold); // 1, then 2 from its use task and 1 from its discard task
         Assert.Equal(geralt.gold.ToString(), HandController.Get.goldLabel.text);
         Assert.Equal("0", HandController.Get.inventory.Fate.counterLabel.text);
         Assert.False(CardViewController.Get.isVisible);

@@ -414,7 +414,6 @@ public class OnlineGameController : MonoBehaviour
 
   public void ShowLeaderboards()
   {
-    PlatformServices.Platform.ShowLeaderboards();
   }
 
   /*

@@ -183,7 +183,13 @@ public class UIAction : MonoBehaviour
 
 	protected void setSprite(UISprite sprite, string spriteName)
 	{
-		Utils.setSprite(sprite, spriteName, true);
+		if (sprite == null)
+		{
+			return;
+		}
+
+		sprite.spriteName = spriteName;
+		sprite.MakePixelPerfect();
 	}
 
 	public string GetLabelKey()

@@ -34,22 +34,22 @@ typedef struct { int64_t id, owner; int32_t max, n; KV d[MD]; Member m[MM]; } Lo
 typedef struct { int64_t seq, lobbies; Lobby l[ML]; } State;
 
 enum { AUTH_OK, AUTH_FAIL, AUTH_LOST, LIST_OK, LIST_NONE, LIST_FAIL, ENTER_OK, ENTER_FULL, ENTER_FAIL, LEFT,
-       CREATED_OK, CREATED_FAIL, MEM_JOIN, MEM_LEFT, MEM_DATA, LOBBY_DATA, OWNER_CHANGED, BECAME_OWNER, LOBBY_MSG, P2P };
-typedef struct Ev { int32_t kind, n, id; int64_t a, b; uint8_t ch; struct Ev *next; char data[]; } Ev;
+       CREATED_OK, CREATED_FAIL, MEM_JOIN, MEM_LEFT, MEM_DATA, LOBBY_DATA, OWNER_CHANGED, BECAME_OWNER, P2P };
+typedef struct Ev { int32_t kind, n; int64_t a, b; uint8_t ch; struct Ev *next; char data[]; } Ev;
 #define EVHEAD offsetof(Ev, next)
 
-static char dir[1024], dbg[512], name[128], buf[3][256];
+static char dir[1024], dbg[512], name[128], buf[2][256];
 static int fd = -1, signedIn;
 static int64_t me, list[ML];
 static State *st;
-static Ev *qh, *qt, *pkts, *cur;
-static KV filters[MD], userData[MD];
+static Ev *qh, *qt, *pkts;
+static KV filters[MD];
 static int nfilters, nlist;
 static double lastReap;
 static struct {
     GalaxyCallback authOk, authLost, listNone, listFail; GalaxyAuthFailureCallback authFail; GalaxyLobbyListCallback listOk;
     GalaxyMemberCallback join, left, memData, ownerChanged; GalaxyLobbyCallback enterOk, enterFull, enterFail, lobbyLeft,
-    createdOk, createdFail, lobbyData, becameOwner; GalaxyMessageCallback msg; GalaxyP2PPacketCallback p2p, serverP2p;
+    createdOk, createdFail, lobbyData, becameOwner; GalaxyP2PPacketCallback p2p;
 } cb;
 
 static void lock(void) { flock(fd, LOCK_EX); }
@@ -103,13 +103,6 @@ static int set(KV *d, int n, const char *k, const char *v) {
     if (kv) snprintf(kv->v, sizeof kv->v, "%s", v ? v : "");
     return kv != NULL;
 }
-static int del(KV *d, int n, const char *k) { KV *kv = k ? find(d, n, k, 0) : NULL; if (kv) memset(kv, 0, sizeof *kv); return kv != NULL; }
-static int byIndex(KV *d, int n, int index, char *k, int kl, char *v, int vl) {
-    for (int i = 0; i < n; i++)
-        if (d[i].k[0] && index-- == 0) { snprintf(k, kl, "%s", d[i].k); snprintf(v, vl, "%s", d[i].v); return 1; }
-    return 0;
-}
-static int count(KV *d, int n) { int c = 0; for (int i = 0; i < n; i++) c += d[i].k[0] != 0; return c; }
 
 /* Removes a member; the others learn it, and a new owner (earliest joiner) is picked if needed. */
 static void removeMember(Lobby *l, int index, int notifySelf) {
@@ -162,10 +155,7 @@ static const char *defaultDir(void) { const char *d = getenv("GALAXY_DIR"); retu
 
 /* ---- Api ---- */
 API const char *GetDebugMessage(void) { return dbg; }
-API void ClearDebugMessage(void) { dbg[0] = 0; }
-API int32_t IsDebugMessage(void) { return dbg[0] != 0; }
 API int32_t TWAGInit(void) { return init(defaultDir()); }
-API int32_t TWAGInitLocal(const char *peerPath) { return init(peerPath && *peerPath ? peerPath : defaultDir()); }
 
 static void readInbox(void) {
     char path[1200];
@@ -197,7 +187,6 @@ static int64_t idOf(const char *user) {
 static void userFile(char *path, size_t n, int64_t id, const char *ext) { snprintf(path, n, "%s/users/%llx%s", dir, (long long)id, ext); }
 
 static void dispatch(Ev *e) {
-    cur = e;
     switch (e->kind) {
     case AUTH_OK: signedIn = 1; if (cb.authOk) cb.authOk(); break;
     case AUTH_FAIL: if (cb.authFail) cb.authFail((int32_t)e->a); break;
@@ -217,9 +206,7 @@ static void dispatch(Ev *e) {
     case LOBBY_DATA: if (cb.lobbyData) cb.lobbyData(e->a); break;
     case OWNER_CHANGED: if (cb.ownerChanged) cb.ownerChanged(e->a, e->b); break;
     case BECAME_OWNER: if (cb.becameOwner) cb.becameOwner(e->a); break;
-    case LOBBY_MSG: if (cb.msg) cb.msg(e->a, e->b, e->id, e->n); break;
     }
-    cur = NULL;
 }
 
 /* Pulls the inbox, drops members whose process has ended (about once a second), then fires the events
@@ -308,7 +295,6 @@ static void signIn(const char *user, const char *password) {
     local(AUTH_OK, 0, 0);
 }
 API void UserSignIn(const char *username, const char *password) { signIn(username, password ? password : ""); }
-API void UserSignInSteam(const void *ticket, int32_t ticketLength, const char *personaName) { signIn(personaName, NULL); }
 API void UserSignInGog(void) {
     const char *user = getenv("GALAXY_USER");
     struct passwd *pw = getpwuid(getuid());
@@ -318,19 +304,12 @@ API void UserSignInGog(void) {
 }
 API int32_t UserSignedIn(void) { return signedIn; }
 API int64_t UserGetGalaxyID(void) { return signedIn ? me : 0; }
-API void UserRequestUserData(void) {}
-API const char *UserGetUserData(const char *key) { return ret(0, get(userData, MD, key)); }
-API void UserSetUserData(const char *key, const char *value) { set(userData, MD, key, value); }
-API int32_t UserGetUserDataCount(void) { return count(userData, MD); }
-API int32_t UserGetUserDataByIndex(int32_t i, char *k, int32_t kl, char *v, int32_t vl) { return byIndex(userData, MD, i, k, kl, v, vl); }
-API void UserDeleteUserData(const char *key) { del(userData, MD, key); }
 
 /* ---- Friends ---- */
 API const char *FriendsGetPersonaName(void) { return signedIn ? name : ""; }
 
 /* ---- Networking ---- */
 API void BindNetworkingListener(GalaxyP2PPacketCallback f) { cb.p2p = f; }
-API void BindServerNetworkingListener(GalaxyP2PPacketCallback f) { cb.serverP2p = f; }
 API int32_t NetworkingSendP2PPacket(int64_t to, const void *data, int32_t len, int32_t sendType, uint8_t channel) {
     if (!st || !me || !to || len <= 0) return 0;
     Ev *e = ev(P2P, 0, me, data, len);
@@ -350,7 +329,6 @@ API int32_t NetworkingPeekP2PPacket(void *dest, int32_t destSize, int32_t *outSi
     free(e);
     return 1;
 }
-API int32_t NetworkingGetPingWith(int64_t id) { return 0; }
 
 /* ---- Matchmaking listeners ---- */
 API void BindLobbyListListener(GalaxyLobbyListCallback ok, GalaxyCallback none, GalaxyCallback fail) { cb.listOk = ok; cb.listNone = none; cb.listFail = fail; }
@@ -358,7 +336,7 @@ API void BindLobbyMemberStateListener(GalaxyMemberCallback join, GalaxyMemberCal
 API void BindLobbyEnteredListener(GalaxyLobbyCallback ok, GalaxyLobbyCallback full, GalaxyLobbyCallback fail) { cb.enterOk = ok; cb.enterFull = full; cb.enterFail = fail; }
 API void BindLobbyLeftListener(GalaxyLobbyCallback left) { cb.lobbyLeft = left; }
 API void BindLobbyCreatedListener(GalaxyLobbyCallback ok, GalaxyLobbyCallback fail) { cb.createdOk = ok; cb.createdFail = fail; }
-API void BindLobbyMessageListener(GalaxyMessageCallback f) { cb.msg = f; }
+API void BindLobbyMessageListener(GalaxyMessageCallback f) { (void)f; } /* the game sends no lobby messages */
 API void BindLobbyDataListener(GalaxyMemberCallback memberData, GalaxyLobbyCallback lobbyData) { cb.memData = memberData; cb.lobbyData = lobbyData; }
 API void BindLobbyOwnerChangeListener(GalaxyMemberCallback changed, GalaxyLobbyCallback became) { cb.ownerChanged = changed; cb.becameOwner = became; }
 
@@ -418,7 +396,6 @@ API void MatchmakingLeaveLobby(int64_t id) {
     for (int i = 0; l && i < l->n; i++) if (l->m[i].id == me) { removeMember(l, i, 1); break; }
     unlock();
 }
-API int32_t MatchmakingGetMaxNumLobbyMembers(int64_t id) { lock(); Lobby *l = lobby(id); int r = l ? l->max : 0; unlock(); return r; }
 API int32_t MatchmakingGetNumLobbyMembers(int64_t id) {
     if (!st) return 0;
     lock(); Lobby *l = lobby(id); int r = l ? l->n : 0; unlock(); return r;
@@ -427,65 +404,28 @@ API int64_t MatchmakingGetLobbyMemberByIndex(int64_t id, int32_t i) {
     if (!st) return 0;
     lock(); Lobby *l = lobby(id); int64_t r = l && i >= 0 && i < l->n ? l->m[i].id : 0; unlock(); return r;
 }
-API int32_t MatchmakingRequestLobbyData(int64_t id) { return st && lobby(id) != NULL; }
 API const char *MatchmakingGetLobbyData(int64_t id, const char *key) {
     if (!st) return "";
-    lock(); Lobby *l = lobby(id); const char *r = ret(1, l ? get(l->d, MD, key) : ""); unlock(); return r;
+    lock(); Lobby *l = lobby(id); const char *r = ret(0, l ? get(l->d, MD, key) : ""); unlock(); return r;
 }
-static int32_t changeLobby(int64_t id, const char *key, const char *value, int remove) {
+API int32_t MatchmakingSetLobbyData(int64_t id, const char *key, const char *value) {
     if (!st) return 0;
     lock();
     Lobby *l = lobby(id);
-    int r = l && (remove ? del(l->d, MD, key) : set(l->d, MD, key, value));
+    int r = l && set(l->d, MD, key, value);
     if (r) postAll(l, LOBBY_DATA, id, 0, 0);
     unlock();
     return r;
 }
-API int32_t MatchmakingSetLobbyData(int64_t id, const char *key, const char *value) { return changeLobby(id, key, value, 0); }
-API int32_t MatchmakingDeleteLobbyData(int64_t id, const char *key) { return changeLobby(id, key, NULL, 1); }
-API int32_t MatchmakingGetLobbyDataCount(int64_t id) { if (!st) return 0; lock(); Lobby *l = lobby(id); int r = l ? count(l->d, MD) : 0; unlock(); return r; }
-API int32_t MatchmakingGetLobbyDataByIndex(int64_t id, int32_t i, char *k, int32_t kl, char *v, int32_t vl) {
-    if (!st) return 0;
-    lock(); Lobby *l = lobby(id); int r = l && byIndex(l->d, MD, i, k, kl, v, vl); unlock(); return r;
-}
 API const char *MatchmakingGetLobbyMemberData(int64_t id, int64_t memberId, const char *key) {
     if (!st) return "";
-    lock(); Member *m = member(lobby(id), memberId); const char *r = ret(2, m ? get(m->d, MD / 2, key) : ""); unlock(); return r;
+    lock(); Member *m = member(lobby(id), memberId); const char *r = ret(1, m ? get(m->d, MD / 2, key) : ""); unlock(); return r;
 }
-static void changeMember(int64_t id, const char *key, const char *value, int remove) {
+API void MatchmakingSetLobbyMemberData(int64_t id, const char *key, const char *value) {
     if (!st) return;
     lock();
     Lobby *l = lobby(id);
     Member *m = member(l, me);
-    if (m && (remove ? del(m->d, MD / 2, key) : set(m->d, MD / 2, key, value))) postAll(l, MEM_DATA, id, me, 0);
+    if (m && set(m->d, MD / 2, key, value)) postAll(l, MEM_DATA, id, me, 0);
     unlock();
 }
-API void MatchmakingSetLobbyMemberData(int64_t id, const char *key, const char *value) { changeMember(id, key, value, 0); }
-API void MatchmakingDeleteLobbyMemberData(int64_t id, const char *key) { changeMember(id, key, NULL, 1); }
-API int32_t MatchmakingGetLobbyMemberDataCount(int64_t id, int64_t memberId) {
-    if (!st) return 0;
-    lock(); Member *m = member(lobby(id), memberId); int r = m ? count(m->d, MD / 2) : 0; unlock(); return r;
-}
-API int32_t MatchmakingGetLobbyMemberDataByIndex(int64_t id, int64_t memberId, int32_t i, char *k, int32_t kl, char *v, int32_t vl) {
-    if (!st) return 0;
-    lock(); Member *m = member(lobby(id), memberId); int r = m && byIndex(m->d, MD / 2, i, k, kl, v, vl); unlock(); return r;
-}
-/* A lobby message goes to the other members; its id is read back inside the message callback. */
-API int32_t MatchmakingSendLobbyMessage(int64_t id, const void *msg, int32_t len) {
-    if (!st || len <= 0) return 0;
-    lock();
-    Lobby *l = lobby(id);
-    int64_t msgId = st->seq + 1;
-    for (int i = 0; l && i < l->n; i++)
-        if (l->m[i].id != me) { Ev *e = ev(LOBBY_MSG, id, me, msg, len); e->id = (int32_t)msgId; post(l->m[i].id, e); }
-    unlock();
-    return l != NULL;
-}
-API int32_t MatchmakingGetLobbyMessage(int64_t id, int32_t messageId, int64_t *sender, void *msg, int32_t len) {
-    if (!cur || cur->kind != LOBBY_MSG || cur->a != id || cur->id != messageId) return 0;
-    int n = cur->n < len ? cur->n : len;
-    memcpy(msg, cur->data, n);
-    if (sender) *sender = cur->b;
-    return n;
-}
-API int64_t MatchmakingGetLobbyOwner(int64_t id) { if (!st) return 0; lock(); Lobby *l = lobby(id); int64_t r = l ? l->owner : 0; unlock(); return r; }

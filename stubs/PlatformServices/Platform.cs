@@ -107,15 +107,5 @@ namespace PlatformServices
             for (int i = 0; i < scores.Count; i++) scores[i].rank = i + 1;
             return scores;
         }
-
-        /// <summary>
-        /// The platform's own leaderboard view: printed to the log.
-        /// </summary>
-        public static void ShowLeaderboards()
-        {
-            foreach (string board in Use(d => d.boards.Keys.ToList()))
-                foreach (Score s in Scores(board))
-                    UnityEngine.Debug.Log(string.Format("{0} #{1} {2} {3}", board, s.rank, s.name, s.score));
-        }
     }
 }
