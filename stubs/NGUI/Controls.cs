@@ -184,7 +184,7 @@ public class UIScrollBar : UISlider { }
 // Lays its children out in cells, in one row or one column.
 public class UIGrid : UIWidgetContainer
 {
-    public enum Arrangement { Horizontal, Vertical }
+    public enum Arrangement { Horizontal }
     public Arrangement arrangement = Arrangement.Horizontal;
     public float cellWidth = 200, cellHeight = 200;
     public bool hideInactive;
@@ -212,7 +212,7 @@ public class UIGrid : UIWidgetContainer
 [RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour
 {
-    public enum Movement { Horizontal, Vertical, Unrestricted }
+    public enum Movement { Horizontal, Vertical }
     public Movement movement = Movement.Horizontal;
     public UIPanel panel => GetComponent<UIPanel>();
 

@@ -4,7 +4,7 @@ using UnityEngine;
 [RequireComponent(typeof(Camera))]
 public class UICamera : MonoBehaviour
 {
-    public enum ControlScheme { Mouse, Touch, Controller }
+    public enum ControlScheme { Mouse, Controller }
     public delegate void BoolDelegate(GameObject go, bool state);
     public class MouseOrTouch { public GameObject current; }
 

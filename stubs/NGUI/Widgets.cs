@@ -66,7 +66,7 @@ public class UITexture : UIBasicSprite { }
 
 public class UILabel : UIWidget
 {
-    public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
+    public enum Overflow { ResizeFreely }
     string mText = "";
     public string text { get => mText; set => mText = value ?? ""; }
     public int maxLineCount { get; set; }

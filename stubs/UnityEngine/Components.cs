@@ -12,7 +12,6 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         internal override Object named => gameObject;
         public Transform transform => gameObject.transform;
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);

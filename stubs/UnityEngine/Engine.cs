@@ -57,8 +57,6 @@ namespace UnityEngine
             time += frameTime;
         }
 
-        public static void Run(int frames) { for (int i = 0; i < frames; i++) Step(); }
-
         public static void RunSeconds(float s)
         {
             double end = time + s - 1e-6;
