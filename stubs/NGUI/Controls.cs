@@ -181,12 +181,10 @@ public class UISlider : UIProgressBar { }
 
 public class UIScrollBar : UISlider { }
 
-// Lays its children out in cells, in one row or one column.
+// Lays its children out in cells, in one row.
 public class UIGrid : UIWidgetContainer
 {
-    public enum Arrangement { Horizontal }
-    public Arrangement arrangement = Arrangement.Horizontal;
-    public float cellWidth = 200, cellHeight = 200;
+    public float cellWidth = 200;
     public bool hideInactive;
 
     // Asks for a reposition in the next frame.
@@ -202,18 +200,16 @@ public class UIGrid : UIWidgetContainer
         {
             if (hideInactive && !t.gameObject.activeSelf) continue;
             float z = t.localPosition.z;
-            t.localPosition = arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * i, 0, z) : new Vector3(0, -cellHeight * i, z);
+            t.localPosition = new Vector3(cellWidth * i, 0, z);
             ++i;
         }
     }
 }
 
-// Scrolls its children inside its panel's clip region by moving itself and the clip offset the other way.
+// Scrolls its children sideways inside its panel's clip region by moving itself and the clip offset the other way.
 [RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour
 {
-    public enum Movement { Horizontal, Vertical }
-    public Movement movement = Movement.Horizontal;
     public UIPanel panel => GetComponent<UIPanel>();
 
     // Extent of the child widgets and of the clip region in the scroll view's space, as (left, bottom, right, top).
@@ -232,26 +228,24 @@ public class UIScrollView : MonoBehaviour
         return ws.Length > 0 && c.z > 0 && c.w > 0;
     }
 
-    void MoveRelative(float x, float y)
+    void MoveRelative(float x)
     {
-        if (movement == Movement.Vertical) x = 0;
-        if (movement == Movement.Horizontal) y = 0;
-        transform.localPosition += new Vector3(x, y, 0);
+        transform.localPosition += new Vector3(x, 0, 0);
         var o = panel.clipOffset;
-        panel.clipOffset = new Vector2(o.x - x, o.y - y);
+        panel.clipOffset = new Vector2(o.x - x, o.y);
     }
 
-    // Brings the content's top left corner to the clip region's top left corner.
+    // Brings the content's left edge to the clip region's left edge.
     public void ResetPosition()
     {
-        if (NGUITools.GetActive(this) && Areas(out var content, out var clip)) MoveRelative(clip.x - content.x, clip.w - content.w);
+        if (NGUITools.GetActive(this) && Areas(out var content, out var clip)) MoveRelative(clip.x - content.x);
     }
 
     // On release, content that strays from the clip region is brought back: a small one inside it, a large one over it.
     public void Press(bool pressed)
     {
         if (pressed || !Areas(out var content, out var clip)) return;
-        MoveRelative(Fit(content.x, content.z, clip.x, clip.z), Fit(content.y, content.w, clip.y, clip.w));
+        MoveRelative(Fit(content.x, content.z, clip.x, clip.z));
     }
 
     static float Fit(float lo, float hi, float areaLo, float areaHi)
