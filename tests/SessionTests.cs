@@ -78,6 +78,10 @@ public class SessionTests : SceneTest
 
         RunUntil(() => HandController.Get.isInteractiveMode() && HandController.Get.IsEnabled(), 120);
         Assert.Equal(2, game.turnCounter);
+        UICamera.Click(geralt.inventoryXP.GetModel().GetTop().view.gameObject); // the piles open with the turn
+        Engine.RunSeconds(1f);
+        Assert.True(HandController.Get.inventory.XP.isShow);
+        Click("HideXPPile");
         Click("FastMoveAction");
         Assert.Equal(4, Location.getHightlightedLocations().Count);
         // Triss: 1 gold, 1 from the event Robbed sent her, 1 from her own turn.

@@ -111,9 +111,8 @@ public class HandController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Each owner disables the hand until it enables it again; the buttons follow whenever the hand
-	/// turns on or off. Without updateInventory the piles are left as they are (a notification over
-	/// them).
+	/// Each owner disables the hand until it enables it again; the buttons and the piles follow
+	/// whenever the hand turns on or off. updateInventory redraws them even when it does not.
 	/// </summary>
 	public void SetEnabled(bool isEnable, object owner, bool updateInventory = true)
 	{
@@ -126,12 +125,9 @@ public class HandController : MonoBehaviour
 		{
 			disablers.Add(owner);
 		}
-		if (updateInventory)
-		{
-			RefreshInventory();
-		}
 		if (updateInventory || wasEnabled != IsEnabled())
 		{
+			RefreshInventory();
 			updateActionIcons();
 		}
 		if (wasEnabled != IsEnabled() && onEnableChange != null)
