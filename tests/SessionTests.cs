@@ -56,6 +56,13 @@ public class SessionTests : SceneTest
         game.FateBadDeck.Remove(robbed);
         game.FateBadDeck.AddTop(robbed);
 
+        Click("DevelopmentAction");
+        Click("DrawPanelSubmit");
+        ClickCard("Geralt Development");
+        Assert.Equal(1, geralt.inventoryXP.GetCount());
+        Assert.Equal(1, game.actionsInThisTurn);
+        Assert.False(GameObject.Find("DevelopmentAction").GetComponent<UIButton>().isEnabled); // once a turn
+
         Click("MoveAction");
         Assert.Equal(new[] { "Temple", "Watchtower" }, Location.getHightlightedLocations().Select(l => l.name).OrderBy(n => n));
         Click("Temple");
@@ -64,12 +71,6 @@ public class SessionTests : SceneTest
         Click("SubmitPanelSubmit");
         Assert.Same(Location.GetLocationByName("Temple"), geralt.location);
         Assert.Equal(0, geralt.characterActions.getSevereWoundNumber());
-        Assert.Equal(1, game.actionsInThisTurn);
-
-        Click("DevelopmentAction");
-        Click("DrawPanelSubmit");
-        ClickCard("Geralt Development");
-        Assert.Equal(1, geralt.inventoryXP.GetCount());
         Assert.Equal(Character.ObsticlePhase.READY, geralt.obsticlePhase);
         ClickCard("Foul Fate");
         Assert.False(Region.GetRegionByName("Marshes").isFate);

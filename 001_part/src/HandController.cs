@@ -270,9 +270,13 @@ public class HandController : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// As for the AI, an action used this turn is not taken again (move and fast move share one use).
+	/// </summary>
 	private bool IsAvailable(UIAction action)
 	{
 		CharacterActions actions = currentCharacter.characterActions;
+		bool active = actions.isActive(Slot(action));
 		switch (action.actionTag)
 		{
 			case UIAction.ActionTag.Move:
@@ -280,13 +284,13 @@ public class HandController : MonoBehaviour
 			case UIAction.ActionTag.FastMove:
 				return !actions.isMoveUsed() && currentCharacter.location.CountMoveDestinations(2) > 0;
 			case UIAction.ActionTag.Development:
-				return currentCharacter.XPDeck.GetCount() > 0;
+				return active && currentCharacter.XPDeck.GetCount() > 0;
 			case UIAction.ActionTag.Special:
-				return currentCharacter.isSpecialActionPossible;
+				return active && currentCharacter.isSpecialActionPossible;
 			case UIAction.ActionTag.Heal:
-				return actions.anyActionToHeal();
+				return active && actions.anyActionToHeal();
 			case UIAction.ActionTag.Investigation:
-				return true;
+				return active;
 		}
 		return false;
 	}
