@@ -92,6 +92,7 @@ public class SessionTests : SceneTest
         Engine.RunSeconds(3f);
         Assert.Same(Location.GetLocationByName("Fortress"), geralt.location);
         Assert.Equal(1, geralt.lead.combatLead);
+        ClickCard("Foul Fate"); // drawn after a fast move
     }
 
     [Fact]

@@ -122,6 +122,13 @@ public class UiTests : SceneTest
         Assert.True(hand.investigationActionSwitch.poison.cover.gameObject.activeInHierarchy);
         Assert.False(hand.investigationActionSwitch.wound.cover.gameObject.activeInHierarchy);
         Assert.False(GameObject.Find("InvestigationAction").GetComponent<UIButton>().isEnabled);
+
+        Click("MoveAction"); // under bad fate: a foul fate card first
+        Engine.RunSeconds(1f);
+        Click("DrawPanelSubmit");
+        Engine.RunSeconds(1f);
+        Assert.Equal(ActionSlot.Active, geralt.characterActions.actionMove);
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<UICardBase>(), card => card.GetModel().type == Card.Type.FateBad);
     }
 
     [Fact]

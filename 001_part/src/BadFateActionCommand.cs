@@ -24,9 +24,10 @@ class BadFateActionCommand: Command {
 		if ((actionSlot & ActionSlot.BadFate) == ActionSlot.BadFate) {
 			next = new DelegateCommand(() => {
 				ActionSlot slot = ActionsTools.GetActionSlotByTag(actionSwitch.actionTag);
-				// Only the BadFate bit is cleared; the other slot flags are kept.
+				// Only the BadFate bit is cleared; the other slot flags are kept (a person's actions stay
+				// playable, as makeUse leaves them).
 				slot &= ~ActionSlot.BadFate;
-				ActionsTools.SetActionSlotByTag(actionSwitch.actionTag, slot);
+				ActionsTools.SetActionSlotByTag(actionSwitch.actionTag, slot, !GameStateController.Get.currentCharacter.isInteractiveMode());
 						//add activity
 						ActivityController.Get.SubmitAndBrodcast("Activity-Fate-Foul", "ActivityRemovedFoulFateFromCharacterSheet", false, 1);
 						if (GameStateController.Get.currentCharacter.isInteractiveMode()) {

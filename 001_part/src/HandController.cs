@@ -312,7 +312,8 @@ public class HandController : MonoBehaviour
 
 	/// <summary>
 	/// The player's click and the AI's passive use both arrive here. During a placement the action
-	/// is the chosen target; otherwise its command is started.
+	/// is the chosen target; otherwise its command is started, after a foul fate card when the action
+	/// carries bad fate. A fast move draws a foul fate card after moving.
 	/// </summary>
 	private void OnAction(UIAction action)
 	{
@@ -330,7 +331,7 @@ public class HandController : MonoBehaviour
 		HUDController.Get.showAction(action);
 		HUDController.Get.renderEmpty();
 		SetActionMode(true);
-		CommandDispatcher.Get.SubmitCommand(CreateCommand(action));
+		CommandDispatcher.Get.SubmitCommand(new BadFateActionCommand(action, Slot(action), CreateCommand(action)));
 	}
 
 	private Command CreateCommand(UIAction action)
@@ -340,7 +341,7 @@ public class HandController : MonoBehaviour
 			case UIAction.ActionTag.Move:
 				return new MoveCommand(1, false, (Command)null);
 			case UIAction.ActionTag.FastMove:
-				return new MoveCommand(2, true, (Command)null);
+				return new MoveCommand(2, true, new BadFateCommand());
 			case UIAction.ActionTag.Investigation:
 				return new InvestigationCommand();
 			case UIAction.ActionTag.Development:

@@ -282,7 +282,7 @@ public class UIAction : MonoBehaviour
 			return;
 		}
 
-		if ((slot & (ActionSlot.WoundItem | ActionSlot.BadFate)) == ActionSlot.Unknown && enabled)
+		if ((slot & ActionSlot.WoundItem) == ActionSlot.Unknown && enabled)
 		{
 			button.DispatchIdle();
 		}

@@ -29,8 +29,8 @@ namespace Assets.Model
 		}
 
 		/// <summary>
-		/// Same rule as UIAction.SetEnabled: a used slot shows used, a wounded or bad-fated slot
-		/// disabled, any other idle.
+		/// Same rule as UIAction.SetEnabled: a used slot shows used, a wounded slot disabled, any
+		/// other idle (bad fate is drawn when the action is taken).
 		/// </summary>
 		public void Init(ActionSlot slot)
 		{
@@ -38,7 +38,7 @@ namespace Assets.Model
 			{
 				SetState(State.Used);
 			}
-			else if ((slot & (ActionSlot.WoundItem | ActionSlot.BadFate)) != ActionSlot.Unknown)
+			else if ((slot & ActionSlot.WoundItem) != ActionSlot.Unknown)
 			{
 				SetState(State.Disabled);
 			}
