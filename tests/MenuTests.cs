@@ -135,6 +135,9 @@ public class MenuTests : SceneTest
     public void GameEnd_ShowsThePlacesThenGoesBackToTheMenu()
     {
         GameStateController game = StartGame(false, "DandelionOff");
+        Pick(game.QuestCombatDeck.GetModel().FindById("QCC01"));
+        Click("DevelopmentAction");
+        Click("DrawPanelSubmit"); // the game ends with its cards shown and an action under way
         game.GetCharacterByType(Character.Type.GERALT).victoryPoints = 2;
         game.GetCharacterByType(Character.Type.TRISS).victoryPoints = 5;
         game.GameOver();
@@ -149,6 +152,9 @@ public class MenuTests : SceneTest
         Engine.RunSeconds(1f);
         Assert.NotNull(Active("MainMenu"));
         Assert.Null(Active("menuButton"));
+        Assert.False(CardViewController.Get.isVisible);
+        Assert.False(HUDController.Get.actionLabel.gameObject.activeSelf);
+        Assert.False(ActivityController.Get.gameObject.activeSelf);
     }
 
     [Fact]

@@ -149,8 +149,9 @@ public class GameStateController : MonoBehaviour
     }
 
     /// <summary>
-    /// Stops the game when the board goes back to the menu. The heroes keep their score for the game
-    /// end screen until the next Init. Without notifyStart the next game starts unannounced.
+    /// Stops the game when the board goes back to the menu, the way out of every game: its cards, the
+    /// action banner and the activity feed go. The heroes keep their score for the game end screen
+    /// until the next Init. Without notifyStart the next game starts unannounced.
     /// </summary>
     public void InitReset(bool notifyStart = true)
     {
@@ -168,6 +169,9 @@ public class GameStateController : MonoBehaviour
         }
         currentlyPlayedTask.Clear();
         HandController.Get.SetEnabled(false, this);
+        CardViewController.Get.Hide();
+        HUDController.Get.showAction(null);
+        ActivityController.Get.Reset(false);
         disableActivitesForAutoPlace = true;
         Region.ResetAll();
         if (currentCharacter != null)

@@ -35,7 +35,7 @@ public class HUDController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The activity feed comes with the first turn of a game and goes with the way back to the menu;
+	/// The activity feed comes with the first turn of a game (it goes in GameStateController.InitReset);
 	/// an empty hint line asks for an action again once the hand is free (a drawn quest picked).
 	/// </summary>
 	private void Start()
@@ -57,7 +57,6 @@ public class HUDController : MonoBehaviour
 	{
 		renderEmpty();
 		hideMapInfo();
-		ActivityController.Get.Reset(false);
 	}
 
 	private static HudMessage.Body Body(string msgText, string buttonLabel = null, Action onClick = null, bool isAction = false, bool isSelector = false, params object[] args)
