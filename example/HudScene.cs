@@ -4,10 +4,10 @@ using Assets.Model;
 
 /// <summary>
 /// The in-game interface of the scene, joined as the scene joins it: the localization, the HUD with
-/// its hint line and notifications, the hero's hand (actions and inventory piles), the card viewer,
-/// the dice and their result panel, the activity feed, the tooltip and the board camera. NGUI
-/// widgets of the scripts are filled by the engine stand-in; the game's own objects are made here.
-/// Call after BoardScene.Build().
+/// its hint line and notifications, the hero's hand (actions and inventory piles), the player
+/// carousel, the card viewer, the dice and their result panel, the activity feed, the tooltip and
+/// the board camera. NGUI widgets of the scripts are filled by the engine stand-in; the game's own
+/// objects are made here. Call after BoardScene.Build().
 /// </summary>
 public static class HudScene
 {
@@ -36,6 +36,7 @@ public static class HudScene
 		new GameObject("BoardCamera").AddComponent<BoardCameraController>();
 		CardView(hud);
 		Hand(hud);
+		Carousel(hud);
 		Dice(hud);
 		Activity(hud);
 		return hud;
@@ -169,6 +170,28 @@ public static class HudScene
 		action.placeSelectedState.cancelButton.gameObject.name = name + "PlaceCancel";
 		go.SetActive(true);
 		return action;
+	}
+
+	// The player carousel: a tile for each hero with its points, quests and support quest (shown
+	// while the hero plays); a click on a tile shows that hero in the hand.
+	static void Carousel(GameObject hud)
+	{
+		GameObject go = Child(hud, "PlayerCarusel");
+		go.SetActive(false);
+		List<PlayerCaruselElement> tiles = new List<PlayerCaruselElement>();
+		foreach (Character hero in GameStateController.Get.turnSwitcher.characters)
+		{
+			GameObject tileObject = Child(go, hero.name + "Tile");
+			tileObject.AddComponent<Animation>();
+			tileObject.AddComponent<UIButton>();
+			PlayerCaruselElement tile = tileObject.AddComponent<PlayerCaruselVerticalElement>();
+			tile.character = hero;
+			tile.fxDispatcher = tileObject.AddComponent<FXHudDispatcher>();
+			tile.supportQuestLabelParent = tile.supportQuestLabel.gameObject;
+			tiles.Add(tile);
+		}
+		go.AddComponent<PlayerCaruselController>().elements = tiles.ToArray();
+		go.SetActive(true);
 	}
 
 	static Inventory Inventory(GameObject hand)

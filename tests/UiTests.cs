@@ -58,6 +58,28 @@ public class UiTests : SceneTest
     }
 
     [Fact]
+    public void Carousel_ShowsAHeroWhoseSupportQuestThePlayingHeroCompletes()
+    {
+        Character geralt = Game();
+        Character triss = GameStateController.Get.GetCharacterByType(Character.Type.TRISS);
+        CommandDispatcher.Get.SubmitCommand(new EndTurnCommand()); // Triss (AI) draws her quest and plays
+        for (int i = 0; i < 120 && !(GameStateController.Get.turnCounter == 2 && HandController.Get.IsEnabled()); i++) Engine.RunSeconds(1f);
+        Quest quest = (Quest)triss.inventoryQuset.GetModel().GetTop();
+        quest.supportQuest.IsActive = true;
+        Click("TrissTile");
+        Assert.False(GameObject.Find("MoveAction").GetComponent<UIButton>().isEnabled);
+        Click("QuestPile");
+        Engine.RunSeconds(1f);
+        Assert.True(CardViewController.Get.isVisible);
+        UICamera.Click(((UIQuest)quest.view).supportQuests.CompleteButton.gameObject);
+        Engine.RunSeconds(3f);
+        Assert.Equal(TaskPanert.State.DONE, quest.supportQuest.state);
+        Assert.Equal(quest.supportQuest.supporterVictoryPoints, geralt.victoryPoints);
+        Click("GeraltTile");
+        Assert.True(GameObject.Find("MoveAction").GetComponent<UIButton>().isEnabled);
+    }
+
+    [Fact]
     public void DicePanel_RollsPlacesOnSlotsRerollsAndDodges()
     {
         Game();

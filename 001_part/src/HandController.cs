@@ -161,11 +161,16 @@ public class HandController : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The piles open while the hero whose turn it is is played on this device, also those of another
+	/// hero shown from the carousel: its cards can be looked at and its support quest completed.
+	/// </summary>
 	private void RefreshInventory()
 	{
+		Character playing = GameStateController.Get.currentCharacter;
 		if (currentCharacter != null)
 		{
-			inventory.SetEnable(IsEnabled() && isInteractiveMode(), actionMode);
+			inventory.SetEnable(IsEnabled() && playing != null && playing.isInteractiveMode(), actionMode);
 		}
 	}
 
