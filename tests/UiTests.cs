@@ -62,6 +62,10 @@ public class UiTests : SceneTest
     {
         Character geralt = Game();
         Character triss = GameStateController.Get.GetCharacterByType(Character.Type.TRISS);
+        Click("TrissTile"); // no quest yet: no rows of Geralt's
+        Assert.Equal("", HandController.Get.inventory.Quest.supportQuests.Name.text);
+        Assert.Equal("", HandController.Get.inventory.Quest.sideQuests[0].VictoryPoints.text);
+        Click("GeraltTile");
         CommandDispatcher.Get.SubmitCommand(new EndTurnCommand()); // Triss (AI) draws her quest and plays
         for (int i = 0; i < 120 && !(GameStateController.Get.turnCounter == 2 && HandController.Get.IsEnabled()); i++) Engine.RunSeconds(1f);
         Quest quest = (Quest)triss.inventoryQuset.GetModel().GetTop();

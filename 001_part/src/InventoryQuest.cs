@@ -198,6 +198,7 @@ public class InventoryQuest : MonoBehaviour
         {
             sideQuest.renderEmpty();
         }
+        supportQuests.renderEmpty();
         RenderHiglite(false);
 	}
 

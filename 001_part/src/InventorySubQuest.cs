@@ -17,6 +17,8 @@ public class InventorySubQuest : MonoBehaviour
     {
         Name.text = string.Empty;
         Resource.text = string.Empty;
+        if (VictoryPoints != null)
+            VictoryPoints.text = string.Empty;
     }
 
     public void render(SideQuest sideQuest)
