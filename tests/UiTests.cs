@@ -168,6 +168,7 @@ public class UiTests : SceneTest
         CommandDispatcher.Get.InsertCommand(new NotificationCommand(NotificationSystem.MessageFactory.createMsgRollAgain()));
         Engine.RunSeconds(1f);
         Assert.Equal("Roll again", notifications.title.text);
+        Assert.Null(Hint()); // no action to choose while the hand is off
         Engine.RunSeconds(3f);
         Assert.Equal("Fight the big enemy?", notifications.title.text);
         Engine.RunSeconds(5f);
@@ -177,6 +178,7 @@ public class UiTests : SceneTest
         Engine.RunSeconds(1f);
         Assert.False(notifications.isOpen());
         Assert.Equal(new[] { "flee" }, answers);
+        Assert.Equal("Choose an action (2 left)", Hint());
     }
 
     [Fact]

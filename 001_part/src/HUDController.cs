@@ -36,13 +36,14 @@ public class HUDController : MonoBehaviour
 
 	/// <summary>
 	/// The activity feed comes with the first turn of a game (it goes in GameStateController.InitReset);
-	/// an empty hint line asks for an action again once the hand is free (a drawn quest picked).
+	/// an empty hint line asks for an action again once the hand is free (a drawn quest picked), and
+	/// that hint goes while the hand is off (a notification over it).
 	/// </summary>
 	private void Start()
 	{
 		GameStateController.Get.onCharacterSwitch += OnCharacterSwitch;
 		GameStateController.Get.onMenu += OnMenu;
-		HandController.Get.onEnableChange += () => { if (message == null && HandController.Get.IsEnabled() && !HandController.Get.IsActionMode()) renderDefault(); };
+		HandController.Get.onEnableChange += () => { if (message == null || messageBody.msgText == "MsgHudSelectAction") renderDefault(); };
 	}
 
 	private void OnCharacterSwitch(bool isNewTurn)
@@ -134,13 +135,14 @@ public class HUDController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// During the playing hero's turn the hint asks for an action while actions are left; the
-	/// obstacle phase and the end of the turn follow by themselves.
+	/// During the playing hero's turn the hint asks for an action while actions are left and the hand
+	/// is free; the obstacle phase and the end of the turn follow by themselves.
 	/// </summary>
 	public void renderDefault()
 	{
 		Character character = GameStateController.Get.currentCharacter;
-		if (character != null && character.isInteractiveMode() && GameStateController.Get.actionsInThisTurn > 0)
+		HandController hand = HandController.Get;
+		if (character != null && character.isInteractiveMode() && hand.IsEnabled() && !hand.IsActionMode() && GameStateController.Get.actionsInThisTurn > 0)
 		{
 			Render(Body("MsgHudSelectAction", null, null, false, false, GameStateController.Get.actionsInThisTurn));
 		}
