@@ -17,9 +17,15 @@ public static class Program
     {
         BoardScene.Build();
         UtilsSingleton.Get.debug = debug;
-        HudScene.Build();
-        OnlineScene.Build();
+        GameObject hud = HudScene.Build();
+        GameObject online = OnlineScene.Build();
         MenuScene.Build();
+        // The game's interface lays its widgets out over the screen, each in a place of its own, so a
+        // person's press is told by where it lands (the time limit watches it).
+        int place = 0;
+        foreach (GameObject root in new[] { hud, online, GameStateController.Get.gameStartTransition.gameObject, GameStateController.Get.menuButton.gameObject })
+            foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
+                t.position = new Vector3(place % 32 * 40 - 620, 340 - place++ / 32 * 30, 0);
     }
 
     public static void Main(string[] args)

@@ -193,15 +193,16 @@ public class SessionTests : SceneTest
     {
         GameStateController game = StartGame(false, 60, "TrissAI", "YarpenOff", "DandelionOff");
         Character geralt = game.currentCharacter;
-        UICamera.lastTouchPosition = new Vector2(10, 10);
         Engine.RunSeconds(6f);
         UILabel countdown = game.invactivityController.timeLabel;
         Assert.True(countdown.gameObject.activeInHierarchy);
         string shown = countdown.text;
         Engine.RunSeconds(30f);
         Assert.NotEqual(shown, countdown.text);
+        Click("ActivityButton"); // a person's tap starts the count again
+        Assert.False(countdown.gameObject.activeInHierarchy);
         Assert.Same(geralt, game.currentCharacter);
-        Engine.RunSeconds(35f);
+        Engine.RunSeconds(70f);
         Assert.Equal(1, geralt.timeLimitReachedCounter);
         Assert.Same(Hero(Character.Type.TRISS), game.currentCharacter);
         Click("menuButton");
