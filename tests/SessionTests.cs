@@ -56,6 +56,13 @@ public class SessionTests : SceneTest
         game.FateBadDeck.Remove(robbed);
         game.FateBadDeck.AddTop(robbed);
 
+        Click("DevelopmentAction");
+        Click("DrawPanelSubmit");
+        ClickCard("Geralt Development");
+        Assert.Equal(1, geralt.inventoryXP.GetCount());
+        Assert.Equal(1, game.actionsInThisTurn);
+        Assert.False(GameObject.Find("DevelopmentAction").GetComponent<UIButton>().isEnabled); // once a turn
+
         Click("MoveAction");
         Assert.Equal(new[] { "Temple", "Watchtower" }, Location.getHightlightedLocations().Select(l => l.name).OrderBy(n => n));
         Click("Temple");
@@ -64,12 +71,6 @@ public class SessionTests : SceneTest
         Click("SubmitPanelSubmit");
         Assert.Same(Location.GetLocationByName("Temple"), geralt.location);
         Assert.Equal(0, geralt.characterActions.getSevereWoundNumber());
-        Assert.Equal(1, game.actionsInThisTurn);
-
-        Click("DevelopmentAction");
-        Click("DrawPanelSubmit");
-        ClickCard("Geralt Development");
-        Assert.Equal(1, geralt.inventoryXP.GetCount());
         Assert.Equal(Character.ObsticlePhase.READY, geralt.obsticlePhase);
         ClickCard("Foul Fate");
         Assert.False(Region.GetRegionByName("Marshes").isFate);
@@ -78,6 +79,10 @@ public class SessionTests : SceneTest
 
         RunUntil(() => HandController.Get.isInteractiveMode() && HandController.Get.IsEnabled(), 120);
         Assert.Equal(2, game.turnCounter);
+        UICamera.Click(geralt.inventoryXP.GetModel().GetTop().view.gameObject); // the piles open with the turn
+        Engine.RunSeconds(1f);
+        Assert.True(HandController.Get.inventory.XP.isShow);
+        Click("HideXPPile");
         Click("FastMoveAction");
         Assert.Equal(4, Location.getHightlightedLocations().Count);
         // Triss: 1 gold, 1 from the event Robbed sent her, 1 from her own turn.
@@ -87,6 +92,7 @@ public class SessionTests : SceneTest
         Engine.RunSeconds(3f);
         Assert.Same(Location.GetLocationByName("Fortress"), geralt.location);
         Assert.Equal(1, geralt.lead.combatLead);
+        ClickCard("Foul Fate"); // drawn after a fast move
     }
 
     [Fact]
@@ -181,15 +187,16 @@ public class SessionTests : SceneTest
     {
         GameStateController game = StartGame(false, 60, "TrissAI", "YarpenOff", "DandelionOff");
         Character geralt = game.currentCharacter;
-        UICamera.lastTouchPosition = new Vector2(10, 10);
         Engine.RunSeconds(6f);
         UILabel countdown = game.invactivityController.timeLabel;
         Assert.True(countdown.gameObject.activeInHierarchy);
         string shown = countdown.text;
         Engine.RunSeconds(30f);
         Assert.NotEqual(shown, countdown.text);
+        Click("ActivityButton"); // a person's tap starts the count again
+        Assert.False(countdown.gameObject.activeInHierarchy);
         Assert.Same(geralt, game.currentCharacter);
-        Engine.RunSeconds(35f);
+        Engine.RunSeconds(70f);
         Assert.Equal(1, geralt.timeLimitReachedCounter);
         Assert.Same(Hero(Character.Type.TRISS), game.currentCharacter);
         Click("menuButton");

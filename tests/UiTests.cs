@@ -58,6 +58,32 @@ public class UiTests : SceneTest
     }
 
     [Fact]
+    public void Carousel_ShowsAHeroWhoseSupportQuestThePlayingHeroCompletes()
+    {
+        Character geralt = Game();
+        Character triss = GameStateController.Get.GetCharacterByType(Character.Type.TRISS);
+        Click("TrissTile"); // no quest yet: no rows of Geralt's
+        Assert.Equal("", HandController.Get.inventory.Quest.supportQuests.Name.text);
+        Assert.Equal("", HandController.Get.inventory.Quest.sideQuests[0].VictoryPoints.text);
+        Click("GeraltTile");
+        CommandDispatcher.Get.SubmitCommand(new EndTurnCommand()); // Triss (AI) draws her quest and plays
+        for (int i = 0; i < 120 && !(GameStateController.Get.turnCounter == 2 && HandController.Get.IsEnabled()); i++) Engine.RunSeconds(1f);
+        Quest quest = (Quest)triss.inventoryQuset.GetModel().GetTop();
+        quest.supportQuest.IsActive = true;
+        Click("TrissTile");
+        Assert.False(GameObject.Find("MoveAction").GetComponent<UIButton>().isEnabled);
+        Click("QuestPile");
+        Engine.RunSeconds(1f);
+        Assert.True(CardViewController.Get.isVisible);
+        UICamera.Click(((UIQuest)quest.view).supportQuests.CompleteButton.gameObject);
+        Engine.RunSeconds(3f);
+        Assert.Equal(TaskPanert.State.DONE, quest.supportQuest.state);
+        Assert.Equal(quest.supportQuest.supporterVictoryPoints, geralt.victoryPoints);
+        Click("GeraltTile");
+        Assert.True(GameObject.Find("MoveAction").GetComponent<UIButton>().isEnabled);
+    }
+
+    [Fact]
     public void DicePanel_RollsPlacesOnSlotsRerollsAndDodges()
     {
         Game();
@@ -123,6 +149,13 @@ public class UiTests : SceneTest
         Assert.True(hand.investigationActionSwitch.poison.cover.gameObject.activeInHierarchy);
         Assert.False(hand.investigationActionSwitch.wound.cover.gameObject.activeInHierarchy);
         Assert.False(GameObject.Find("InvestigationAction").GetComponent<UIButton>().isEnabled);
+
+        Click("MoveAction"); // under bad fate: a foul fate card first
+        Engine.RunSeconds(1f);
+        Click("DrawPanelSubmit");
+        Engine.RunSeconds(1f);
+        Assert.Equal(ActionSlot.Active, geralt.characterActions.actionMove);
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<UICardBase>(), card => card.GetModel().type == Card.Type.FateBad);
     }
 
     [Fact]
@@ -136,6 +169,7 @@ public class UiTests : SceneTest
         CommandDispatcher.Get.InsertCommand(new NotificationCommand(NotificationSystem.MessageFactory.createMsgRollAgain()));
         Engine.RunSeconds(1f);
         Assert.Equal("Roll again", notifications.title.text);
+        Assert.Null(Hint()); // no action to choose while the hand is off
         Engine.RunSeconds(3f);
         Assert.Equal("Fight the big enemy?", notifications.title.text);
         Engine.RunSeconds(5f);
@@ -145,6 +179,7 @@ public class UiTests : SceneTest
         Engine.RunSeconds(1f);
         Assert.False(notifications.isOpen());
         Assert.Equal(new[] { "flee" }, answers);
+        Assert.Equal("Choose an action (2 left)", Hint());
     }
 
     [Fact]

@@ -35,14 +35,15 @@ public class HUDController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The activity feed comes with the first turn of a game and goes with the way back to the menu;
-	/// an empty hint line asks for an action again once the hand is free (a drawn quest picked).
+	/// The activity feed comes with the first turn of a game (it goes in GameStateController.InitReset);
+	/// an empty hint line asks for an action again once the hand is free (a drawn quest picked), and
+	/// that hint goes while the hand is off (a notification over it).
 	/// </summary>
 	private void Start()
 	{
 		GameStateController.Get.onCharacterSwitch += OnCharacterSwitch;
 		GameStateController.Get.onMenu += OnMenu;
-		HandController.Get.onEnableChange += () => { if (message == null && HandController.Get.IsEnabled() && !HandController.Get.IsActionMode()) renderDefault(); };
+		HandController.Get.onEnableChange += () => { if (message == null || messageBody.msgText == "MsgHudSelectAction") renderDefault(); };
 	}
 
 	private void OnCharacterSwitch(bool isNewTurn)
@@ -57,7 +58,6 @@ public class HUDController : MonoBehaviour
 	{
 		renderEmpty();
 		hideMapInfo();
-		ActivityController.Get.Reset(false);
 	}
 
 	private static HudMessage.Body Body(string msgText, string buttonLabel = null, Action onClick = null, bool isAction = false, bool isSelector = false, params object[] args)
@@ -135,13 +135,14 @@ public class HUDController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// During the playing hero's turn the hint asks for an action while actions are left; the
-	/// obstacle phase and the end of the turn follow by themselves.
+	/// During the playing hero's turn the hint asks for an action while actions are left and the hand
+	/// is free; the obstacle phase and the end of the turn follow by themselves.
 	/// </summary>
 	public void renderDefault()
 	{
 		Character character = GameStateController.Get.currentCharacter;
-		if (character != null && character.isInteractiveMode() && GameStateController.Get.actionsInThisTurn > 0)
+		HandController hand = HandController.Get;
+		if (character != null && character.isInteractiveMode() && hand.IsEnabled() && !hand.IsActionMode() && GameStateController.Get.actionsInThisTurn > 0)
 		{
 			Render(Body("MsgHudSelectAction", null, null, false, false, GameStateController.Get.actionsInThisTurn));
 		}

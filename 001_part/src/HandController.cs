@@ -111,9 +111,8 @@ public class HandController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Each owner disables the hand until it enables it again; the buttons follow whenever the hand
-	/// turns on or off. Without updateInventory the piles are left as they are (a notification over
-	/// them).
+	/// Each owner disables the hand until it enables it again; the buttons and the piles follow
+	/// whenever the hand turns on or off. updateInventory redraws them even when it does not.
 	/// </summary>
 	public void SetEnabled(bool isEnable, object owner, bool updateInventory = true)
 	{
@@ -126,12 +125,9 @@ public class HandController : MonoBehaviour
 		{
 			disablers.Add(owner);
 		}
-		if (updateInventory)
-		{
-			RefreshInventory();
-		}
 		if (updateInventory || wasEnabled != IsEnabled())
 		{
+			RefreshInventory();
 			updateActionIcons();
 		}
 		if (wasEnabled != IsEnabled() && onEnableChange != null)
@@ -165,11 +161,16 @@ public class HandController : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The piles open while the hero whose turn it is is played on this device, also those of another
+	/// hero shown from the carousel: its cards can be looked at and its support quest completed.
+	/// </summary>
 	private void RefreshInventory()
 	{
+		Character playing = GameStateController.Get.currentCharacter;
 		if (currentCharacter != null)
 		{
-			inventory.SetEnable(IsEnabled() && isInteractiveMode(), actionMode);
+			inventory.SetEnable(IsEnabled() && playing != null && playing.isInteractiveMode(), actionMode);
 		}
 	}
 
@@ -274,9 +275,13 @@ public class HandController : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// As for the AI, an action used this turn is not taken again (move and fast move share one use).
+	/// </summary>
 	private bool IsAvailable(UIAction action)
 	{
 		CharacterActions actions = currentCharacter.characterActions;
+		bool active = actions.isActive(Slot(action));
 		switch (action.actionTag)
 		{
 			case UIAction.ActionTag.Move:
@@ -284,13 +289,13 @@ public class HandController : MonoBehaviour
 			case UIAction.ActionTag.FastMove:
 				return !actions.isMoveUsed() && currentCharacter.location.CountMoveDestinations(2) > 0;
 			case UIAction.ActionTag.Development:
-				return currentCharacter.XPDeck.GetCount() > 0;
+				return active && currentCharacter.XPDeck.GetCount() > 0;
 			case UIAction.ActionTag.Special:
-				return currentCharacter.isSpecialActionPossible;
+				return active && currentCharacter.isSpecialActionPossible;
 			case UIAction.ActionTag.Heal:
-				return actions.anyActionToHeal();
+				return active && actions.anyActionToHeal();
 			case UIAction.ActionTag.Investigation:
-				return true;
+				return active;
 		}
 		return false;
 	}
@@ -312,7 +317,8 @@ public class HandController : MonoBehaviour
 
 	/// <summary>
 	/// The player's click and the AI's passive use both arrive here. During a placement the action
-	/// is the chosen target; otherwise its command is started.
+	/// is the chosen target; otherwise its command is started, after a foul fate card when the action
+	/// carries bad fate. A fast move draws a foul fate card after moving.
 	/// </summary>
 	private void OnAction(UIAction action)
 	{
@@ -330,7 +336,7 @@ public class HandController : MonoBehaviour
 		HUDController.Get.showAction(action);
 		HUDController.Get.renderEmpty();
 		SetActionMode(true);
-		CommandDispatcher.Get.SubmitCommand(CreateCommand(action));
+		CommandDispatcher.Get.SubmitCommand(new BadFateActionCommand(action, Slot(action), CreateCommand(action)));
 	}
 
 	private Command CreateCommand(UIAction action)
@@ -340,7 +346,7 @@ public class HandController : MonoBehaviour
 			case UIAction.ActionTag.Move:
 				return new MoveCommand(1, false, (Command)null);
 			case UIAction.ActionTag.FastMove:
-				return new MoveCommand(2, true, (Command)null);
+				return new MoveCommand(2, true, new BadFateCommand());
 			case UIAction.ActionTag.Investigation:
 				return new InvestigationCommand();
 			case UIAction.ActionTag.Development:
