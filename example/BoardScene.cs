@@ -199,6 +199,8 @@ public static class BoardScene
         highlite.AddComponent<ColorablePlaygroundPresetLaserC>();
         UICardBase view = (UICardBase)card.AddComponent(face);
         view.highlite = highlite.AddComponent<DeactivableParticleSystem>();
+        // The face sits on a front of its own, which an enemy not yet revealed hides for its back.
+        view.Background.transform.parent = Child(card, "Front").transform;
         if (view is UIQuest)
         {
             UIQuest quest = (UIQuest)view;
