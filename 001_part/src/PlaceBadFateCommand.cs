@@ -23,9 +23,8 @@ internal class PlaceBadFateCommand : ModedCommand
             var callback = new PlacingBadFateCallBackCommand(regionsOfInterest, next, mode == Region.PlaceMode.FATE);
             HandController.Get.onPlacingActionFinished += callback.OnDone;
 
-            // A human places one token per activation, while the AI is given the whole amount in
-            // one go.
-            Region.ActivateRegions(mode, regionsOfInterest, isInteractive ? 1 : amount);
+            // One token per activation: the callers chain one of these per token.
+            Region.ActivateRegions(mode, regionsOfInterest, 1);
             HUDController.Get.renderPlaceBadFate(mode);
             
             // With more than one candidate region a human must pick, so the map info is shown and
@@ -38,8 +37,8 @@ internal class PlaceBadFateCommand : ModedCommand
             else
             {
                 // A human with only one candidate gets that region picked for them; the AI picks
-                // its own regions for the whole amount.
-                System.Collections.Generic.List<Region> regions = isInteractive ? regionsOfInterest : GameStateController.Get.currentCharacter.getAI().placeBadFateInRegion(regionsOfInterest, amount);
+                // its own region.
+                System.Collections.Generic.List<Region> regions = isInteractive ? regionsOfInterest : GameStateController.Get.currentCharacter.getAI().placeBadFateInRegion(regionsOfInterest, 1);
 
                 // The loop runs over a copy, so selecting a region may change the source list
                 // without breaking the loop.
