@@ -80,6 +80,10 @@ public class TaskDispatcher
     /// </summary>
     public Command getCommand(Trigger.Event e, Command next)
     {
+        // An AI hero's roll triggers are queued as they are checked; its AI then uses the best one.
+        Character character = GameStateController.Get.currentCharacter;
+        if ((e & Trigger.Event.AnyRoll) != 0 && character.isAIMode() && !character.isAutoMode())
+            next = new CommandDelegateCommand(command => character.getAI().getAiTriggerCommands(command, this), next);
         List<Trigger> listening = triggers.FindAll(trigger => (trigger.events & e) != 0);
         for (int i = listening.Count - 1; i >= 0; i--)
             next = executeTrigger(listening[i], next, true, e);
