@@ -271,9 +271,9 @@ public class GameStateController : MonoBehaviour
     }
 
     /// <summary>
-    /// A turn starts with the "now plays" message and the events sent to this hero meanwhile; then
-    /// the hand goes to the hero, a hero with no quest draws one and an AI hero starts its first
-    /// action. A delay lasts until the hero's next turn.
+    /// A turn starts with the "now plays" message; then the hand goes to the hero (a person picks the
+    /// events sent to this hero meanwhile, which come next), a hero with no quest draws one and an
+    /// AI hero starts its first action. A delay lasts until the hero's next turn.
     /// </summary>
     private void StartTurn(bool isNewTurn)
     {
@@ -298,12 +298,12 @@ public class GameStateController : MonoBehaviour
         if (onCharacterSwitch != null) onCharacterSwitch(isNewTurn);
 
         CommandDispatcher.Get.SubmitCommand(new NotificationCommand(NotificationSystem.MessageFactory.createMsgNowPlayes()));
+        CommandDispatcher.Get.SubmitCommand(new DelegateCommand(() => BeginActions(character)));
         if (!character.enqueuedCommands.Empty)
         {
             CommandDispatcher.Get.SubmitCommand(new NotificationCommand(NotificationSystem.MessageFactory.createMsgEnqueuedEvents(), character.enqueuedCommands));
             character.enqueuedCommands = new CommandsList();
         }
-        CommandDispatcher.Get.SubmitCommand(new DelegateCommand(() => BeginActions(character)));
     }
 
     private void BeginActions(Character character)
@@ -354,10 +354,12 @@ public class GameStateController : MonoBehaviour
             return;
         }
 
-        character.obsticlePhase = Character.ObsticlePhase.READY;
+        // A phase already passed by (IgnoreObsticlePhaseCommand) stays done.
+        if (character.obsticlePhase != Character.ObsticlePhase.DONE)
+            character.obsticlePhase = Character.ObsticlePhase.READY;
         CommandDispatcher.Get.SubmitCommand(character.isAIMode()
             ? character.getAI().getCommandOnNoMoreActionsInTurn()
-            : new ObsticlePhaseCommand(new EndTurnCommand()));
+            : character.obsticlePhase == Character.ObsticlePhase.DONE ? new EndTurnCommand() : new ObsticlePhaseCommand(new EndTurnCommand()));
     }
 
     /// <summary>
