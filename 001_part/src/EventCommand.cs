@@ -92,7 +92,7 @@ class ExecuteEventCallbackCommand : CallbackCommand
         , next);
 
         next = eventCard.createDrawCommand(next);
-        next = new KillCardCommand(deck, next);
+        next = new HideCardViewCommand(new KillCardCommand(deck, next));
         isDone = true;
     }
 
