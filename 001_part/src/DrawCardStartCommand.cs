@@ -296,6 +296,8 @@ class DrawCardCallbackCommand : CallbackCommand
 		// A trap counts as a setback and can force the multi-card path in OnDone.
 		if (card.isTrap()) {
 			isTrapDrawn = true;
+			// A person's draw tells InvestigationTrapCommand, which offers another card.
+			HandController.Get.isTrapDrawn |= MonitorTrapCard;
 		}
 
 		this.selectedCards.Add(card);
