@@ -259,14 +259,14 @@ public class HUDController : MonoBehaviour
 	public void showPlaceBadFateMapInfo(int amount, int current, Region.PlaceMode mode)
 	{
 		string key = mode == Region.PlaceMode.FATE_REMOVE ? "MsgHudMapRemoveBadFate" : "MsgHudMapPlaceBadFate";
-		ShowMapInfo(Body(key, null, null, true, false, current + 1, amount));
+		ShowMapInfo(Body(key, null, null, true, false, Mathf.Max(current, 1), amount));
 	}
 
 	public void showPlaceEnemyMapInfo(int amount, Card.Type type, bool separateRegions, int current, Region.PlaceMode mode)
 	{
 		string key = mode == Region.PlaceMode.ENEMY_REMOVE ? "MsgHudMapRemoveEnemy" : "MsgHudMapPlaceEnemy";
 		string separate = separateRegions ? DynamicLocalization.Localize("MsgHudSeparateRegions") : string.Empty;
-		ShowMapInfo(Body(key, null, null, true, false, current + 1, amount, string.Format("[{0}]", type), separate));
+		ShowMapInfo(Body(key, null, null, true, false, Mathf.Max(current, 1), amount, string.Format("[{0}]", type), separate));
 	}
 
 	public void hideMapInfo()
