@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 // The game session on the board, driven through the scene the example builds.
-public class SessionTests : SceneTest
+public partial class SessionTests : SceneTest
 {
     static void Click(string name) => Click(name, 1f);
 

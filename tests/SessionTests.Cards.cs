@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The game session with the decks' foul fate, events, enemies and roll cards in play.
+public partial class SessionTests
+{
+    [Fact]
+    public void Game_CardsBringFoulFateAndNewEnemiesAndTheObstaclePhaseOffersTheChoice()
+    {
+        GameStateController game = StartGame(true, -1, "GeraltAI", "TrissAI", "YarpenAI", "DandelionAI");
+        bool fate = false, enemy = false, choice = false;
+        for (float t = 0; t < 1800 && !(fate && enemy && choice); t += 0.5f)
+        {
+            Engine.RunSeconds(0.5f);
+            List<Region> regions = Region.GetAllRegions();
+            fate |= regions.Any(r => r.isFate);
+            // Only cards bring medium and big enemies; the set-up places small ones.
+            enemy |= regions.Any(r => r.enemies.info.mediumCnt + r.enemies.info.bigCnt > 0);
+            // The obstacle phase of a region with foul fate and an enemy: draw foul fate or fight.
+            Region region = game.currentCharacter.location.region;
+            choice |= game.currentCharacter.obsticlePhase == Character.ObsticlePhase.READY && region.isFate && region.areEnemies;
+        }
+        Assert.True(fate && enemy && choice, $"fate {fate}, enemy {enemy}, choice {choice}");
+    }
+
+    [Fact]
+    public void Roll_ACardRerollsADieThePersonPicks()
+    {
+        GameStateController game = StartGame(false, -1, "TrissAI", "YarpenOff", "DandelionOff");
+        Character geralt = game.currentCharacter;
+        ClickCard("Combat Quest");
+        Card secondChance = game.FindCardById("FGC04");
+        geralt.BindCard(secondChance);
+        Engine.RunSeconds(1f);
+        if (!geralt.location.region.areEnemies) geralt.location.region.enemies.Bind((Enemy)game.EnemySmallDeck.GetModel().GetTop());
+        CommandDispatcher.Get.SubmitCommand(new ObsticlePhaseCommand());
+        Engine.RunSeconds(3f);
+        UICamera.Click(Object.FindObjectsOfType<UICardBase>().First(v => v.GetState() == UICardBase.State.SELECT_SIMPLE).gameObject);
+        Engine.RunSeconds(3f);
+        Click("HudButton");
+        Engine.RunSeconds(2f);
+        Assert.True(secondChance.IsActive);
+        UICamera.Click(secondChance.view.gameObject); // opens the fate pile
+        Engine.RunSeconds(1f);
+        UICamera.Click(secondChance.view.gameObject);
+        Engine.RunSeconds(1f);
+        UICamera.Click(Object.FindObjectsOfType<UIRollResultItem>().First(d => d.available).gameObject);
+        Engine.RunSeconds(1f);
+        Click("ResultConfirm");
+        List<int> throws = new List<int>();
+        DiceController.Get.onDiceResult += result => throws.Add(Dice.ValueList(string.Empty).Count);
+        Click("HudButton");
+        Engine.RunSeconds(2f);
+        // One die is thrown again; the results keep their number.
+        Assert.Equal(new[] { 1 }, throws);
+        Assert.Equal(6, RollDiceController.Get.resultPanel.grid.GetComponentsInChildren<UIRollResultItem>().Length);
+        Assert.Same(game.FateGoodDeck.GetModel(), secondChance.parentDeck);
+    }
+}
