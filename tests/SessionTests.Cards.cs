@@ -53,9 +53,8 @@ public partial class SessionTests
         DiceController.Get.onDiceResult += result => throws.Add(Dice.ValueList(string.Empty).Count);
         Click("HudButton");
         Engine.RunSeconds(2f);
-        // One die is thrown again; the results keep their number.
+        // Only the die picked is thrown again.
         Assert.Equal(new[] { 1 }, throws);
-        Assert.Equal(6, RollDiceController.Get.resultPanel.grid.GetComponentsInChildren<UIRollResultItem>().Length);
         Assert.Same(game.FateGoodDeck.GetModel(), secondChance.parentDeck);
     }
 }

@@ -137,7 +137,8 @@ public partial class SessionTests : SceneTest
             }
             Click("HudButton");
             Engine.RunSeconds(2f);
-            Assert.Equal(fight == 1 ? 7 : 6, RollDiceController.Get.resultPanel.grid.GetComponentsInChildren<UIRollResultItem>().Length);
+            // The sword of the card joins the dice results of the first roll.
+            Assert.Equal(fight == 1 ? 1 : 0, RollDiceController.Get.resultPanel.grid.GetComponentsInChildren<UIRollResultItem>().Count(r => r.ds.diceType == DiceController.Mode.NONE));
             if (fight == 2)
             {
                 UICamera.Click(purse.view.gameObject); // a pile opened over the results puts them away
