@@ -35,10 +35,7 @@ public partial class SessionTests
         geralt.BindCard(secondChance);
         Engine.RunSeconds(1f);
         if (!geralt.location.region.areEnemies) geralt.location.region.enemies.Bind((Enemy)game.EnemySmallDeck.GetModel().GetTop());
-        CommandDispatcher.Get.SubmitCommand(new ObsticlePhaseCommand());
-        Engine.RunSeconds(3f);
-        UICamera.Click(Object.FindObjectsOfType<UICardBase>().First(v => v.GetState() == UICardBase.State.SELECT_SIMPLE).gameObject);
-        Engine.RunSeconds(3f);
+        FightTheEnemy();
         Click("HudButton");
         Engine.RunSeconds(2f);
         Assert.True(secondChance.IsActive);

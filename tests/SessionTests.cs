@@ -112,6 +112,15 @@ public partial class SessionTests : SceneTest
         Assert.False(ran);
     }
 
+    // The obstacle phase of a person in a region with an enemy: the enemy offered is picked to fight.
+    static void FightTheEnemy()
+    {
+        CommandDispatcher.Get.SubmitCommand(new ObsticlePhaseCommand());
+        Engine.RunSeconds(3f);
+        UICamera.Click(UnityEngine.Object.FindObjectsOfType<UICardBase>().First(v => v.GetState() == UICardBase.State.SELECT_SIMPLE).gameObject);
+        Engine.RunSeconds(3f);
+    }
+
     [Fact]
     public void Fight_APersonRollsTheDiceAndWinsEachBattle()
     {
@@ -130,10 +139,7 @@ public partial class SessionTests : SceneTest
             int enemies = game.GetEnemyCount(null);
             Card purse = game.FindCardById("FGC01");
             if (fight == 2) { geralt.BindCard(purse); Engine.RunSeconds(1f); }
-            CommandDispatcher.Get.SubmitCommand(new ObsticlePhaseCommand());
-            Engine.RunSeconds(3f);
-            UICamera.Click(UnityEngine.Object.FindObjectsOfType<UICardBase>().First(v => v.GetState() == UICardBase.State.SELECT_SIMPLE).gameObject);
-            Engine.RunSeconds(3f);
+            FightTheEnemy();
             if (fight == 1)
             {
                 UICamera.Click(blade.view.gameObject); // opens the fate pile
