@@ -83,6 +83,9 @@ public partial class SessionTests : SceneTest
         Engine.RunSeconds(1f);
         Assert.True(HandController.Get.inventory.XP.isShow);
         Click("HideXPPile");
+        Card beast = game.FateBadDeck.GetModel().FindById("FBC08");
+        game.FateBadDeck.Remove(beast);
+        game.FateBadDeck.AddTop(beast);
         Click("FastMoveAction");
         Assert.Equal(4, Location.getHightlightedLocations().Count);
         // Triss: 1 gold, 1 from the event Robbed sent her, 1 from her own turn.
@@ -92,7 +95,8 @@ public partial class SessionTests : SceneTest
         Engine.RunSeconds(3f);
         Assert.Same(Location.GetLocationByName("Fortress"), geralt.location);
         Assert.Equal(1, geralt.lead.combatLead);
-        ClickCard("Foul Fate"); // drawn after a fast move
+        ClickCard("Foul Fate"); // drawn after a fast move: a big enemy comes, the turn goes on
+        Assert.True(GameObject.Find("DevelopmentAction").GetComponent<UIButton>().isEnabled);
     }
 
     [Fact]

@@ -195,7 +195,7 @@ public class Location : MonoBehaviour
 
     /// <summary>
     /// The move ends its action whether it runs or is broken: the figurine walks here, then the
-    /// location-based wounds apply.
+    /// location-based wounds apply; a fast move draws its foul fate card before the action ends.
     /// </summary>
     private void Confirm(Character character)
     {
@@ -207,6 +207,8 @@ public class Location : MonoBehaviour
         onSelected = null;
 
         Command endMove = new ActionEndCommand(isFastActionMove ? HandController.Get.fastMoveActionSwitch : HandController.Get.moveActionSwitch);
+        if (isFastActionMove)
+            endMove = new BadFateCommand(endMove);
         Command makeMove = new MoveAnimationCommand(this, character, new CheckLocationBasedWoundsCommand(character, this, endMove));
         callback(new SelectLocationCommand(this, new VerifyBreakMoveCommand(makeMove, endMove)));
     }
