@@ -150,6 +150,11 @@ public class UiTests : SceneTest
         Assert.False(hand.investigationActionSwitch.wound.cover.gameObject.activeInHierarchy);
         Assert.False(GameObject.Find("InvestigationAction").GetComponent<UIButton>().isEnabled);
 
+        geralt.ignoreBadFateOnAction = true; // Guardian Charm: no card, and the move can be cancelled
+        Click("MoveAction");
+        Assert.True(hand.moveActionSwitch.button.isCancel());
+        Click("MoveAction");
+        Assert.Empty(Location.getHightlightedLocations());
         Click("MoveAction"); // under bad fate: a foul fate card first
         Engine.RunSeconds(1f);
         Click("DrawPanelSubmit");

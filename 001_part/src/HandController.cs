@@ -332,11 +332,11 @@ public class HandController : MonoBehaviour
 			return;
 		}
 		currentAction = action;
-		action.button.DispatchInUse();
 		HUDController.Get.showAction(action);
 		HUDController.Get.renderEmpty();
 		SetActionMode(true);
-		CommandDispatcher.Get.SubmitCommand(new BadFateActionCommand(action, Slot(action), CreateCommand(action)));
+		// In use once the foul fate has run: an ignored foul fate resets the button first.
+		CommandDispatcher.Get.SubmitCommand(new BadFateActionCommand(action, Slot(action), new DelegateCommand(action.button.DispatchInUse, CreateCommand(action))));
 	}
 
 	private Command CreateCommand(UIAction action)
@@ -346,7 +346,7 @@ public class HandController : MonoBehaviour
 			case UIAction.ActionTag.Move:
 				return new MoveCommand(1, false, (Command)null);
 			case UIAction.ActionTag.FastMove:
-				return new MoveCommand(2, true, new BadFateCommand());
+				return new MoveCommand(2, true, (Command)null);
 			case UIAction.ActionTag.Investigation:
 				return new InvestigationCommand();
 			case UIAction.ActionTag.Development:
