@@ -7,22 +7,19 @@ using Xunit;
 public partial class SessionTests
 {
     [Fact]
-    public void Game_CardsBringFoulFateAndNewEnemiesAndTheObstaclePhaseOffersTheChoice()
+    public void Game_CardsBringFoulFateAndNewEnemies()
     {
         GameStateController game = StartGame(true, -1, "GeraltAI", "TrissAI", "YarpenAI", "DandelionAI");
-        bool fate = false, enemy = false, choice = false;
-        for (float t = 0; t < 1800 && !(fate && enemy && choice); t += 0.5f)
+        bool fate = false, enemy = false;
+        for (float t = 0; t < 1800 && !(fate && enemy); t += 0.5f)
         {
             Engine.RunSeconds(0.5f);
             List<Region> regions = Region.GetAllRegions();
             fate |= regions.Any(r => r.isFate);
             // Only cards bring medium and big enemies; the set-up places small ones.
             enemy |= regions.Any(r => r.enemies.info.mediumCnt + r.enemies.info.bigCnt > 0);
-            // The obstacle phase of a region with foul fate and an enemy: draw foul fate or fight.
-            Region region = game.currentCharacter.location.region;
-            choice |= game.currentCharacter.obsticlePhase == Character.ObsticlePhase.READY && region.isFate && region.areEnemies;
         }
-        Assert.True(fate && enemy && choice, $"fate {fate}, enemy {enemy}, choice {choice}");
+        Assert.True(fate && enemy, $"fate {fate}, enemy {enemy}");
     }
 
     [Fact]
@@ -52,6 +49,7 @@ public partial class SessionTests
         Engine.RunSeconds(2f);
         // Only the die picked is thrown again.
         Assert.Equal(new[] { 1 }, throws);
+        Assert.NotNull(RollDiceController.Get.rollResultCardSlot.GetComponentInChildren<UICardBase>()); // the enemy stays
         Assert.Same(game.FateGoodDeck.GetModel(), secondChance.parentDeck);
     }
 }

@@ -122,7 +122,8 @@ public class RollDiceController : MonoBehaviour {
 	/// so it lasts across rerolls of the same card.
 	/// </summary>
 	public void BindExecution(UICardBase card){
-		CleanUpCard();
+		if (targetCard != card)
+			CleanUpCard();
         Debug.Log("BindExecution: " + card.GetModel().id);
 		potionLockPerRoll = PotionLockType.NONE;
         usedCardIds.Clear();
