@@ -97,18 +97,18 @@ public class UiTests : SceneTest
         Assert.Equal(3, rolled.diceSet.Count);
 
         DiceSidesSet sides = new DiceSidesSet();
-        sides.diceSet.AddRange(new GenericDiceSide[] { new SwordDiceSide(DiceController.Mode.UNIVERSAL_1), new DodgeDiceSide(DiceController.Mode.UNIVERSAL_2), new SwordDiceSide(DiceController.Mode.UNIVERSAL_3) });
+        sides.diceSet.AddRange(new GenericDiceSide[] { new SwordDiceSide(DiceController.Mode.UNIVERSAL_1), new DodgeDiceSide(DiceController.Mode.UNIVERSAL_2), new SwordDiceSide(DiceController.Mode.GERALT_1), new DodgeDiceSide(DiceController.Mode.UNIVERSAL_3) });
         RollDiceController.Get.showBattleRollResult(sides, Needs(new SwordDiceSide()), Needs(new ShieldDiceSide()), Needs());
         Engine.Step();
         Assert.Equal("Drag the results onto the success slots", Hint()); // not a new throw while the results open
         Engine.RunSeconds(1f);
         RollDiceController.Get.SetReRoll(DiceController.Mode.UNIVERSAL_3, 1);
         Engine.Step();
-        UICamera.Click(Results()[2].gameObject);
+        UICamera.Click(Results()[3].gameObject); // a dodge picked to reroll adds no shield
         Click("ResultConfirm");
         Click("HudButton");
         Engine.RunSeconds(3f);
-        Assert.Equal(3, Results().Length);
+        Assert.Equal(4, Results().Length);
         Assert.False(RollDiceController.Get.resultPanel.isReRoll);
 
         UICamera.Click(Results().First(item => item.IsDodge(item.ds)).gameObject);

@@ -231,7 +231,7 @@ public class UIRollResultPanel : MonoBehaviour
         {
             used.Add(ds);
         }
-        if (isBattle && item.IsDodge(ds))
+        if (isBattle && !isReRoll && item.IsDodge(ds))
         {
             dodgeItems.Remove(item);
 
