@@ -177,6 +177,16 @@ public class MenuTests : SceneTest
         Click("Draw");
         Pick(game.FindCardById(id));
         Assert.NotNull(game.currentCharacter.inventoryFate.GetModel().FindById(id));
+        Click("DecksList");
+        Program.Command("click Silver Monster");
+        Click("CardsList");
+        Program.Command("click [EMC03] Harpy");
+        Click("Draw");
+        Pick(game.FindCardById("EMC03"));
+        Click("HudButton", 2.5f);
+        Click("HudButton", 2.5f);
+        Assert.Equal(1, game.currentCharacter.battleWon); // a fight won from the panel gives the hand back
+        Assert.True(Active("MoveAction").GetComponent<UIButton>().isEnabled);
 
         for (int i = 0; i < 12; i++) Util.Debug.Log("line " + i);
         Engine.Step();
