@@ -94,6 +94,9 @@ public static class BoardScene
             region.enemies = regionObject.AddComponent<Enemies>();
             region.enemies.enemyDeck = Deck(regionObject, "Enemies", null, null, typeof(UIEnemy));
             region.neighbor = new List<Region>();
+            // The region lies amid its locations, so a tap on it lands apart from them and the others.
+            for (int i = 1; i < row.Length; i++)
+                regionObject.transform.position += new Vector3((float)((object[])row[i])[1], 0f, (float)((object[])row[i])[2]) / (row.Length - 1);
             List<Location> regionLocations = new List<Location>();
             for (int i = 1; i < row.Length; i++)
             {

@@ -26,6 +26,11 @@ public static class Program
         foreach (GameObject root in new[] { hud, online, GameStateController.Get.gameStartTransition.gameObject, GameStateController.Get.menuButton.gameObject })
             foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
                 t.position = new Vector3(place % 32 * 40 - 620, 340 - place++ / 32 * 30, 0);
+        // The heroes' inventory decks lie at the hand's piles, which show their top cards.
+        Inventory inventory = HandController.Get.inventory;
+        foreach (Character hero in GameStateController.Get.turnSwitcher.characters)
+            foreach (var (deck, pile) in new (UIDeck, Component)[] { (hero.inventoryFate, inventory.Fate), (hero.inventoryXP, inventory.XP), (hero.inventoryTrail, inventory.Investigation), (hero.inventoryQuset, inventory.Quest) })
+                deck.transform.position = pile.transform.position;
     }
 
     public static void Main(string[] args)

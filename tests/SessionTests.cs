@@ -202,6 +202,10 @@ public partial class SessionTests : SceneTest
         Assert.NotEqual(shown, countdown.text);
         Click("ActivityButton"); // a person's tap starts the count again
         Assert.False(countdown.gameObject.activeInHierarchy);
+        Click("Highlands");
+        Engine.RunSeconds(6f);
+        Click("Marshes"); // so does a tap on the board, on a region other than the last
+        Assert.False(countdown.gameObject.activeInHierarchy);
         Assert.Same(geralt, game.currentCharacter);
         Engine.RunSeconds(70f);
         Assert.Equal(1, geralt.timeLimitReachedCounter);

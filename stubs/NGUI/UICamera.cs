@@ -70,9 +70,10 @@ public class UICamera : MonoBehaviour
         if (!NGUITools.GetActive(go) || (c != null ? !c.enabled : b != null && !b.colliderEnabled)) return false;
         currentTouch = new MouseOrTouch { current = go };
         hoveredObject = go;
-        // In screen pixels, as a UI camera centred on the screen sees the object.
+        // In screen pixels, as the cameras centred on the screen see the object: the interface on its
+        // x and y, the board (which lies on x and z) from above.
         var p = go.transform.position;
-        lastTouchPosition = new Vector2(Screen.width / 2 + p.x, Screen.height / 2 + p.y);
+        lastTouchPosition = new Vector2(Screen.width / 2 + p.x, Screen.height / 2 + p.y + p.z);
         if (onPress != null) onPress(go, true);
         Notify(go, "OnPress", true);
         selectedObject = go;
