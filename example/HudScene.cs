@@ -192,6 +192,8 @@ public static class HudScene
 		}
 		go.AddComponent<PlayerCaruselController>().elements = tiles.ToArray();
 		go.SetActive(true);
+		// As the hand, it belongs to the board's view, which folds away on the way back to the menu.
+		go.transform.parent = GameStateController.Get.gameStartTransition.transform;
 	}
 
 	static Inventory Inventory(GameObject hand)

@@ -140,9 +140,10 @@ public class MenuTests : SceneTest
     public void GameEnd_ShowsThePlacesThenGoesBackToTheMenu()
     {
         GameStateController game = StartGame(false, "DandelionOff");
+        game.FindCardById("FGC01").Bind(game.GetCharacterByType(Character.Type.GERALT).inventoryFate.GetModel());
         Pick(game.QuestCombatDeck.GetModel().FindById("QCC01"));
         Click("DevelopmentAction");
-        Click("DrawPanelSubmit"); // the game ends with its cards shown and an action under way
+        Click("DrawPanelSubmit"); // the game ends with its cards shown, one on a pile, and an action under way
         game.GetCharacterByType(Character.Type.GERALT).victoryPoints = 2;
         game.GetCharacterByType(Character.Type.TRISS).victoryPoints = 5;
         game.GameOver();
@@ -160,6 +161,8 @@ public class MenuTests : SceneTest
         Assert.False(CardViewController.Get.isVisible);
         Assert.False(HUDController.Get.actionLabel.gameObject.activeSelf);
         Assert.False(ActivityController.Get.gameObject.activeSelf);
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<UICardBase>().Concat<Component>(UnityEngine.Object.FindObjectsOfType<PlayerCaruselElement>())); // no card or tile of the game
+        Assert.False(HandController.Get.handPanel.gameObject.activeSelf); // nor its hand, at the next start
     }
 
     [Fact]

@@ -150,7 +150,7 @@ public class GameStateController : MonoBehaviour
 
     /// <summary>
     /// Stops the game when the board goes back to the menu, the way out of every game: its cards, the
-    /// action banner and the activity feed go. The heroes keep their score for the game end screen
+    /// hand, the action banner and the activity feed go. The heroes keep their score for the game end screen
     /// until the next Init. Without notifyStart the next game starts unannounced.
     /// </summary>
     public void InitReset(bool notifyStart = true)
@@ -170,6 +170,10 @@ public class GameStateController : MonoBehaviour
         currentlyPlayedTask.Clear();
         HandController.Get.SetEnabled(false, this);
         CardViewController.Get.Hide();
+        // No step is left to put away a card still on screen.
+        foreach (UICardBase card in FindObjectsOfType<UICardBase>())
+            card.Destroy();
+        NGUITools.SetActive(HandController.Get.handPanel.gameObject, false);
         HUDController.Get.showAction(null);
         ActivityController.Get.Reset(false);
         disableActivitesForAutoPlace = true;
