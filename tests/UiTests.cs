@@ -193,6 +193,10 @@ public class UiTests : SceneTest
         Click("FilterGeralt");
         Assert.DoesNotContain(feed(), text => text.Contains("received 2 gold"));
         Click("FilterGeralt");
+        foreach (string name in new[] { "menuButton", "Offline", "Start" }) Click(name); // left open, it opens at the next game's first tap
+        Engine.RunSeconds(8f);
+        Click("ActivityButton");
+        Assert.True(ActivityController.Get.activityPanel.gameObject.activeSelf);
 
         GameStateController.Get.remoteGame = true;
         geralt.playerMode = Character.PlayerMode.Remote;

@@ -132,6 +132,7 @@ public class ActivityController : MonoBehaviour
         if (windowTweener != null && !show)
         {
             NGUITools.SetActive(windowTweener.gameObject, false);
+            lastToogleValue = false;
         }
 
         if (activityAlert != null)
