@@ -51,5 +51,9 @@ public partial class SessionTests
         Assert.Equal(new[] { 1 }, throws);
         Assert.NotNull(RollDiceController.Get.rollResultCardSlot.GetComponentInChildren<UICardBase>()); // the enemy stays
         Assert.Same(game.FateGoodDeck.GetModel(), secondChance.parentDeck);
+        Click("menuButton"); // leaving the game closes its roll
+        Assert.False(RollDiceController.Get.rollResultPanel.gameObject.activeSelf);
+        Assert.True(DiceController.Get.IsRollDiceMode(DiceController.Mode.IDLE));
+        Assert.Null(RollDiceController.Get.onDone); // the next game's fight does not run this one's outcome
     }
 }

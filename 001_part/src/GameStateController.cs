@@ -161,11 +161,16 @@ public class GameStateController : MonoBehaviour
         NGUITools.SetActive(menuButton.gameObject, false);
         invactivityController.StopMonitoring();
         // Leaving the roll phase keeps the roll-order vote going; leaving a game ends its time limit
-        // (only the online set-up chooses one).
+        // (only the online set-up chooses one) and closes its roll without the roll's outcome.
         if (notifyStart)
         {
             CommandDispatcher.Get.Clear();
             timeLimit = -1;
+            RollDiceController.Get.onDone = null;
+            RollDiceController.Get.Hide(quit: true);
+            DiceController.Get.onRoll = null;
+            if (!DiceController.Get.IsRollDiceMode(DiceController.Mode.IDLE))
+                DiceController.Get.SetRollDiceMode(DiceController.Mode.IDLE, false);
         }
         currentlyPlayedTask.Clear();
         HandController.Get.SetEnabled(false, this);
