@@ -166,6 +166,19 @@ public class MenuTests : SceneTest
     }
 
     [Fact]
+    public void Leaving_DuringAMoveLeavesNoMapChoice()
+    {
+        GameStateController game = StartGame(false, "TrissOff", "YarpenOff", "DandelionOff");
+        Pick(game.QuestCombatDeck.GetModel().FindById("QCC01"));
+        Click("MoveAction");
+        Click("Watchtower");
+        Assert.NotNull(Active("MapConfirm"));
+        Click("menuButton", 1f);
+        Assert.Null(Active("MapConfirm"));
+        Assert.Empty(Location.getHightlightedLocations());
+    }
+
+    [Fact]
     public void DebugMode_TestCardsDrawAChosenCardAndTheOverlayShowsTheLastLines()
     {
         GameStateController game = StartGame(true, "TrissOff", "YarpenOff", "DandelionOff");

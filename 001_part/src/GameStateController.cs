@@ -183,6 +183,9 @@ public class GameStateController : MonoBehaviour
         ActivityController.Get.Reset(false);
         disableActivitesForAutoPlace = true;
         Region.ResetAll();
+        foreach (Location location in Location.GetAllLocations())
+            location.SetIdle();
+        MapSelectionInfoController.Get.Hide();
         if (currentCharacter != null)
             currentCharacter.SetHighlite(false);
         currentCharacter = null;
