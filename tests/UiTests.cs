@@ -40,11 +40,12 @@ public class UiTests : SceneTest
     {
         Character geralt = Game();
         Card purse = GameStateController.Get.FindCardById("FGC01");
+        GameStateController.Get.FindCardById("FGC11").Bind(geralt.inventoryFate.GetModel()); // inactive, sorted before the purse
         CommandDispatcher.Get.InsertCommand(new ShowCardCommand(purse, UICardBase.State.SELECT_SIMPLE, null, true, UICardBase.Action.Draw));
         Engine.RunSeconds(1f);
         UICamera.Click(purse.view.gameObject);
         Engine.RunSeconds(1f);
-        Assert.Equal("1", HandController.Get.inventory.Fate.counterLabel.text);
+        Assert.Equal("2", HandController.Get.inventory.Fate.counterLabel.text);
 
         UICamera.Click(purse.view.gameObject);
         Engine.RunSeconds(1f);
@@ -53,8 +54,9 @@ public class UiTests : SceneTest
         Engine.RunSeconds(2f);
         Assert.Equal(4, geralt.gold); // 1, then 2 from its use task and 1 from its discard task
         Assert.Equal(geralt.gold.ToString(), HandController.Get.goldLabel.text);
-        Assert.Equal("0", HandController.Get.inventory.Fate.counterLabel.text);
+        Assert.Equal("1", HandController.Get.inventory.Fate.counterLabel.text);
         Assert.False(CardViewController.Get.isVisible);
+        Assert.False(HandController.Get.inventory.Fate.isShow);
     }
 
     [Fact]

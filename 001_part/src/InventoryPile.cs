@@ -149,9 +149,8 @@ public class InventoryPile : MonoBehaviour
 			Debug.LogWarning("InventoryPile deck empty");
 			return;
 		}
-		// Only the leading run of active cards gets the select handler. The loop stops at the
-		// first inactive card, which relies on the deck being sorted with active cards first, as
-		// UpdateTopCard does.
+		// Every active card gets the select handler, wherever the sort of UpdateTopCard put it
+		// (the inactive cards first).
 		if(topCard != null && topCard.IsActive) {
 			foreach (var item in all) {
 				if(item.IsActive) {
@@ -165,8 +164,6 @@ public class InventoryPile : MonoBehaviour
 						HideButton(); 
                         return true;
 		            };
-				} else {
-					break;
 				}
 			}
 		}
