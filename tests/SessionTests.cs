@@ -217,4 +217,14 @@ public partial class SessionTests : SceneTest
         Click("menuButton");
         Assert.Equal(-1, game.timeLimit); // not kept for the next game
     }
+
+    [Fact]
+    public void TimeLimit_ShowsNoCountdownAfterLeavingSoonAfterATap()
+    {
+        GameStateController game = StartGame(false, 60, "TrissAI", "YarpenOff", "DandelionOff");
+        Click("Highlands");
+        Click("menuButton");
+        for (int i = 0; i < 12; i++, Engine.RunSeconds(0.5f))
+            Assert.False(game.invactivityController.timeLabel.gameObject.activeInHierarchy); // not even for a moment
+    }
 }

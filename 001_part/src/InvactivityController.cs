@@ -70,6 +70,7 @@ public class InvactivityController : MonoBehaviour
 
         CancelInvoke("MonitorPositionTick");
         CancelInvoke("Tick");
+        CancelInvoke("TriggerInactive");
         SetActive(tweenTarget, false);
     }
 
