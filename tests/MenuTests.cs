@@ -169,9 +169,12 @@ public class MenuTests : SceneTest
     public void DebugMode_TestCardsDrawAChosenCardAndTheOverlayShowsTheLastLines()
     {
         GameStateController game = StartGame(true, "TrissOff", "YarpenOff", "DandelionOff");
+        foreach (string name in new[] { "menuButton", "Offline", "Start" }) Click(name); // left while the hand is off, as the quest is chosen
+        Engine.RunSeconds(1f);
         Pick(game.QuestCombatDeck.GetModel().FindById("QCC01"));
         TestCards testCards = Active("TestCards").GetComponent<TestCards>();
         Click("ShowTestCards");
+        Assert.True(Active("DecksList").GetComponent<UIButton>().isEnabled); // the next game's panel follows the hand
         Click("DecksList");
         Program.Command("click Good Fortune");
         string id = testCards.cardScrollList.mButtonList.First(i => i.value != "Select Card").value;

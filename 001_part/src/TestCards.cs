@@ -58,14 +58,14 @@ public class TestCards : MonoBehaviour {
 		SetEnabled(false);
 		// Deck choice stays locked until the hand reports itself enabled.
 		deckScrollList.GetParentButon().isEnabled = false;
-		
-		HandController.Get.onEnableChange += onEnableChange;
 	}
 	
 	private void OnEnable() {
 		deckScrollList.onSelect		+= HandleDeckScrollList;
 		cardScrollList.onSelect		+= HandleCardScrollList;
 		EventDelegate.Add(shwoToogle.onChange, OnShowToogle);
+		HandController.Get.onEnableChange += onEnableChange;
+		onEnableChange();
 	}
 	
 	private void OnDisable() {
