@@ -193,6 +193,13 @@ public class MenuTests : SceneTest
         Click("HudButton", 2.5f);
         Assert.Equal(1, game.currentCharacter.battleWon); // a fight won from the panel gives the hand back
         Assert.True(Active("MoveAction").GetComponent<UIButton>().isEnabled);
+        Click("CardsList");
+        Program.Command("click [EMC03] Harpy");
+        Click("Draw");
+        Pick(game.FindCardById("EMC03"));
+        UnityEngine.Random.rng = new System.Random(6); // a roll with no shield: the fight is lost and the Harpy flies to a neighbouring region
+        foreach (string name in new[] { "HudButton", "HudButton", "SubmitPanelSubmit", "InvestigationAction", "InvestigationActionPlaceConfirm", "Coast", "MapConfirm" }) { Program.Command("click " + name); Engine.RunSeconds(2.5f); }
+        Assert.DoesNotContain(testCards.cardScrollList.mButtonList, i => i.value == "EMC03"); // the panel no longer offers an enemy that left its deck
 
         for (int i = 0; i < 12; i++) Util.Debug.Log("line " + i);
         Engine.Step();

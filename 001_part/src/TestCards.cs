@@ -132,7 +132,7 @@ public class TestCards : MonoBehaviour {
 
 		} else if(cardId.StartsWith("EMC") || cardId.StartsWith("ESC") || cardId.StartsWith("EBC")) {
 			Card card = deck.FindById(cardId);
-			command = new EnemyFightCommand(card as Enemy, new DelegateCommand(() => { HandController.Get.SetActionMode(false, true); HUDController.Get.renderDefault(); }), false);
+			command = new EnemyFightCommand(card as Enemy, new DelegateCommand(() => { HandController.Get.SetActionMode(false, true); HUDController.Get.renderDefault(); ResetCards(); }), false);
 			
 		} else {
 			command = new DrawCardStartCommand(deck, cardId);
