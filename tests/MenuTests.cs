@@ -200,6 +200,14 @@ public class MenuTests : SceneTest
         UnityEngine.Random.rng = new System.Random(6); // a roll with no shield: the fight is lost and the Harpy flies to a neighbouring region
         foreach (string name in new[] { "HudButton", "HudButton", "SubmitPanelSubmit", "InvestigationAction", "InvestigationActionPlaceConfirm", "Coast", "MapConfirm" }) { Program.Command("click " + name); Engine.RunSeconds(2.5f); }
         Assert.DoesNotContain(testCards.cardScrollList.mButtonList, i => i.value == "EMC03"); // the panel no longer offers an enemy that left its deck
+        Click("DecksList");
+        Program.Command("click Foul Fate");
+        Click("CardsList");
+        Program.Command("click [FBC17] Miasma");
+        Click("Draw");
+        Pick(game.FindCardById("FBC17"));
+        foreach (string name in new[] { "Coast", "MapConfirm", "Marshes", "MapConfirm" }) { Program.Command("click " + name); Engine.RunSeconds(1f); }
+        Assert.True(Active("MoveAction").GetComponent<UIButton>().isEnabled); // a card drawn from the panel that places foul fate gives the hand back
 
         for (int i = 0; i < 12; i++) Util.Debug.Log("line " + i);
         Engine.Step();

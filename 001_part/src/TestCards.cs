@@ -135,7 +135,7 @@ public class TestCards : MonoBehaviour {
 			command = new EnemyFightCommand(card as Enemy, new DelegateCommand(() => { HandController.Get.SetActionMode(false, true); HUDController.Get.renderDefault(); ResetCards(); }), false);
 			
 		} else {
-			command = new DrawCardStartCommand(deck, cardId);
+			command = new DrawCardStartCommand(deck, cardId, new DelegateCommand(() => { HandController.Get.SetActionMode(false, true); HUDController.Get.renderDefault(); }));
 		}
 		
 		CommandDispatcher.Get.SubmitCommand(command);
