@@ -182,9 +182,12 @@ public class MenuTests : SceneTest
     public void DebugMode_TestCardsDrawAChosenCardAndTheOverlayShowsTheLastLines()
     {
         GameStateController game = StartGame(true, "TrissOff", "YarpenOff", "DandelionOff");
+        foreach (string name in new[] { "menuButton", "Offline", "Start" }) Click(name); // left while the hand is off, as the quest is chosen
+        Engine.RunSeconds(1f);
         Pick(game.QuestCombatDeck.GetModel().FindById("QCC01"));
         TestCards testCards = Active("TestCards").GetComponent<TestCards>();
         Click("ShowTestCards");
+        Assert.True(Active("DecksList").GetComponent<UIButton>().isEnabled); // the next game's panel follows the hand
         Click("DecksList");
         Program.Command("click Good Fortune");
         string id = testCards.cardScrollList.mButtonList.First(i => i.value != "Select Card").value;
@@ -203,6 +206,21 @@ public class MenuTests : SceneTest
         Click("HudButton", 2.5f);
         Assert.Equal(1, game.currentCharacter.battleWon); // a fight won from the panel gives the hand back
         Assert.True(Active("MoveAction").GetComponent<UIButton>().isEnabled);
+        Click("CardsList");
+        Program.Command("click [EMC03] Harpy");
+        Click("Draw");
+        Pick(game.FindCardById("EMC03"));
+        UnityEngine.Random.rng = new System.Random(6); // a roll with no shield: the fight is lost and the Harpy flies to a neighbouring region
+        foreach (string name in new[] { "HudButton", "HudButton", "SubmitPanelSubmit", "InvestigationAction", "InvestigationActionPlaceConfirm", "Coast", "MapConfirm" }) { Program.Command("click " + name); Engine.RunSeconds(2.5f); }
+        Assert.DoesNotContain(testCards.cardScrollList.mButtonList, i => i.value == "EMC03"); // the panel no longer offers an enemy that left its deck
+        Click("DecksList");
+        Program.Command("click Foul Fate");
+        Click("CardsList");
+        Program.Command("click [FBC17] Miasma");
+        Click("Draw");
+        Pick(game.FindCardById("FBC17"));
+        foreach (string name in new[] { "Coast", "MapConfirm", "Marshes", "MapConfirm" }) { Program.Command("click " + name); Engine.RunSeconds(1f); }
+        Assert.True(Active("MoveAction").GetComponent<UIButton>().isEnabled); // a card drawn from the panel that places foul fate gives the hand back
 
         for (int i = 0; i < 12; i++) Util.Debug.Log("line " + i);
         Engine.Step();

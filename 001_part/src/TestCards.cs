@@ -58,14 +58,14 @@ public class TestCards : MonoBehaviour {
 		SetEnabled(false);
 		// Deck choice stays locked until the hand reports itself enabled.
 		deckScrollList.GetParentButon().isEnabled = false;
-		
-		HandController.Get.onEnableChange += onEnableChange;
 	}
 	
 	private void OnEnable() {
 		deckScrollList.onSelect		+= HandleDeckScrollList;
 		cardScrollList.onSelect		+= HandleCardScrollList;
 		EventDelegate.Add(shwoToogle.onChange, OnShowToogle);
+		HandController.Get.onEnableChange += onEnableChange;
+		onEnableChange();
 	}
 	
 	private void OnDisable() {
@@ -132,10 +132,10 @@ public class TestCards : MonoBehaviour {
 
 		} else if(cardId.StartsWith("EMC") || cardId.StartsWith("ESC") || cardId.StartsWith("EBC")) {
 			Card card = deck.FindById(cardId);
-			command = new EnemyFightCommand(card as Enemy, new DelegateCommand(() => { HandController.Get.SetActionMode(false, true); HUDController.Get.renderDefault(); }), false);
+			command = new EnemyFightCommand(card as Enemy, new DelegateCommand(() => { HandController.Get.SetActionMode(false, true); HUDController.Get.renderDefault(); ResetCards(); }), false);
 			
 		} else {
-			command = new DrawCardStartCommand(deck, cardId);
+			command = new DrawCardStartCommand(deck, cardId, new DelegateCommand(() => { HandController.Get.SetActionMode(false, true); HUDController.Get.renderDefault(); }));
 		}
 		
 		CommandDispatcher.Get.SubmitCommand(command);
