@@ -138,6 +138,7 @@ public class OnlineTests : IDisposable
         Click("SignIn");
         Until(() => Active("Public"));
         Assert.Equal("Bob", OnlineGameController.Get.playerName());
+        Assert.DoesNotContain("secret", File.ReadAllText(Path.Combine(run, "alice", "playerprefs.json"))); // the password is not stored
     }
 
     [Fact]

@@ -75,7 +75,8 @@ public class UISignIn : MonoBehaviour
 	private void Save()
 	{
 		PlayerPrefs.SetString(usernameKey, username);
-		PlayerPrefs.SetString(passwordKey, password);
+		// The password is not kept on the device; an entry an earlier version saved is removed.
+		PlayerPrefs.DeleteKey(passwordKey);
 		PlayerPrefs.Save();
 	}
 
