@@ -12,6 +12,6 @@ public class ResourceRemoteMessage : BasicRemoteMessage {
 
 	public override void Execute() {
 		Debug.Log("ResourceRemoteMessage");
-		CommandDispatcher.Get.SubmitCommand(new ResourceCommand(resource,null,true));
+		CommandDispatcher.Get.SubmitCommand(new ResourceCommand(resource,null,false));
 	}
 }
