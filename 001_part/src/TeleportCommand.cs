@@ -37,7 +37,8 @@ internal class TeleportCommand : Command
 		else
             Debug.LogError("Invalid location name: " + locationName);
 
-        RemoteController.Get.BroadcastMessage(new TeleportRemoteMessage(locationName));
+        if (!isRemote)
+            RemoteController.Get.BroadcastMessage(new TeleportRemoteMessage(locationName));
 
 		return next;
 	}
