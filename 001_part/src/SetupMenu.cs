@@ -41,7 +41,7 @@ public class SetupMenu : MonoBehaviour
     public void Hide(bool cancelSync = false)
     {
         // Cancels a pending sync command only when asked, and only if one exists.
-        if(cancelSync && RemoteController.Get.syncStateComand != null) RemoteController.Get.syncStateComand.OnCancel();
+        if(cancelSync && RemoteController.Get != null && RemoteController.Get.syncStateComand != null) RemoteController.Get.syncStateComand.OnCancel();
         foreach(var fx in deactivableFx) fx.Deactivate();
         toogle.colapse(false);
     }
