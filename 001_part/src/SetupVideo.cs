@@ -79,12 +79,14 @@ public class SetupVideo : MonoBehaviour {
 		// starts playing.
 		if (www.error != null) {
 			Debug.LogWarning(www.error);
+			www.Dispose();
 			yield break;
 		}
 
 		audio.clip = www.GetAudioClip(false, true, audioType);
 		if (audio.clip == null) {
 			Debug.LogWarning("audio clip is null");
+			www.Dispose();
 			yield break;
 		}
 
