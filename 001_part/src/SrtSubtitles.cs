@@ -20,7 +20,7 @@ public class SrtSubtitles : MonoBehaviour
     public UILabel label;
     public PlayPosition playPosition;
 
-    private static Regex unit = new Regex(@"(?<sequence>\d+)\r?\n(?<start>\d{2}\:\d{2}\:\d{2},\d{3}) --\> (?<end>\d{2}\:\d{2}\:\d{2},\d{3})\r?\n(?<text>[\s\S]*?\r?\n\r?\n)",
+    private static Regex unit = new Regex(@"(?<sequence>\d+)\r?\n(?<start>\d{2}\:\d{2}\:\d{2},\d{3}) --\> (?<end>\d{2}\:\d{2}\:\d{2},\d{3})\r?\n(?<text>[\s\S]*?(?:\r?\n\r?\n|\r?\n?$))",
         RegexOptions.ECMAScript);
 
     private List<Subtitle> subtitles = new List<Subtitle>();
