@@ -38,6 +38,7 @@ public class SetupLogin : MonoBehaviour
     void OnDisable() 
     {
         OnlineGameController.Get.authenticationSucessful -= OnNext;
+        OnlineGameController.Get.authenticationFailed -= OnAuthenticationFailed;
     }
 
     /// <summary>
