@@ -223,7 +223,8 @@ public class MenuTests : SceneTest
         Assert.True(Active("MoveAction").GetComponent<UIButton>().isEnabled); // a card drawn from the panel that places foul fate gives the hand back
 
         for (int i = 0; i < 12; i++) Util.Debug.Log("line " + i);
+        Util.Debug.Log("line 12", null); // a null argument is logged as empty
         Engine.Step();
-        Assert.Equal(Enumerable.Range(1, 11).Select(i => "line " + i), Program.Drawn());
+        Assert.Equal(Enumerable.Range(2, 10).Select(i => "line " + i).Append("line 12, "), Program.Drawn());
     }
 }

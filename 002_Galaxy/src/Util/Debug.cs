@@ -50,9 +50,9 @@ public class Debug : MonoBehaviour {
         for (int i = 0; i < objs.Length; i++)
         {
             if (i == 0)
-                text += objs[i].ToString();
+                text += objs[i];
             else
-                text = text + ", " + objs[i].ToString();
+                text = text + ", " + objs[i];
         }
         LogString(lvl, text);
     }
