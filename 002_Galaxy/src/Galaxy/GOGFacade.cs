@@ -825,7 +825,14 @@ namespace Galaxy
 		public static string GetLobbyData(long lobbyId, string key)
 		{
 			IntPtr pkey = Marshal.StringToHGlobalAnsi(key);
-			return Marshal.PtrToStringAnsi(MatchmakingGetLobbyData(lobbyId, pkey));
+			try
+			{
+				return Marshal.PtrToStringAnsi(MatchmakingGetLobbyData(lobbyId, pkey));
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pkey);
+			}
 		}
 
 		public static bool SetLobbyData(long lobbyId, string key, string value)
