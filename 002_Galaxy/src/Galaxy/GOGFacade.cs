@@ -876,7 +876,14 @@ namespace Galaxy
 		public static string GetLobbyMemberData(long lobbyId, long memberId, string key)
 		{
 			IntPtr pkey = Marshal.StringToHGlobalAnsi(key);
-			return Marshal.PtrToStringAnsi(MatchmakingGetLobbyMemberData(lobbyId, memberId, pkey));
+			try
+			{
+				return Marshal.PtrToStringAnsi(MatchmakingGetLobbyMemberData(lobbyId, memberId, pkey));
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pkey);
+			}
 		}
 
 		/// <summary>
