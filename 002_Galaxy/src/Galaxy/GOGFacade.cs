@@ -303,7 +303,14 @@ namespace Galaxy
 		public static string RequestUserData(string key)
 		{
 			IntPtr pKey = Marshal.StringToHGlobalAnsi(key);
-			return Marshal.PtrToStringAnsi(UserGetUserData(pKey));
+			try
+			{
+				return Marshal.PtrToStringAnsi(UserGetUserData(pKey));
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pKey);
+			}
 		}
 
 		public static void UserSetUserData(string key, string value)
