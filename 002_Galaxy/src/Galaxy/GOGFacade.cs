@@ -848,7 +848,15 @@ namespace Galaxy
 			Util.Debug.Log("Galaxy.Matchmaking.SetLobbyData key: " + key + " value:" + value);
 			IntPtr pKey = Marshal.StringToHGlobalAnsi(key);
 			IntPtr pValue = Marshal.StringToHGlobalAnsi(value);
-			return MatchmakingSetLobbyData(lobbyId, pKey, pValue);
+			try
+			{
+				return MatchmakingSetLobbyData(lobbyId, pKey, pValue);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pKey);
+				Marshal.FreeHGlobal(pValue);
+			}
 		}
 
 		public static int GetLobbyDataCount(long lobbyId)
