@@ -908,7 +908,15 @@ namespace Galaxy
 		{
 			IntPtr pKey = Marshal.StringToHGlobalAnsi(key);
 			IntPtr pValue = Marshal.StringToHGlobalAnsi(value);
-			MatchmakingSetLobbyMemberData(lobbyId, pKey, pValue);
+			try
+			{
+				MatchmakingSetLobbyMemberData(lobbyId, pKey, pValue);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pKey);
+				Marshal.FreeHGlobal(pValue);
+			}
 		}
 
 		public static int GetLobbyMemberDataCount(long lobbyId, long memberId)
