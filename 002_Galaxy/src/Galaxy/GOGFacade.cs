@@ -238,7 +238,7 @@ namespace Galaxy
 		private static extern void UserDeleteUserData(IntPtr key);
 
 		/// <summary>
-		/// Both strings are passed as unmanaged ANSI copies, and this method does not free them.
+		/// Both strings are passed as unmanaged ANSI copies, freed as soon as the native call returns.
 		/// Completion is reported through the auth listener, not a return value.
 		/// </summary>
 		public static void SignIn(string username, string password)
@@ -246,7 +246,15 @@ namespace Galaxy
 			
 			IntPtr pUsername = Marshal.StringToHGlobalAnsi(username);
 			IntPtr pPassword = Marshal.StringToHGlobalAnsi(password);
-			UserSignIn(pUsername, pPassword);
+			try
+			{
+				UserSignIn(pUsername, pPassword);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pUsername);
+				Marshal.FreeHGlobal(pPassword);
+			}
 		}
 
 		/// <summary>
