@@ -265,8 +265,8 @@ namespace Galaxy
 		{
 			IntPtr pTicket = Marshal.AllocHGlobal(steamAppTicket.Length);
 
-			// The persona name is allocated outside the try block and is not freed in the finally
-			// block.
+			// The persona name is allocated outside the try block and freed with the ticket in the
+			// finally block.
 			IntPtr pPersonaName = Marshal.StringToHGlobalAnsi(personaName);
 
 			try
@@ -278,6 +278,7 @@ namespace Galaxy
 			finally
 			{
 				Marshal.FreeHGlobal(pTicket);
+				Marshal.FreeHGlobal(pPersonaName);
 			}
 		}
 
