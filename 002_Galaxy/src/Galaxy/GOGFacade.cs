@@ -326,7 +326,15 @@ namespace Galaxy
 		{
 			IntPtr pKey = Marshal.StringToHGlobalAnsi(key);
 			IntPtr pValue = Marshal.StringToHGlobalAnsi(value);
-			UserSetUserData(pKey, pValue);
+			try
+			{
+				UserSetUserData(pKey, pValue);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pKey);
+				Marshal.FreeHGlobal(pValue);
+			}
 		}
 
 		public static int GetUserDataCount()
