@@ -771,13 +771,21 @@ namespace Galaxy
 
 		/// <summary>
 		/// Filters are added before RequestLobbyList. Both strings are passed as unmanaged ANSI
-		/// copies that this method does not free.
+		/// copies, freed as soon as the native call returns.
 		/// </summary>
 		public static void AddRequestLobbyListStringFilter(string keyToMatch, string valueToMatch)
 		{
 			IntPtr pKeyToMatch = Marshal.StringToHGlobalAnsi(keyToMatch);
 			IntPtr pValueToMatch = Marshal.StringToHGlobalAnsi(valueToMatch);
-			MatchmakingAddRequestLobbyListStringFilter(pKeyToMatch, pValueToMatch);
+			try
+			{
+				MatchmakingAddRequestLobbyListStringFilter(pKeyToMatch, pValueToMatch);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pKeyToMatch);
+				Marshal.FreeHGlobal(pValueToMatch);
+			}
 		}
 
 		public static void RequestLobbyList()
