@@ -907,7 +907,14 @@ namespace Galaxy
 		public static bool DeleteLobbyData(long lobbyId, string key)
 		{
 			IntPtr pkey = Marshal.StringToHGlobalAnsi(key);
-			return MatchmakingDeleteLobbyData(lobbyId, pkey);
+			try
+			{
+				return MatchmakingDeleteLobbyData(lobbyId, pkey);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pkey);
+			}
 		}
 
 		/// <summary>
