@@ -977,7 +977,14 @@ namespace Galaxy
 		public static void DeleteLobbyMemberData(long lobbyId, string key)
 		{
 			IntPtr pkey = Marshal.StringToHGlobalAnsi(key);
-			MatchmakingDeleteLobbyMemberData(lobbyId, pkey);
+			try
+			{
+				MatchmakingDeleteLobbyMemberData(lobbyId, pkey);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pkey);
+			}
 		}
 
 		public static long GetLobbyOwner(long lobbyId)
