@@ -363,7 +363,14 @@ namespace Galaxy
 		public static void DeleteUserData(string key)
 		{
 			IntPtr pKey = Marshal.StringToHGlobalAnsi(key);
-			UserDeleteUserData(pKey);
+			try
+			{
+				UserDeleteUserData(pKey);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pKey);
+			}
 		}
 	}
 	
