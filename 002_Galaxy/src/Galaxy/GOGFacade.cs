@@ -55,9 +55,16 @@ namespace Galaxy
 		public static bool InitLocal(string galaxyPeerPath)
 		{
 			UpdatePathForLibs();
-			// The path is passed as an unmanaged ANSI copy; this method does not free it.
+			// The path is passed as an unmanaged ANSI copy, freed as soon as the native call returns.
 			IntPtr pPath = Marshal.StringToHGlobalAnsi(galaxyPeerPath);
-			return TWAGInitLocal(pPath);
+			try
+			{
+				return TWAGInitLocal(pPath);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pPath);
+			}
 		}
 	
 
