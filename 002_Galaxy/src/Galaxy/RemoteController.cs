@@ -206,7 +206,7 @@ namespace Galaxy
             Galaxy.Matchmaking.SetLobbyData(currentLobbyId, typeof(LobbyState).Name, LobbyState.OPEN_PUBLIC.ToString());
             Galaxy.Matchmaking.SetLobbyData(currentLobbyId, numberOfPlayersKey, gameParams.numberOfPlayers.ToString());
             Galaxy.Matchmaking.SetLobbyData(currentLobbyId, questGoalKey, gameParams.questGoal.ToString());
-            Galaxy.Matchmaking.SetLobbyData(currentLobbyId, timeLimitKey, gameParams.timeLimit.ToString());
+            Galaxy.Matchmaking.SetLobbyData(currentLobbyId, timeLimitKey, gameParams.timeLimit.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
         void RegisterPrivateLobby(string gameName)
         {
@@ -216,7 +216,7 @@ namespace Galaxy
             Galaxy.Matchmaking.SetLobbyData(currentLobbyId, typeof(LobbyState).Name, LobbyState.OPEN_PRIVATE.ToString());
             Galaxy.Matchmaking.SetLobbyData(currentLobbyId, numberOfPlayersKey, gameParams.numberOfPlayers.ToString());
             Galaxy.Matchmaking.SetLobbyData(currentLobbyId, questGoalKey, gameParams.questGoal.ToString());
-            Galaxy.Matchmaking.SetLobbyData(currentLobbyId, timeLimitKey, gameParams.timeLimit.ToString());
+            Galaxy.Matchmaking.SetLobbyData(currentLobbyId, timeLimitKey, gameParams.timeLimit.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
         /// <summary>
         /// Schedules a fallback check after matchmakingWaitTime and then checks at once. The
@@ -428,7 +428,7 @@ namespace Galaxy
 
                 number = Galaxy.Matchmaking.GetLobbyData(lobbyId, timeLimitKey);
                 if (!string.IsNullOrEmpty(number))
-                    Get.gameParams.timeLimit = (float)Convert.ToDouble(number);
+                    Get.gameParams.timeLimit = (float)Convert.ToDouble(number, System.Globalization.CultureInfo.InvariantCulture);
             }
 
             Get.RegisterLobbyUserName();
@@ -737,7 +737,7 @@ namespace Galaxy
                 if (gameParams.questGoal != 0)
                     Galaxy.Matchmaking.AddRequestLobbyListStringFilter(questGoalKey, gameParams.questGoal.ToString());
                 if (gameParams.timeLimit != 0)
-                    Galaxy.Matchmaking.AddRequestLobbyListStringFilter(timeLimitKey, gameParams.timeLimit.ToString());
+                    Galaxy.Matchmaking.AddRequestLobbyListStringFilter(timeLimitKey, gameParams.timeLimit.ToString(System.Globalization.CultureInfo.InvariantCulture));
             });
         }
         public void QuickMatch()
@@ -752,7 +752,7 @@ namespace Galaxy
                 if (gameParams.questGoal != 0)
                     Galaxy.Matchmaking.AddRequestLobbyListStringFilter(questGoalKey, gameParams.questGoal.ToString());
                 if (gameParams.timeLimit != 0)
-                    Galaxy.Matchmaking.AddRequestLobbyListStringFilter(timeLimitKey, gameParams.timeLimit.ToString());
+                    Galaxy.Matchmaking.AddRequestLobbyListStringFilter(timeLimitKey, gameParams.timeLimit.ToString(System.Globalization.CultureInfo.InvariantCulture));
             });
         }
 
