@@ -55,9 +55,16 @@ namespace Galaxy
 		public static bool InitLocal(string galaxyPeerPath)
 		{
 			UpdatePathForLibs();
-			// The path is passed as an unmanaged ANSI copy; this method does not free it.
+			// The path is passed as an unmanaged ANSI copy, freed as soon as the native call returns.
 			IntPtr pPath = Marshal.StringToHGlobalAnsi(galaxyPeerPath);
-			return TWAGInitLocal(pPath);
+			try
+			{
+				return TWAGInitLocal(pPath);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pPath);
+			}
 		}
 	
 
@@ -238,7 +245,7 @@ namespace Galaxy
 		private static extern void UserDeleteUserData(IntPtr key);
 
 		/// <summary>
-		/// Both strings are passed as unmanaged ANSI copies, and this method does not free them.
+		/// Both strings are passed as unmanaged ANSI copies, freed as soon as the native call returns.
 		/// Completion is reported through the auth listener, not a return value.
 		/// </summary>
 		public static void SignIn(string username, string password)
@@ -246,7 +253,15 @@ namespace Galaxy
 			
 			IntPtr pUsername = Marshal.StringToHGlobalAnsi(username);
 			IntPtr pPassword = Marshal.StringToHGlobalAnsi(password);
-			UserSignIn(pUsername, pPassword);
+			try
+			{
+				UserSignIn(pUsername, pPassword);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pUsername);
+				Marshal.FreeHGlobal(pPassword);
+			}
 		}
 
 		/// <summary>
@@ -257,8 +272,8 @@ namespace Galaxy
 		{
 			IntPtr pTicket = Marshal.AllocHGlobal(steamAppTicket.Length);
 
-			// The persona name is allocated outside the try block and is not freed in the finally
-			// block.
+			// The persona name is allocated outside the try block and freed with the ticket in the
+			// finally block.
 			IntPtr pPersonaName = Marshal.StringToHGlobalAnsi(personaName);
 
 			try
@@ -270,6 +285,7 @@ namespace Galaxy
 			finally
 			{
 				Marshal.FreeHGlobal(pTicket);
+				Marshal.FreeHGlobal(pPersonaName);
 			}
 		}
 
@@ -303,14 +319,29 @@ namespace Galaxy
 		public static string RequestUserData(string key)
 		{
 			IntPtr pKey = Marshal.StringToHGlobalAnsi(key);
-			return Marshal.PtrToStringAnsi(UserGetUserData(pKey));
+			try
+			{
+				return Marshal.PtrToStringAnsi(UserGetUserData(pKey));
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pKey);
+			}
 		}
 
 		public static void UserSetUserData(string key, string value)
 		{
 			IntPtr pKey = Marshal.StringToHGlobalAnsi(key);
 			IntPtr pValue = Marshal.StringToHGlobalAnsi(value);
-			UserSetUserData(pKey, pValue);
+			try
+			{
+				UserSetUserData(pKey, pValue);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pKey);
+				Marshal.FreeHGlobal(pValue);
+			}
 		}
 
 		public static int GetUserDataCount()
@@ -339,7 +370,14 @@ namespace Galaxy
 		public static void DeleteUserData(string key)
 		{
 			IntPtr pKey = Marshal.StringToHGlobalAnsi(key);
-			UserDeleteUserData(pKey);
+			try
+			{
+				UserDeleteUserData(pKey);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pKey);
+			}
 		}
 	}
 	
@@ -747,13 +785,21 @@ namespace Galaxy
 
 		/// <summary>
 		/// Filters are added before RequestLobbyList. Both strings are passed as unmanaged ANSI
-		/// copies that this method does not free.
+		/// copies, freed as soon as the native call returns.
 		/// </summary>
 		public static void AddRequestLobbyListStringFilter(string keyToMatch, string valueToMatch)
 		{
 			IntPtr pKeyToMatch = Marshal.StringToHGlobalAnsi(keyToMatch);
 			IntPtr pValueToMatch = Marshal.StringToHGlobalAnsi(valueToMatch);
-			MatchmakingAddRequestLobbyListStringFilter(pKeyToMatch, pValueToMatch);
+			try
+			{
+				MatchmakingAddRequestLobbyListStringFilter(pKeyToMatch, pValueToMatch);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pKeyToMatch);
+				Marshal.FreeHGlobal(pValueToMatch);
+			}
 		}
 
 		public static void RequestLobbyList()
@@ -825,7 +871,14 @@ namespace Galaxy
 		public static string GetLobbyData(long lobbyId, string key)
 		{
 			IntPtr pkey = Marshal.StringToHGlobalAnsi(key);
-			return Marshal.PtrToStringAnsi(MatchmakingGetLobbyData(lobbyId, pkey));
+			try
+			{
+				return Marshal.PtrToStringAnsi(MatchmakingGetLobbyData(lobbyId, pkey));
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pkey);
+			}
 		}
 
 		public static bool SetLobbyData(long lobbyId, string key, string value)
@@ -834,7 +887,15 @@ namespace Galaxy
 			Util.Debug.Log("Galaxy.Matchmaking.SetLobbyData key: " + key + " value:" + value);
 			IntPtr pKey = Marshal.StringToHGlobalAnsi(key);
 			IntPtr pValue = Marshal.StringToHGlobalAnsi(value);
-			return MatchmakingSetLobbyData(lobbyId, pKey, pValue);
+			try
+			{
+				return MatchmakingSetLobbyData(lobbyId, pKey, pValue);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pKey);
+				Marshal.FreeHGlobal(pValue);
+			}
 		}
 
 		public static int GetLobbyDataCount(long lobbyId)
@@ -860,7 +921,14 @@ namespace Galaxy
 		public static bool DeleteLobbyData(long lobbyId, string key)
 		{
 			IntPtr pkey = Marshal.StringToHGlobalAnsi(key);
-			return MatchmakingDeleteLobbyData(lobbyId, pkey);
+			try
+			{
+				return MatchmakingDeleteLobbyData(lobbyId, pkey);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pkey);
+			}
 		}
 
 		/// <summary>
@@ -869,7 +937,14 @@ namespace Galaxy
 		public static string GetLobbyMemberData(long lobbyId, long memberId, string key)
 		{
 			IntPtr pkey = Marshal.StringToHGlobalAnsi(key);
-			return Marshal.PtrToStringAnsi(MatchmakingGetLobbyMemberData(lobbyId, memberId, pkey));
+			try
+			{
+				return Marshal.PtrToStringAnsi(MatchmakingGetLobbyMemberData(lobbyId, memberId, pkey));
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pkey);
+			}
 		}
 
 		/// <summary>
@@ -879,7 +954,15 @@ namespace Galaxy
 		{
 			IntPtr pKey = Marshal.StringToHGlobalAnsi(key);
 			IntPtr pValue = Marshal.StringToHGlobalAnsi(value);
-			MatchmakingSetLobbyMemberData(lobbyId, pKey, pValue);
+			try
+			{
+				MatchmakingSetLobbyMemberData(lobbyId, pKey, pValue);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pKey);
+				Marshal.FreeHGlobal(pValue);
+			}
 		}
 
 		public static int GetLobbyMemberDataCount(long lobbyId, long memberId)
@@ -908,7 +991,14 @@ namespace Galaxy
 		public static void DeleteLobbyMemberData(long lobbyId, string key)
 		{
 			IntPtr pkey = Marshal.StringToHGlobalAnsi(key);
-			MatchmakingDeleteLobbyMemberData(lobbyId, pkey);
+			try
+			{
+				MatchmakingDeleteLobbyMemberData(lobbyId, pkey);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pkey);
+			}
 		}
 
 		public static long GetLobbyOwner(long lobbyId)
