@@ -77,6 +77,18 @@ public class CardTests
     }
 
     [Fact]
+    public void ARandomLeadLossTakesItsFullAmountFromWhatIsHeld()
+    {
+        Character geralt = StartGame();
+        for (int i = 0; i < 10; i++)
+        {
+            geralt.lead.magicLead = 1; geralt.lead.combatLead = 2; geralt.lead.diplomacyLead = 2;
+            Run(new SelectLeadsCommand(new LeadModel(), false, null, null, null, false, true, -4));
+            Assert.Equal(1, geralt.lead.leadSum());
+        }
+    }
+
+    [Fact]
     public void CompletingTheSideAndTheMainQuestScoresTheirVictoryPoints()
     {
         Character geralt = StartGame();

@@ -178,7 +178,7 @@ internal class SelectLeadsCommand : ModedCommand
                     // Each picker removes itself from the list once its type would go negative, so
                     // only types with stock stay eligible.
                     leadOperation.Add((index, val) => {
-                        if (characterLead.magicLead + val < 0)
+                        if (characterLead.magicLead + lead.magicLead + val < 0)
                         {
                             leadOperation.RemoveAt(index);
                             return false;
@@ -187,7 +187,7 @@ internal class SelectLeadsCommand : ModedCommand
                         return true;
                     });
                     leadOperation.Add((index, val) => {
-                        if (characterLead.combatLead + val < 0)
+                        if (characterLead.combatLead + lead.combatLead + val < 0)
                         {
                             leadOperation.RemoveAt(index);
                             return false;
@@ -196,7 +196,7 @@ internal class SelectLeadsCommand : ModedCommand
                         return true;
                     });
                     leadOperation.Add((index, val) => {
-                        if (characterLead.diplomacyLead + val < 0)
+                        if (characterLead.diplomacyLead + lead.diplomacyLead + val < 0)
                         {
                             leadOperation.RemoveAt(index);
                             return false;
