@@ -104,5 +104,8 @@ public class CardTests
         Assert.Equal(2, geralt.gold);
         Assert.Same(GameStateController.Get.QuestCombatDeck.GetModel(), quest.parentDeck);
         Assert.Equal(TaskPanert.State.IDLE, quest.sideQuests[0].state);
+        geralt.isBeforeMainQuestCompleted = true; // a game left during the quest's before-complete triggers
+        GameStateController.Get.Init();
+        Assert.False(geralt.isBeforeMainQuestCompleted);
     }
 }

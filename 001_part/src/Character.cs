@@ -384,6 +384,7 @@ public abstract class Character : MonoBehaviour
         
         isGoodFateCardBlock = false;
 
+		isBeforeMainQuestCompleted = false;
 		isMainQuestCompleted = false;
 		isSideQuestCompleted = false;
 		isSupportQuestCompleted = false;
