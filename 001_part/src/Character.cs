@@ -176,8 +176,9 @@ public abstract class Character : MonoBehaviour
             int newValue = Mathf.Max(0, value);
             if (_completedQuests != newValue)
             {
+                bool isAdd = newValue > _completedQuests;
                 _completedQuests = newValue;
-                if (onCompletedQuestChanged != null) onCompletedQuestChanged(true);
+                if (onCompletedQuestChanged != null) onCompletedQuestChanged(isAdd);
                 // The game controller is told about every change, including the reset to zero.
                 GameStateController.Get.OnCharacterCompletedQuest(this);
             }
