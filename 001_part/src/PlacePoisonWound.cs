@@ -133,8 +133,8 @@ class PlacePoisonWoundCommand : Command
             ActivityController.Get.SubmitAndBrodcast("Activity-Wound-Severe", "ActivityFlippedWoundsIntoSevereWounds", false, amount);
             if (GameStateController.Get.currentCharacter.isInteractiveMode())
             {
-                // Counts every regular wound present, not the flipped amount.
-                AchievementManager.Get.AddValue(AllGamesCounter.FlippedWound, cntWounds);
+                // Counts the wounds flipped: the amount, or every regular wound when there are fewer.
+                AchievementManager.Get.AddValue(AllGamesCounter.FlippedWound, Mathf.Min(amount, cntWounds));
             }
         }
         , next);
