@@ -77,7 +77,7 @@ internal class MoveCommand : ModedCommand
     /// </summary>
     public static Command create(System.Collections.Hashtable json, Command success, Command fail)
     {
-        System.Collections.Hashtable paramz = (System.Collections.Hashtable)json["params"];
+        System.Collections.Hashtable paramz = (System.Collections.Hashtable)json["params"] ?? new System.Collections.Hashtable();
         int radius = 1;
         bool skipConsumeAction = true;
         if (paramz["radius"] != null)
