@@ -21,8 +21,9 @@ public class UISubQuest : MonoBehaviour {
 	}
 
 	private void OnComplet() {
-		// The command is deferred until the card view finishes hiding; the handler removes itself
-		// so it runs only once per click.
+		// The command is deferred until the card view finishes hiding; the handler is added once,
+		// however often the button is clicked before that, and removes itself when it runs.
+		CardViewController.Get.onHide -= this.OnExecute;
 		CardViewController.Get.onHide += this.OnExecute;
 		HandController.Get.HideQuest();
 	}
