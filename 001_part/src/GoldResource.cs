@@ -42,7 +42,7 @@ class GoldResource : ActivityResource
 		{
 			Character character = getCharacter();
 
-			// Gold may be stored negative; amount shrinks by the shortfall so the message and
+			// The gold setter stops at zero; amount shrinks by the shortfall so the message and
 			// counters use the taken sum: 4 held, amount -10, res -6, amount -4.
 			int res = character.gold + amount;
 			character.gold = res;

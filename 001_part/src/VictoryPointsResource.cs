@@ -37,7 +37,7 @@ class VictoryPointsResource : ActivityResource
 		{
 			Character character = getCharacter();
 
-			// Points may be stored negative; amount shrinks by the shortfall: 3 held, amount -7,
+			// The points setter stops at zero; amount shrinks by the shortfall: 3 held, amount -7,
 			// res -4, amount -3.
 			int res = character.victoryPoints + amount;
 			character.victoryPoints = res;
