@@ -77,6 +77,18 @@ public class CardTests
     }
 
     [Fact]
+    public void ARandomLeadLossTakesItsFullAmountFromWhatIsHeld()
+    {
+        Character geralt = StartGame();
+        for (int i = 0; i < 10; i++)
+        {
+            geralt.lead.magicLead = 1; geralt.lead.combatLead = 2; geralt.lead.diplomacyLead = 2;
+            Run(new SelectLeadsCommand(new LeadModel(), false, null, null, null, false, true, -4));
+            Assert.Equal(1, geralt.lead.leadSum());
+        }
+    }
+
+    [Fact]
     public void CompletingTheSideAndTheMainQuestScoresTheirVictoryPoints()
     {
         Character geralt = StartGame();
@@ -92,5 +104,8 @@ public class CardTests
         Assert.Equal(2, geralt.gold);
         Assert.Same(GameStateController.Get.QuestCombatDeck.GetModel(), quest.parentDeck);
         Assert.Equal(TaskPanert.State.IDLE, quest.sideQuests[0].state);
+        geralt.isBeforeMainQuestCompleted = true; // a game left during the quest's before-complete triggers
+        GameStateController.Get.Init();
+        Assert.False(geralt.isBeforeMainQuestCompleted);
     }
 }
