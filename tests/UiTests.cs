@@ -120,6 +120,16 @@ public class UiTests : SceneTest
         UICamera.DragAndDrop(Results().First(item => item.IsShield(item.ds)).gameObject, slots.First(slot => slot.ds is ShieldDiceSide).gameObject);
         Engine.RunSeconds(0.5f);
         Assert.False(slots.First(slot => slot.ds is ShieldDiceSide).available);
+
+        // A special that asks for the attack's face: two swords pass both, for a person and for the AI.
+        DiceSidesSet swords = new DiceSidesSet();
+        swords.diceSet.AddRange(new GenericDiceSide[] { new SwordDiceSide(DiceController.Mode.UNIVERSAL_1), new SwordDiceSide(DiceController.Mode.UNIVERSAL_2) });
+        GameStateController.Get.currentlyPlayedTask.Push(GameStateController.Get.FindCardById("ESC01"));
+        new BattleResultCallbackCommand(Needs(new SwordDiceSide()), Needs(), Needs(new SwordDiceSide()), false, null, null, null, null, null, null, null, null).OnDone(swords);
+        Assert.Equal(2, BattleResultCallbackCommand.special);
+        CharacterAI ai = GameStateController.Get.GetCharacterByType(Character.Type.TRISS).getAI();
+        ai.onBattleRollResult(swords, Needs(new SwordDiceSide()), Needs(), Needs(new SwordDiceSide()), null);
+        Assert.True(ai.isWin);
     }
 
     [Fact]

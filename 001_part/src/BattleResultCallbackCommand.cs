@@ -137,10 +137,12 @@ internal class BattleResultCallbackCommand : DiceRollCallbackCommand
         attackAbove = DiceSidesSet.resultAbove;
         attackShort = DiceSidesSet.resultShort;
         BattleResultCallbackCommand.attack = DiceSidesSet.resultMatch;
+        rollResult.ResetMark();
         bool defence = defenseCondition.evaluate(rollResult);
         defenceAbove = DiceSidesSet.resultAbove;
         defenceShort = DiceSidesSet.resultShort;
         BattleResultCallbackCommand.defence = DiceSidesSet.resultMatch;
+        rollResult.ResetMark();
         bool special = specialCondition.evaluate(rollResult);
         specialAbove = DiceSidesSet.resultAbove;
         specialShort = DiceSidesSet.resultShort;

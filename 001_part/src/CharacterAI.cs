@@ -805,6 +805,7 @@ public abstract class CharacterAI : MonoBehaviour
     {
         if (null == condition || null == rollResult)
             return true;
+        rollResult.ResetMark();
         return condition.evaluate(rollResult);
     }
 
@@ -866,6 +867,7 @@ public abstract class CharacterAI : MonoBehaviour
             return;
         }
         condition.onEvaluate = onEvaluate;
+        rollResult.ResetMark();
         condition.evaluate(rollResult);
     }
 
