@@ -130,6 +130,8 @@ public class UiTests : SceneTest
         CharacterAI ai = GameStateController.Get.GetCharacterByType(Character.Type.TRISS).getAI();
         ai.onBattleRollResult(swords, Needs(new SwordDiceSide()), Needs(), Needs(new SwordDiceSide()), null);
         Assert.True(ai.isWin);
+        ai.onReRoll(DiceController.Mode.TRIS, 1); // no die of that kind: each result stays once
+        Assert.Equal(2, ai.Count(new SwordDiceSide()));
     }
 
     [Fact]

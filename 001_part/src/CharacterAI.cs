@@ -1023,6 +1023,7 @@ public abstract class CharacterAI : MonoBehaviour
             }
             else
             {
+                notAssignedToReRoll.Clear();
                 onReRollResult(currentRollResult);
             }
         }
