@@ -175,6 +175,11 @@ public class UiTests : SceneTest
         Engine.RunSeconds(1f);
         Assert.Equal(ActionSlot.Active, geralt.characterActions.actionMove);
         Assert.Contains(UnityEngine.Object.FindObjectsOfType<UICardBase>(), card => card.GetModel().type == Card.Type.FateBad);
+
+        geralt.characterActions.placeWound(ActionSlot.Wound, UIAction.ActionTag.Move); // outranks the poison, but a severe heal takes the poison
+        CommandDispatcher.Get.InsertCommand(new HealCommand(0, 1, true));
+        Engine.RunSeconds(1f);
+        Assert.Equal(new[] { 1, 0 }, new[] { geralt.characterActions.getRegularWoundNumber(), geralt.characterActions.getSevereWoundNumber() });
     }
 
     [Fact]

@@ -456,8 +456,9 @@ public abstract class CharacterAI : MonoBehaviour
 
     /// <summary>
     /// Poisoned slots go to the severe list and wounded-only slots to the regular list, never both.
-    /// One list is healed, at random within it. The regular list is used when its first entry
-    /// outranks the first severe entry after reversal, or when there are no severe slots.
+    /// One list is healed, at random within it. The regular list is used when it has a heal amount
+    /// and its first entry outranks the first severe entry after reversal, or when no severe slot
+    /// can be healed.
     /// </summary>
     public List<UIAction> healWound(int amountRegularWounds, int amountSevereWounds)
     {
@@ -501,7 +502,7 @@ public abstract class CharacterAI : MonoBehaviour
         // This returns null when neither kind has both a slot and a heal amount.
         if ((actions.Count == 0 || amountRegularWounds == 0) && (woundedActions.Count == 0 || amountSevereWounds == 0))
             return null;
-        if (actions.Count > 0 && (woundedActions.Count == 0 || getActionPrioryty(actions[0]) > getActionPrioryty(woundedActions[0])))
+        if (actions.Count > 0 && amountRegularWounds > 0 && (woundedActions.Count == 0 || amountSevereWounds == 0 || getActionPrioryty(actions[0]) > getActionPrioryty(woundedActions[0])))
         {
             return heal(amountRegularWounds, actions);
         }
