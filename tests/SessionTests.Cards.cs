@@ -51,6 +51,13 @@ public partial class SessionTests
         Assert.Equal(new[] { 1 }, throws);
         Assert.NotNull(RollDiceController.Get.rollResultCardSlot.GetComponentInChildren<UICardBase>()); // the enemy stays
         Assert.Same(game.FateGoodDeck.GetModel(), secondChance.parentDeck);
+        bool after = false; // a reroll of every die goes on with the card's next steps
+        game.currentlyPlayedTask.Push(secondChance);
+        CommandDispatcher.Get.InsertCommand(new RollResultReRollCommand(DiceController.Mode.ALL, 1, false, true, null, new DelegateCommand(() => after = true)));
+        Engine.RunSeconds(1f);
+        Click("HudButton");
+        Engine.RunSeconds(2f);
+        Assert.True(after);
         Click("menuButton"); // leaving the game closes its roll
         Assert.False(RollDiceController.Get.rollResultPanel.gameObject.activeSelf);
         Assert.True(DiceController.Get.IsRollDiceMode(DiceController.Mode.IDLE));

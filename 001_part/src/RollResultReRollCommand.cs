@@ -55,7 +55,7 @@ internal class RollResultReRollCommand : ModedCommand
         }
         if (all)
         {
-            next = new ReRollCommand(mode, true);
+            next = new ReRollCommand(mode, true) { next = this.next };
         }
         else
         {
@@ -95,7 +95,7 @@ internal class RollResultReRollCommand : ModedCommand
         }
         if (all)
         {
-            next = new ReRollCommand(mode, true);
+            next = new ReRollCommand(mode, true) { next = this.next };
         }
         else
         {
