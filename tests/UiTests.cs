@@ -107,7 +107,9 @@ public class UiTests : SceneTest
         RollDiceController.Get.SetReRoll(DiceController.Mode.UNIVERSAL_3, 1);
         Engine.Step();
         UICamera.Click(Results()[3].gameObject); // a dodge picked to reroll adds no shield
-        Click("ResultConfirm");
+        UICamera.Click(GameObject.Find("ResultConfirm"));
+        Assert.True(DiceController.Get.IsRollDiceMode(DiceController.Mode.UNIVERSAL_3)); // the die picked is armed at once
+        Engine.RunSeconds(0.5f);
         Click("HudButton");
         Engine.RunSeconds(3f);
         Assert.Equal(4, Results().Length);

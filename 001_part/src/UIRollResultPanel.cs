@@ -322,7 +322,7 @@ public class UIRollResultPanel : MonoBehaviour
     private void DecreaseReRollPosibilities()
     {
         // Picks are capped at availableRerollDices; past the cap the counter and dice mode stay
-        // unchanged, though the die is still added to the mask below.
+        // unchanged, though the die has still been added to the mask.
         if (selectedRerollDices < availableRerollDices)
         {
             selectedRerollDices++;
@@ -333,7 +333,6 @@ public class UIRollResultPanel : MonoBehaviour
 
     public void AddDiceToReRoll(UIRollResultItem item)
     {
-        DecreaseReRollPosibilities();
         DiceController.Mode newDiceMode = item.ds.diceType;
         notAssignedToReRoll.Remove(item.ds);
 
@@ -346,6 +345,7 @@ public class UIRollResultPanel : MonoBehaviour
             // The reroll mask collects the modes of every picked die.
             diceToReRoll |= newDiceMode;
         }
+        DecreaseReRollPosibilities();
     }
 
     public void Reset(bool resetRollResult = true)
