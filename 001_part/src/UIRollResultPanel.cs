@@ -244,6 +244,7 @@ public class UIRollResultPanel : MonoBehaviour
             {
                 diceNotPlacedOrUsed.Remove(convertableItem.ds);
                 rollResult.diceSet.Remove(convertableItem.ds);
+                notAssignedToReRoll.Remove(convertableItem.ds);
                 InitItem(new ShieldDiceSide(DiceController.Mode.NONE), convertableItem);
             }
         }
