@@ -59,12 +59,12 @@ public class UIRollSuccesRow : MonoBehaviour {
             null
         );
         bool useOrDivider = !condition.getCondition().and;
+        int firstDice = index;
 
         foreach (GenericDiceSide ds in condition.getCondition().diceSet)
         {
-            // index > 1 keeps the divider from the first condition's first die only; a second
-            // condition gets one before its first die.
-            if (useOrDivider && index > 1)
+            // Dividers go between this condition's dice, none before its first die.
+            if (useOrDivider && index > firstDice)
             {
                 slots[index++].Init(UIRollSuccesSlot.Type.DiceResultOr, false, null);
             }
