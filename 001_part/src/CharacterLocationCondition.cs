@@ -53,13 +53,12 @@ class CharacterLocationCondition : CurrentCharacterCondition
     {
         get
         {
-            // This returns the location name when matchByRegion is set and the region name
-            // otherwise; evaluate compares the other way round, so callers of TargetName should
-            // not assume it mirrors evaluate.
+            // This returns the region name when matchByRegion is set and the location name
+            // otherwise, the names evaluate compares.
             if (matchByRegion)
-                return LocationName;
-            else
                 return RegionName;
+            else
+                return LocationName;
         }
     }
 
