@@ -286,11 +286,11 @@ public abstract class CharacterAI : MonoBehaviour
 
         List<Location> locations = Location.getHightlightedLocations();
 
-        foreach (Location location in locations)
+        for (int i = move; i >= closestNode; i--)
         {
-            for (int i = move; i >= closestNode; i--)
+            var point = p.path[i];
+            foreach (Location location in locations)
             {
-                var point = p.path[i];
                 if (AstarPath.active.GetNearest(location.transform.position).node == point)
                 {
                     location.Select(character, true);
