@@ -1053,8 +1053,9 @@ public abstract class CharacterAI : MonoBehaviour
 
     /// <summary>
     /// Dice held back from a reroll (beforeRollReults) are added to the incoming set before it is
-    /// copied in, then cleared so they count only once. A first battle roll is split into
-    /// elementary sides so each one can be found and used alone. Rerolled results are kept whole.
+    /// copied in, then cleared so they count only once. A battle roll is split into elementary
+    /// sides so each one can be found and used alone; so are rerolled results, as onReRollResult
+    /// clears isReRoll first, as the roll panel does.
     /// </summary>
     void SetRollResult(DiceSidesSet rollResult)
     {
