@@ -107,7 +107,9 @@ public class UiTests : SceneTest
         RollDiceController.Get.SetReRoll(DiceController.Mode.UNIVERSAL_3, 1);
         Engine.Step();
         UICamera.Click(Results()[3].gameObject); // a dodge picked to reroll adds no shield
-        Click("ResultConfirm");
+        UICamera.Click(GameObject.Find("ResultConfirm"));
+        Assert.True(DiceController.Get.IsRollDiceMode(DiceController.Mode.UNIVERSAL_3)); // the die picked is armed at once
+        Engine.RunSeconds(0.5f);
         Click("HudButton");
         Engine.RunSeconds(3f);
         Assert.Equal(4, Results().Length);
@@ -120,6 +122,18 @@ public class UiTests : SceneTest
         UICamera.DragAndDrop(Results().First(item => item.IsShield(item.ds)).gameObject, slots.First(slot => slot.ds is ShieldDiceSide).gameObject);
         Engine.RunSeconds(0.5f);
         Assert.False(slots.First(slot => slot.ds is ShieldDiceSide).available);
+
+        // A special that asks for the attack's face: two swords pass both, for a person and for the AI.
+        DiceSidesSet swords = new DiceSidesSet();
+        swords.diceSet.AddRange(new GenericDiceSide[] { new SwordDiceSide(DiceController.Mode.UNIVERSAL_1), new SwordDiceSide(DiceController.Mode.UNIVERSAL_2) });
+        GameStateController.Get.currentlyPlayedTask.Push(GameStateController.Get.FindCardById("ESC01"));
+        new BattleResultCallbackCommand(Needs(new SwordDiceSide()), Needs(), Needs(new SwordDiceSide()), false, null, null, null, null, null, null, null, null).OnDone(swords);
+        Assert.Equal(2, BattleResultCallbackCommand.special);
+        CharacterAI ai = GameStateController.Get.GetCharacterByType(Character.Type.TRISS).getAI();
+        ai.onBattleRollResult(swords, Needs(new SwordDiceSide()), Needs(), Needs(new SwordDiceSide()), null);
+        Assert.True(ai.isWin);
+        ai.onReRoll(DiceController.Mode.TRIS, 1); // no die of that kind: each result stays once
+        Assert.Equal(2, ai.Count(new SwordDiceSide()));
     }
 
     [Fact]
@@ -163,6 +177,11 @@ public class UiTests : SceneTest
         Engine.RunSeconds(1f);
         Assert.Equal(ActionSlot.Active, geralt.characterActions.actionMove);
         Assert.Contains(UnityEngine.Object.FindObjectsOfType<UICardBase>(), card => card.GetModel().type == Card.Type.FateBad);
+
+        geralt.characterActions.placeWound(ActionSlot.Wound, UIAction.ActionTag.Move); // outranks the poison, but a severe heal takes the poison
+        CommandDispatcher.Get.InsertCommand(new HealCommand(0, 1, true));
+        Engine.RunSeconds(1f);
+        Assert.Equal(new[] { 1, 0 }, new[] { geralt.characterActions.getRegularWoundNumber(), geralt.characterActions.getSevereWoundNumber() });
     }
 
     [Fact]

@@ -286,11 +286,11 @@ public abstract class CharacterAI : MonoBehaviour
 
         List<Location> locations = Location.getHightlightedLocations();
 
-        foreach (Location location in locations)
+        for (int i = move; i >= closestNode; i--)
         {
-            for (int i = move; i >= closestNode; i--)
+            var point = p.path[i];
+            foreach (Location location in locations)
             {
-                var point = p.path[i];
                 if (AstarPath.active.GetNearest(location.transform.position).node == point)
                 {
                     location.Select(character, true);
@@ -456,8 +456,9 @@ public abstract class CharacterAI : MonoBehaviour
 
     /// <summary>
     /// Poisoned slots go to the severe list and wounded-only slots to the regular list, never both.
-    /// One list is healed, at random within it. The regular list is used when its first entry
-    /// outranks the first severe entry after reversal, or when there are no severe slots.
+    /// One list is healed, at random within it. The regular list is used when it has a heal amount
+    /// and its first entry outranks the first severe entry after reversal, or when no severe slot
+    /// can be healed.
     /// </summary>
     public List<UIAction> healWound(int amountRegularWounds, int amountSevereWounds)
     {
@@ -501,7 +502,7 @@ public abstract class CharacterAI : MonoBehaviour
         // This returns null when neither kind has both a slot and a heal amount.
         if ((actions.Count == 0 || amountRegularWounds == 0) && (woundedActions.Count == 0 || amountSevereWounds == 0))
             return null;
-        if (actions.Count > 0 && (woundedActions.Count == 0 || getActionPrioryty(actions[0]) > getActionPrioryty(woundedActions[0])))
+        if (actions.Count > 0 && amountRegularWounds > 0 && (woundedActions.Count == 0 || amountSevereWounds == 0 || getActionPrioryty(actions[0]) > getActionPrioryty(woundedActions[0])))
         {
             return heal(amountRegularWounds, actions);
         }
@@ -805,6 +806,7 @@ public abstract class CharacterAI : MonoBehaviour
     {
         if (null == condition || null == rollResult)
             return true;
+        rollResult.ResetMark();
         return condition.evaluate(rollResult);
     }
 
@@ -866,6 +868,7 @@ public abstract class CharacterAI : MonoBehaviour
             return;
         }
         condition.onEvaluate = onEvaluate;
+        rollResult.ResetMark();
         condition.evaluate(rollResult);
     }
 
@@ -1021,6 +1024,7 @@ public abstract class CharacterAI : MonoBehaviour
             }
             else
             {
+                notAssignedToReRoll.Clear();
                 onReRollResult(currentRollResult);
             }
         }
@@ -1049,8 +1053,9 @@ public abstract class CharacterAI : MonoBehaviour
 
     /// <summary>
     /// Dice held back from a reroll (beforeRollReults) are added to the incoming set before it is
-    /// copied in, then cleared so they count only once. A first battle roll is split into
-    /// elementary sides so each one can be found and used alone. Rerolled results are kept whole.
+    /// copied in, then cleared so they count only once. A battle roll is split into elementary
+    /// sides so each one can be found and used alone; so are rerolled results, as onReRollResult
+    /// clears isReRoll first, as the roll panel does.
     /// </summary>
     void SetRollResult(DiceSidesSet rollResult)
     {

@@ -244,6 +244,7 @@ public class UIRollResultPanel : MonoBehaviour
             {
                 diceNotPlacedOrUsed.Remove(convertableItem.ds);
                 rollResult.diceSet.Remove(convertableItem.ds);
+                notAssignedToReRoll.Remove(convertableItem.ds);
                 InitItem(new ShieldDiceSide(DiceController.Mode.NONE), convertableItem);
             }
         }
@@ -322,7 +323,7 @@ public class UIRollResultPanel : MonoBehaviour
     private void DecreaseReRollPosibilities()
     {
         // Picks are capped at availableRerollDices; past the cap the counter and dice mode stay
-        // unchanged, though the die is still added to the mask below.
+        // unchanged, though the die has still been added to the mask.
         if (selectedRerollDices < availableRerollDices)
         {
             selectedRerollDices++;
@@ -333,7 +334,6 @@ public class UIRollResultPanel : MonoBehaviour
 
     public void AddDiceToReRoll(UIRollResultItem item)
     {
-        DecreaseReRollPosibilities();
         DiceController.Mode newDiceMode = item.ds.diceType;
         notAssignedToReRoll.Remove(item.ds);
 
@@ -346,6 +346,7 @@ public class UIRollResultPanel : MonoBehaviour
             // The reroll mask collects the modes of every picked die.
             diceToReRoll |= newDiceMode;
         }
+        DecreaseReRollPosibilities();
     }
 
     public void Reset(bool resetRollResult = true)
