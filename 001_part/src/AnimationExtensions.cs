@@ -103,7 +103,7 @@ public static class AnimationExtensions
     public static void Reset(this Animation animation, string animName, bool reverse)
     {
         animation.Rewind();
-        animation.Play();
+        animation.Play(animName);
 
         if (reverse)
         {
