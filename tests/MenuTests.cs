@@ -193,6 +193,8 @@ public class MenuTests : SceneTest
         string id = testCards.cardScrollList.mButtonList.First(i => i.value != "Select Card").value;
         Click("CardsList");
         UICamera.Click(testCards.cardScrollList.mButtonList.First(i => i.value == id).gameObject);
+        testCards.cardScrollList.value = "XYZ99"; // no such item: the choice stays
+        Assert.Equal(id, testCards.cardScrollList.value);
         Click("Draw");
         Pick(game.FindCardById(id));
         Assert.NotNull(game.currentCharacter.inventoryFate.GetModel().FindById(id));

@@ -131,9 +131,10 @@ public class ButtonScrollList : MonoBehaviour
         }
         set
         {
-            // A value with no match passes null to OnItemClick, which then throws on
-            // current.labelText.
-            OnItemClick(mButtonList.Find(obj => obj.value == value));
+            // A value with no match leaves the selection as it was.
+            ScrollDropDownItem item = mButtonList.Find(obj => obj.value == value);
+            if (item != null)
+                OnItemClick(item);
         }
     }
 
