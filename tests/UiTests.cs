@@ -229,4 +229,17 @@ public class UiTests : SceneTest
         Engine.RunSeconds(1f);
         Assert.Contains("Sakiewka złota", UnityEngine.Object.FindObjectsOfType<UILabel>().Select(l => l.text));
     }
+
+    [Fact]
+    public void CardHighlite_ScalesTheLayersSetWithTheCard()
+    {
+        GameObject card = new GameObject("Card");
+        card.transform.localScale = new Vector3(2, 2, 2);
+        GameObject fx = new GameObject("Highlite");
+        fx.transform.parent = card.transform;
+        CardHighlite highlite = fx.AddComponent<CardHighlite>();
+        highlite.emiterLayer2 = fx.AddComponent<ParticleEmitter>(); // no stars, no first layer
+        Engine.Step();
+        Assert.Equal(0.2f, highlite.emiterLayer2.maxSize, 4);
+    }
 }

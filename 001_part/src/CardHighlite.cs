@@ -24,10 +24,10 @@ public class CardHighlite : MonoBehaviour {
 
 	private bool toggle;
 	/// <summary>
-	/// Base sizes in a fixed order: stars, then min and max of layers 1, 2 and 3, so index 0 to 6
-	/// holds only when every layer is set.
+	/// Base sizes in fixed slots: stars, then min and max of layers 1, 2 and 3; an unset layer
+	/// leaves its slots unused.
 	/// </summary>
-	private List<float> particleSizes = new List<float>();
+	private float[] particleSizes = new float[7];
 	private Transform target;
 	private ParticleSystem p;
 
@@ -102,23 +102,23 @@ public class CardHighlite : MonoBehaviour {
 		target = this.transform.parent;
 
 		if (stars != null) {
-			particleSizes.Add(stars.startSize);
+			particleSizes[0] = stars.startSize;
 		}
 
 		if (emiterLayer1 != null) {
 			// Two entries per emitter layer, min then max.
-			particleSizes.Add(emiterLayer1.minSize);
-			particleSizes.Add(emiterLayer1.maxSize);
+			particleSizes[1] = emiterLayer1.minSize;
+			particleSizes[2] = emiterLayer1.maxSize;
 		}
 
 		if (emiterLayer2 != null) {
-			particleSizes.Add(emiterLayer2.minSize);
-			particleSizes.Add(emiterLayer2.maxSize);
+			particleSizes[3] = emiterLayer2.minSize;
+			particleSizes[4] = emiterLayer2.maxSize;
 		}
 
 		if (emiterLayer3 != null) {
-			particleSizes.Add(emiterLayer3.minSize);
-			particleSizes.Add(emiterLayer3.maxSize);
+			particleSizes[5] = emiterLayer3.minSize;
+			particleSizes[6] = emiterLayer3.maxSize;
 		}
 	}
 
