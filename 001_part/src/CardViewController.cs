@@ -176,6 +176,7 @@ public class CardViewController : MonoBehaviour
 
         // Copied before cards is cleared, so Show can start again while old cards animate out.
         cardsToHide = new List<UICardBase>(cards);
+        List<UICardBase> hiding = cardsToHide;
         cards.Clear();
 
         int cnt = cardsToHide.Count;
@@ -186,10 +187,10 @@ public class CardViewController : MonoBehaviour
         if (areCardsToShow)
         {
             // Hides in reverse order; onViewHideComplet runs only after the last callback, or at
-            // once if empty.
+            // once if empty, and not when a later Show or Hide has taken the view meanwhile.
             for (int i = (cnt - 1); i >= 0; i--)
             {
-                cardsToHide[i].Hide(action, () => { if (--hideCnt == 0) { onViewHideComplet(); } });
+                cardsToHide[i].Hide(action, () => { if (--hideCnt == 0 && !isVisible && hiding == cardsToHide) { onViewHideComplet(); } });
             }
         }
         else { onViewHideComplet(); }
