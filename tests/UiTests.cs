@@ -225,6 +225,9 @@ public class UiTests : SceneTest
         DynamicLocalization.instance.currentLanguage = "Polish";
         Assert.Equal("Ruch", move.text);
         Assert.Equal("Wybierz akcję (pozostało 1)", Hint());
+        HudMessage hint = UnityEngine.Object.FindObjectsOfType<HudMessage>().First();
+        hint.SetMessage(new HudMessage.Body { msgText = "MsgSelecting" }); // a hint with no format arguments
+        Assert.Equal("wybiera", hint.labelNormal.text);
         CardViewController.Get.Show(GameStateController.Get.FindCardById("FGC01"));
         Engine.RunSeconds(1f);
         Assert.Contains("Sakiewka złota", UnityEngine.Object.FindObjectsOfType<UILabel>().Select(l => l.text));

@@ -30,7 +30,7 @@ public class HudMessage : MonoBehaviour
 
         /// <summary>
         /// Combines every field except onClick, so bodies differing only in callback hash alike.
-        /// msgArgs must not be null here, nor hold null entries, or the loop throws.
+        /// msgArgs may be null (no arguments) but must not hold null entries, or the loop throws.
         /// </summary>
         public int GetHash()
         {
@@ -39,7 +39,7 @@ public class HudMessage : MonoBehaviour
             hash = hash * 17 ^ (isAction ? 1 : 0);
             hash = hash * 17 ^ (isImportant ? 1 : 0);
             hash = hash * 17 ^ (isSelector ? 1 : 0);
-            foreach (object arg in msgArgs)
+            foreach (object arg in msgArgs ?? new object[0])
             {
                 hash = hash * 17 ^ arg.GetHashCode();
             }
@@ -119,7 +119,7 @@ public class HudMessage : MonoBehaviour
     public void SetMessage(Body body)
     {
         mHash = body.GetHash();
-        SetMessage(body.msgText, body.buttonLabel, body.isAction, body.isSelector, body.isImportant, body.msgArgs);
+        SetMessage(body.msgText, body.buttonLabel, body.isAction, body.isSelector, body.isImportant, body.msgArgs ?? new object[0]);
 
         // Assigned after the labels and button are set up; the click handler reads onClick when
         // tapped, not when created.
