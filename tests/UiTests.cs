@@ -234,6 +234,19 @@ public class UiTests : SceneTest
     }
 
     [Fact]
+    public void QuestPile_ShownBeforeAHeroIsBoundTakesTheFirstHerosQuests()
+    {
+        Program.BuildScene();
+        Engine.RunSeconds(0.5f);
+        foreach (string name in new[] { "Skip", "Offline", "Skip", "TrissAI", "YarpenOff", "DandelionOff" }) Click(name);
+        HandController.Get.gameObject.SetActive(true); // the pile enabled with no deck yet
+        HandController.Get.handPanel.gameObject.SetActive(true);
+        Click("Start");
+        Engine.RunSeconds(6f);
+        Assert.Same(GameStateController.Get.currentCharacter.inventoryQuset, HandController.Get.inventory.Quest.GetDeck());
+    }
+
+    [Fact]
     public void CardHighlite_ScalesTheLayersSetWithTheCard()
     {
         GameObject card = new GameObject("Card");

@@ -65,9 +65,9 @@ public class InventoryQuest : MonoBehaviour
 
 	void Hide() {
 		if(activated && isOpen) {
-			Card top = deck.GetModel().GetTop();
-			// The close animation is skipped when there is no top quest or it is completed, but
-			// isOpen is still cleared below.
+			Card top = deck == null ? null : deck.GetModel().GetTop();
+			// The close animation is skipped when there is no deck, no top quest or it is completed:
+			// the pile stays open, as OnEnable leaves an empty one, until a quest is rendered.
 			if(top == null || ((Quest) top).IsCompleted) 
 				return;
 			StartCoroutine(animation.PlayWithOptions("Close-1-1-Any", () => {
