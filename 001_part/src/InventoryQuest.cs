@@ -223,6 +223,9 @@ public class InventoryQuest : MonoBehaviour
             // otherwise it goes out of range.
             sideQuests[side++].render(sideQuest);
         }
+        // Slots past the quest's side quests are emptied, not left with an earlier quest's.
+        for (; side < sideQuests.Count; side++)
+            sideQuests[side].renderEmpty();
 
         if (quest.supportQuest != null)
         {
