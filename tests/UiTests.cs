@@ -57,6 +57,14 @@ public class UiTests : SceneTest
         Assert.Equal("1", HandController.Get.inventory.Fate.counterLabel.text);
         Assert.False(CardViewController.Get.isVisible);
         Assert.False(HandController.Get.inventory.Fate.isShow);
+
+        Card friend = GameStateController.Get.FindCardById("XPDC01"); // its bribe button follows the gold only while shown
+        friend.Bind(geralt.inventoryXP.GetModel());
+        UIXp view = (UIXp)friend.Instatiate();
+        foreach (UICardBase.State state in new[] { UICardBase.State.USE_ACTIVE, UICardBase.State.USE_ACTIVE, UICardBase.State.VIEW }) view.Dispatch(state);
+        view.bribeButton.isEnabled = false;
+        geralt.gold++;
+        Assert.False(view.bribeButton.isEnabled);
     }
 
     [Fact]

@@ -9,6 +9,7 @@ public class UIXp : UICardBase
 		public UILabel ChargeLabel;
 		public UIWidget Charge;
 		public UIButtonDisabler bribeButton;
+		private Character goldOwner;
 
 		public override void Init(Card cardModel)
 		{
@@ -59,6 +60,7 @@ public class UIXp : UICardBase
 					newState == State.USE_ACTIVE && !HandController.Get.IsActionMode() ;
 
                 NGUITools.SetActive(bribeButton.transform.parent.gameObject, isActive);
+				if (goldOwner != null) goldOwner.onGoldChanged -= this.onGoldChanged;
 
 				if (isActive)
 				{
@@ -70,16 +72,24 @@ public class UIXp : UICardBase
 					};
 
 				    // Subscribed while the button is visible so it disables when gold reaches
-				    // zero; removed when hidden.
-				    GameStateController.Get.currentCharacter.onGoldChanged += this.onGoldChanged;
+				    // zero; removed from the same hero at the next Dispatch or at Destroy.
+				    goldOwner = GameStateController.Get.currentCharacter;
+				    goldOwner.onGoldChanged += this.onGoldChanged;
 
                     
                     UpdateBribie();
 				}
 				else
 				{
-				    GameStateController.Get.currentCharacter.onGoldChanged -= this.onGoldChanged;
+				    goldOwner = null;
 				}
 			}
+		}
+
+		public override void Destroy()
+		{
+			if (goldOwner != null) goldOwner.onGoldChanged -= this.onGoldChanged;
+			goldOwner = null;
+			base.Destroy();
 		}
 	}
