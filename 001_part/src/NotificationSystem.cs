@@ -818,7 +818,7 @@ public class NotificationSystem : MonoBehaviour
             }
             else
             {
-                result = new MessageAuto("{0} {1}", 
+                result = new MessageAuto("{0} {1}: {2}", 
                     currentCharacter.avatarName, 
                     MessageBody.LocalizedMessage("MsgSelecting"), 
                     MessageBody.LocalizedMessage("MsgActionHeal"));
@@ -841,7 +841,7 @@ public class NotificationSystem : MonoBehaviour
             }
             else
             {
-                result = new MessageAuto("{0} {1}",
+                result = new MessageAuto("{0} {1}: {2}",
                     currentCharacter.avatarName,
                     MessageBody.LocalizedMessage("MsgSelecting"),
                     MessageBody.LocalizedMessage("MsgActionYarpenSpecial"));
@@ -862,7 +862,7 @@ public class NotificationSystem : MonoBehaviour
             }
             else
             {
-                result = new MessageAuto("{0} {1}",
+                result = new MessageAuto("{0} {1}: {2}",
                     currentCharacter.avatarName,
                     MessageBody.LocalizedMessage("MsgSelecting"),
                     MessageBody.LocalizedMessage("MsgActionGeraltSpecial"));
@@ -883,7 +883,7 @@ public class NotificationSystem : MonoBehaviour
             }
             else
             {
-                result = new MessageAuto("{0} {1}",
+                result = new MessageAuto("{0} {1}: {2}",
                     currentCharacter.avatarName,
                     MessageBody.LocalizedMessage("MsgSelecting"),
                     MessageBody.LocalizedMessage("MsgActionTrissSpecial"));
@@ -904,7 +904,7 @@ public class NotificationSystem : MonoBehaviour
             }
             else
             {
-                result = new MessageAuto("{0} {1}",
+                result = new MessageAuto("{0} {1}: {2}",
                     currentCharacter.avatarName,
                     MessageBody.LocalizedMessage("MsgSelecting"),
                     MessageBody.LocalizedMessage("MsgActionDandelionSpecial"));
