@@ -15,8 +15,8 @@ public class ScalableParticleSystem : MonoBehaviour {
 
 	void Init() {
 		if (target == null) {
-			// Default target is the parent; with no parent this is null and UpdateSize fails.
-			target = useParentTarget ? transform.parent : transform;
+			// Default target is the parent; with no parent it is this object itself.
+			target = useParentTarget && transform.parent != null ? transform.parent : transform;
 		}
 		p = GetComponent<ParticleSystem>();
 		if (p == null) {
