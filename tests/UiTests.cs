@@ -57,6 +57,14 @@ public class UiTests : SceneTest
         Assert.Equal("1", HandController.Get.inventory.Fate.counterLabel.text);
         Assert.False(CardViewController.Get.isVisible);
         Assert.False(HandController.Get.inventory.Fate.isShow);
+
+        Card friend = GameStateController.Get.FindCardById("XPDC01"); // its bribe button follows the gold only while shown
+        friend.Bind(geralt.inventoryXP.GetModel());
+        UIXp view = (UIXp)friend.Instatiate();
+        foreach (UICardBase.State state in new[] { UICardBase.State.USE_ACTIVE, UICardBase.State.USE_ACTIVE, UICardBase.State.VIEW }) view.Dispatch(state);
+        view.bribeButton.isEnabled = false;
+        geralt.gold++;
+        Assert.False(view.bribeButton.isEnabled);
     }
 
     [Fact]
@@ -244,8 +252,37 @@ public class UiTests : SceneTest
         DynamicLocalization.instance.currentLanguage = "Polish";
         Assert.Equal("Ruch", move.text);
         Assert.Equal("Wybierz akcję (pozostało 1)", Hint());
+        HudMessage hint = UnityEngine.Object.FindObjectsOfType<HudMessage>().First();
+        hint.SetMessage(new HudMessage.Body { msgText = "MsgSelecting" }); // a hint with no format arguments
+        Assert.Equal("wybiera", hint.labelNormal.text);
         CardViewController.Get.Show(GameStateController.Get.FindCardById("FGC01"));
         Engine.RunSeconds(1f);
         Assert.Contains("Sakiewka złota", UnityEngine.Object.FindObjectsOfType<UILabel>().Select(l => l.text));
+    }
+
+    [Fact]
+    public void QuestPile_ShownBeforeAHeroIsBoundTakesTheFirstHerosQuests()
+    {
+        Program.BuildScene();
+        Engine.RunSeconds(0.5f);
+        foreach (string name in new[] { "Skip", "Offline", "Skip", "TrissAI", "YarpenOff", "DandelionOff" }) Click(name);
+        HandController.Get.gameObject.SetActive(true); // the pile enabled with no deck yet
+        HandController.Get.handPanel.gameObject.SetActive(true);
+        Click("Start");
+        Engine.RunSeconds(6f);
+        Assert.Same(GameStateController.Get.currentCharacter.inventoryQuset, HandController.Get.inventory.Quest.GetDeck());
+    }
+
+    [Fact]
+    public void CardHighlite_ScalesTheLayersSetWithTheCard()
+    {
+        GameObject card = new GameObject("Card");
+        card.transform.localScale = new Vector3(2, 2, 2);
+        GameObject fx = new GameObject("Highlite");
+        fx.transform.parent = card.transform;
+        CardHighlite highlite = fx.AddComponent<CardHighlite>();
+        highlite.emiterLayer2 = fx.AddComponent<ParticleEmitter>(); // no stars, no first layer
+        Engine.Step();
+        Assert.Equal(0.2f, highlite.emiterLayer2.maxSize, 4);
     }
 }

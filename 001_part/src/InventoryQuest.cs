@@ -65,9 +65,9 @@ public class InventoryQuest : MonoBehaviour
 
 	void Hide() {
 		if(activated && isOpen) {
-			Card top = deck.GetModel().GetTop();
-			// The close animation is skipped when there is no top quest or it is completed, but
-			// isOpen is still cleared below.
+			Card top = deck == null ? null : deck.GetModel().GetTop();
+			// The close animation is skipped when there is no deck, no top quest or it is completed:
+			// the pile stays open, as OnEnable leaves an empty one, until a quest is rendered.
 			if(top == null || ((Quest) top).IsCompleted) 
 				return;
 			StartCoroutine(animation.PlayWithOptions("Close-1-1-Any", () => {
@@ -223,6 +223,9 @@ public class InventoryQuest : MonoBehaviour
             // otherwise it goes out of range.
             sideQuests[side++].render(sideQuest);
         }
+        // Slots past the quest's side quests are emptied, not left with an earlier quest's.
+        for (; side < sideQuests.Count; side++)
+            sideQuests[side].renderEmpty();
 
         if (quest.supportQuest != null)
         {
