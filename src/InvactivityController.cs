@@ -112,13 +112,13 @@ public class InvactivityController : MonoBehaviour
     }
 
 
-    void SetActive(GameObject gameObject, bool isActive)
+    void SetActive(GameObject target, bool isActive)
     {
 
         if (isActive)
         {
-            NGUITools.SetActive(gameObject, true);
-            var alpha = TweenAlpha.Begin(gameObject,
+            NGUITools.SetActive(target, true);
+            var alpha = TweenAlpha.Begin(target,
                    0.2f,
                    1.0f);
 
@@ -130,13 +130,13 @@ public class InvactivityController : MonoBehaviour
             
             // The object is deactivated only after the fade-out finishes, so the fade stays
             // visible.
-            var alpha = TweenAlpha.Begin(gameObject,
+            var alpha = TweenAlpha.Begin(target,
                    0.2f,
                    0.0f);
             
             alpha.SetOnFinished(() =>
             {
-                NGUITools.SetActive(gameObject, false);
+                NGUITools.SetActive(target, false);
             });
         }
     }
