@@ -215,11 +215,7 @@ public class Inventory : MonoBehaviour
     List<Card> FindChargeableCards(Deck deck)
     {
         // Counts only chargeable cards, regardless of their current charge value.
-        return deck.FindAll(item =>
-        {
-            bool ctTrue = true;
-            return item.chargeable == ctTrue;
-        });
+        return deck.FindAll(item => item.chargeable);
     }
 
     public bool hasChargeableCards()
