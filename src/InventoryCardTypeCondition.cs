@@ -17,12 +17,12 @@ class InventoryCardTypeCondition : CurrentCharacterCondition
     {
     }
 
-    public InventoryCardTypeCondition(System.Collections.Hashtable InventoryCardType)
+    public InventoryCardTypeCondition(System.Collections.Hashtable json)
     {
         // Both keys must be present with these exact types; a missing "amount" makes the unboxing
         // cast throw.
-        count = (int)InventoryCardType["amount"];
-        card_type = (string)InventoryCardType["type"];
+        count = (int)json["amount"];
+        card_type = (string)json["type"];
     }
 
     public override bool evaluate()
