@@ -22,17 +22,17 @@ public class LongPressTooltip : MonoBehaviour
         UICamera.onPress -= OnPress;
     }
 
-    void Hide(GameObject obj)
+    void Hide(GameObject target)
     {
-        tooltips.Remove(obj);
-        UICamera.Notify(obj, "OnTooltip", false);
+        tooltips.Remove(target);
+        UICamera.Notify(target, "OnTooltip", false);
     }
 
     /// <summary>
     /// Every press or release cancels the pending tooltip and hides all shown ones; only a press
     /// starts a new wait.
     /// </summary>
-    void OnPress(GameObject obj, bool pressed)
+    void OnPress(GameObject target, bool pressed)
     {
         // Started by name, because StopCoroutine by string only stops coroutines started the same
         // way.
@@ -44,7 +44,7 @@ public class LongPressTooltip : MonoBehaviour
         }
 
         if (pressed) 
-            StartCoroutine("OnLongPres", new object[] {obj, delay } );
+            StartCoroutine("OnLongPres", new object[] {target, delay } );
          
     }
 
@@ -52,14 +52,14 @@ public class LongPressTooltip : MonoBehaviour
 
     IEnumerator OnLongPres(object[] parms)
     {
-        GameObject obj = (GameObject)parms[0];
+        GameObject target = (GameObject)parms[0];
         float waitTime = (float)parms[1];
 
         // A release before the delay stops this coroutine, so the tooltip never appears.
         yield return new WaitForSeconds(waitTime);
 
-        UICamera.Notify(obj, "OnTooltip", true);
-        tooltips.Add(obj);
+        UICamera.Notify(target, "OnTooltip", true);
+        tooltips.Add(target);
         
  
     }
