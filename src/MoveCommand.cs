@@ -34,10 +34,10 @@ internal class MoveCommand : ModedCommand
     /// </summary>
     public override Command executePassive()
     {
-		Command command1 = createCommand(radius, isFastActionMove, false, next);
+		Command selection = createCommand(radius, isFastActionMove, false, next);
 		CharacterAI ai = GameStateController.Get.currentCharacter.getAI();
 		ai.pickLocation();
-		return command1;
+		return selection;
     }
 
 	/// <summary>
