@@ -18,13 +18,13 @@ class MoveBadFateRegionCommand : Command {
 	}
 
 	override public Command execute() {
-		var regionsWithFlag = Region.GetRegionsWithFlag(false);
+		var regionsWithoutFate = Region.GetRegionsWithFlag(false);
 
 		var baseRegion = RegionPlaceEnemyCommand.getBaseRegion (this.baseRegionName);
 
 		// Acts only when some region lacks the fate flag and the base region currently holds bad
 		// fate; otherwise the chain continues unchanged.
-		if (regionsWithFlag.Count > 0 && baseRegion.isFate) {
+		if (regionsWithoutFate.Count > 0 && baseRegion.isFate) {
 
 			// Commands are prepended, so this reset runs last, after placement finishes.
 			next = new DelegateCommand (delegate() {
