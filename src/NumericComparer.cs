@@ -12,6 +12,6 @@ public class NumericComparer : IComparer<string>
 
 	public int Compare (string x, string y)
 	{
-		return (x is string && y is string) ? StringLogicalComparer.Compare((string)x, (string)y) : (x == null ? (y == null ? 0 : -1) : 1);
+		return (x is string && y is string) ? StringLogicalComparer.Compare(x, y) : (x == null ? (y == null ? 0 : -1) : 1);
 	}
 }
