@@ -93,7 +93,6 @@ class OnLastActionCondition : CurrentCharacterCondition
     {
         // Checks the last finished action, not the current one, and is false when no action has
         // run yet.
-        bool result = HandController.Get.lastAction == null ? false : this.condition == HandController.Get.lastAction.actionTag;
-        return result;
+        return HandController.Get.lastAction == null ? false : this.condition == HandController.Get.lastAction.actionTag;
     }
 }
