@@ -160,18 +160,14 @@ public class NotificationSystem : MonoBehaviour
 
         public static Message createMsgReceivedWoundPenalty(int penalty, int amount, bool isPoison, UIAction action)
         {
-            Message result = createMsgReceivedPenalty(penalty, amount, isPoison ? "[WoundPoisoned]" : "[Wound]", 
+            return createMsgReceivedPenalty(penalty, amount, isPoison ? "[WoundPoisoned]" : "[Wound]", 
                 "MsgReceiveWoundPenaltyDetails", action);
-
-            return result;
         }
 
         public static Message createMsgReceivedBadFatePenalty(int penalty, int amount, UIAction action)
         {
-            Message result = createMsgReceivedPenalty(penalty, amount, "[BadFateMarker]", 
+            return createMsgReceivedPenalty(penalty, amount, "[BadFateMarker]", 
                 "MsgReceiveBadFatePenaltyDetails", action);
-
-            return result;
         }
 
         public static Message createMsgReceived(HandPlaceType placeType, int amount, UIAction action = null)
@@ -431,16 +427,13 @@ public class NotificationSystem : MonoBehaviour
 
         public static Message createMsgSelectGoodOrBadFateDeck()
         {
-            Message result = new MessageDrawCard(GameStateController.Get.FateGoodDeck.reverseSpriteName, GameStateController.Get.FateBadDeck.reverseSpriteName,
+            return new MessageDrawCard(GameStateController.Get.FateGoodDeck.reverseSpriteName, GameStateController.Get.FateBadDeck.reverseSpriteName,
                 "MsgSelectDeck");
-            return result;
         }
 
         public static Message createMsgSelectInvestigationDeck()
         {
-            Message result = new MessageSelectInvestigation("MsgActionInvestigation");
-            
-            return result;
+            return new MessageSelectInvestigation("MsgActionInvestigation");
         }
 
         // Action: Region: Draw BF or Fight
@@ -746,27 +739,23 @@ public class NotificationSystem : MonoBehaviour
         public static Message createMsgChooseLeadType(bool fromCity = true, bool discard = false, string titleKey = null)
         {
             // A non-empty titleKey wins. Otherwise discard takes precedence over fromCity.
-            Message result = new MessageSelectLead(string.IsNullOrEmpty(titleKey) 
+            return new MessageSelectLead(string.IsNullOrEmpty(titleKey) 
                 ? (discard ? "MsgSelectLeadToDiscard" : (fromCity ? "MsgSelectLocationLead" : "MsgSelectLead"))
                 : titleKey);
-            return result;
         }
         public static Message createMsgChooseCharacter(List<Character> characters, string titleKey = null)
         {
-            Message result = new MessageSelectCharacter(characters, string.IsNullOrEmpty(titleKey) ? "MsgSelectCharacter" : titleKey);
-            return result;
+            return new MessageSelectCharacter(characters, string.IsNullOrEmpty(titleKey) ? "MsgSelectCharacter" : titleKey);
         }
 
         public static Message createMsgChooseEnemy(string titleKey = null)
         {
-            Message result = new MessageSelectEnemy(string.IsNullOrEmpty(titleKey) ? "MsgSelectEnemy" : titleKey);
-            return result;
+            return new MessageSelectEnemy(string.IsNullOrEmpty(titleKey) ? "MsgSelectEnemy" : titleKey);
         }
 
         public static Message createMsgChooseResult(List<GenericDiceSide> result, string titleKey = null)
         {
-            Message msg = new MessageSelectResult(result, string.IsNullOrEmpty(titleKey) ? "MsgSelectResult" : titleKey);
-            return msg;
+            return new MessageSelectResult(result, string.IsNullOrEmpty(titleKey) ? "MsgSelectResult" : titleKey);
         }
 
         // ACTION: INVESTIGATION
@@ -794,8 +783,7 @@ public class NotificationSystem : MonoBehaviour
         // MESSAGE BODY        
         public static MessageBody createMsgBodyActionInvestigationTrapConfirm()
         {
-            MessageBody result = new MessageBody("MsgActionInvestigationTrapConfirm");
-            return result;
+            return new MessageBody("MsgActionInvestigationTrapConfirm");
         }
 
         public static MessageBody createMsgBodyFightBigEnemyConfirm()
@@ -1013,8 +1001,7 @@ public class NotificationSystem : MonoBehaviour
 
         public static Message createMsgIgnoredObsticles(bool ignoreEnemy = true, bool ignoreFate = true)
         {
-            Message msq = new MessageAuto (ignoreEnemy && ignoreFate ? "MsgIgnoredObstacles" : ignoreEnemy ? "MsgIgnoredEnemyObstacles": "MsgIgnoredFateObstacles");
-            return msq;
+            return new MessageAuto (ignoreEnemy && ignoreFate ? "MsgIgnoredObstacles" : ignoreEnemy ? "MsgIgnoredEnemyObstacles": "MsgIgnoredFateObstacles");
         }
     }
 
