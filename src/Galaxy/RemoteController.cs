@@ -101,7 +101,7 @@ namespace Galaxy
             if (UnityEngine.Debug.isDebugBuild)
                 return 0;
             else
-                return (uint)appID;
+                return appID;
         }
         string GetDllPath()
         {
