@@ -466,8 +466,7 @@ namespace Galaxy
             Get.requestedLobbyList.Clear();
             for (int i = 0; i < lobbyCount; i++)
             {
-                long temp = Galaxy.Matchmaking.GetLobbyByIndex(i);
-                Get.requestedLobbyList.Enqueue(temp);
+                Get.requestedLobbyList.Enqueue(Galaxy.Matchmaking.GetLobbyByIndex(i));
             }
             Get.JoinLobby();
         }
