@@ -347,8 +347,8 @@ namespace Galaxy
                 for (int memberIndex = 0; memberIndex < memberCnt; memberIndex++)
                 {
                     var memberId = Galaxy.Matchmaking.GetLobbyMemberByIndex(currentLobbyId, memberIndex);
-                    var go = Galaxy.Matchmaking.GetLobbyMemberData(currentLobbyId, memberId, userStartVote);
-                    if (!string.IsNullOrEmpty(go))
+                    var startVote = Galaxy.Matchmaking.GetLobbyMemberData(currentLobbyId, memberId, userStartVote);
+                    if (!string.IsNullOrEmpty(startVote))
                         results++;
                 }
             }
