@@ -17,7 +17,7 @@ namespace Galaxy
         private const int maxMembers = 4;
 
         // Keys
-        private const string userName = "nick";
+        private const string userNameKey = "nick";
         /// <summary>
         /// Lobby data key holding the private game name; private lobbies are found by filtering on
         /// this key together with the OPEN_PRIVATE state.
@@ -188,7 +188,7 @@ namespace Galaxy
 
         void RegisterLobbyUserName()
         {
-            Galaxy.Matchmaking.SetLobbyMemberData(currentLobbyId, userName, playerName());
+            Galaxy.Matchmaking.SetLobbyMemberData(currentLobbyId, userNameKey, playerName());
         }
         void RegisterLobbyUserStartVote()
         {
@@ -332,7 +332,7 @@ namespace Galaxy
                 {
                     Member member = new Member();
                     member.id = Galaxy.Matchmaking.GetLobbyMemberByIndex(currentLobbyId, memberIndex);
-                    member.name = Galaxy.Matchmaking.GetLobbyMemberData(currentLobbyId, member.id, userName);
+                    member.name = Galaxy.Matchmaking.GetLobbyMemberData(currentLobbyId, member.id, userNameKey);
                     _members.Add(member);
                 }
             }
