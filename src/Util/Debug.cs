@@ -93,7 +93,5 @@ public class Debug : MonoBehaviour {
 			GUILayout.Label(Debug.mLines[i].Substring(3));
 		}
 	}
-
-    private static Dictionary<string, int> bv;
 }
 }
