@@ -10,11 +10,10 @@ public class Yarpen : Character {
 	}
 
 	public override QuestType[] getAllowedQuestTypes() {
-		QuestType[] array = new QuestType[ ] {
+		return new QuestType[ ] {
 			QuestType.DIPLOMACY,
 			QuestType.COMBAT
 		};
-		return array;
 	}
 
 	public override Character.Type characterType {
