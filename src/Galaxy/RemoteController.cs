@@ -17,7 +17,7 @@ namespace Galaxy
         private const int maxMembers = 4;
 
         // Keys
-        private const string userName = "nick";
+        private const string userNameKey = "nick";
         /// <summary>
         /// Lobby data key holding the private game name; private lobbies are found by filtering on
         /// this key together with the OPEN_PRIVATE state.
@@ -101,7 +101,7 @@ namespace Galaxy
             if (UnityEngine.Debug.isDebugBuild)
                 return 0;
             else
-                return (uint)appID;
+                return appID;
         }
         string GetDllPath()
         {
@@ -188,7 +188,7 @@ namespace Galaxy
 
         void RegisterLobbyUserName()
         {
-            Galaxy.Matchmaking.SetLobbyMemberData(currentLobbyId, userName, playerName());
+            Galaxy.Matchmaking.SetLobbyMemberData(currentLobbyId, userNameKey, playerName());
         }
         void RegisterLobbyUserStartVote()
         {
@@ -332,7 +332,7 @@ namespace Galaxy
                 {
                     Member member = new Member();
                     member.id = Galaxy.Matchmaking.GetLobbyMemberByIndex(currentLobbyId, memberIndex);
-                    member.name = Galaxy.Matchmaking.GetLobbyMemberData(currentLobbyId, member.id, userName);
+                    member.name = Galaxy.Matchmaking.GetLobbyMemberData(currentLobbyId, member.id, userNameKey);
                     _members.Add(member);
                 }
             }
@@ -347,8 +347,8 @@ namespace Galaxy
                 for (int memberIndex = 0; memberIndex < memberCnt; memberIndex++)
                 {
                     var memberId = Galaxy.Matchmaking.GetLobbyMemberByIndex(currentLobbyId, memberIndex);
-                    var go = Galaxy.Matchmaking.GetLobbyMemberData(currentLobbyId, memberId, userStartVote);
-                    if (!string.IsNullOrEmpty(go))
+                    var startVote = Galaxy.Matchmaking.GetLobbyMemberData(currentLobbyId, memberId, userStartVote);
+                    if (!string.IsNullOrEmpty(startVote))
                         results++;
                 }
             }
@@ -466,8 +466,7 @@ namespace Galaxy
             Get.requestedLobbyList.Clear();
             for (int i = 0; i < lobbyCount; i++)
             {
-                long temp = Galaxy.Matchmaking.GetLobbyByIndex(i);
-                Get.requestedLobbyList.Enqueue(temp);
+                Get.requestedLobbyList.Enqueue(Galaxy.Matchmaking.GetLobbyByIndex(i));
             }
             Get.JoinLobby();
         }
