@@ -313,10 +313,10 @@ namespace Galaxy
 		}
 
 		/// <summary>
-		/// Despite its name, this reads one stored value synchronously. It passes the key as an
-		/// unmanaged ANSI copy and converts the returned native string.
+		/// Reads one stored value synchronously. It passes the key as an unmanaged ANSI copy and
+		/// converts the returned native string.
 		/// </summary>
-		public static string RequestUserData(string key)
+		public static string GetUserData(string key)
 		{
 			IntPtr pKey = Marshal.StringToHGlobalAnsi(key);
 			try
@@ -350,10 +350,10 @@ namespace Galaxy
 		}
 
 		/// <summary>
-		/// Despite its name, this reads user data, not lobby data. Both the key and the value
-		/// buffers hold 2048 characters, and that same size is passed as the length limit for each.
+		/// Both the key and the value buffers hold 2048 characters, and that same size is passed as
+		/// the length limit for each.
 		/// </summary>
-		public static bool GetLobbyDataByIndex(int index, ref string key, ref string value)
+		public static bool GetUserDataByIndex(int index, ref string key, ref string value)
 		{
 			const int maxKeyLength = 2048;
 			System.Text.StringBuilder pKey = new System.Text.StringBuilder(maxKeyLength);
