@@ -20,8 +20,8 @@ class ShowCardCommand : Command
     {
         var goBack = new DelegateCommand(() => {
 
-            var o = card.Instatiate();
-            o.onCardSelected = command.OnCardSelected;
+            var cardView = card.Instatiate();
+            cardView.onCardSelected = command.OnCardSelected;
             // OnDone removes itself from onHide again, so closing the view finishes the draw only
             // once.
             CardViewController.Get.onHide += command.OnDone;
