@@ -14,10 +14,9 @@ public class Triss : Character {
 	}
 
 	public override QuestType[] getAllowedQuestTypes() {
-		QuestType[] array = new QuestType[ ] {
+		return new QuestType[ ] {
 			QuestType.MAGIC
 		};
-		return array;
 	}
 
 	public override Character.Type characterType {
