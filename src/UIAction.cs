@@ -61,10 +61,10 @@ public class UIAction : MonoBehaviour
 	{
 		if (actionLabel != null)
 		{
-			UIDynamicLocalize componentDyn = actionLabel.GetComponent<UIDynamicLocalize>();
-			if (componentDyn != null)
+			UIDynamicLocalize localize = actionLabel.GetComponent<UIDynamicLocalize>();
+			if (localize != null)
 			{
-				labelKey = componentDyn.key;
+				labelKey = localize.key;
 			}
 		}
 	}
