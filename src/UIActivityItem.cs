@@ -27,13 +27,13 @@ public class UIActivityItem : MonoBehaviour
 			}
 		}
 		string text = string.Format(DynamicLocalization.Localize(item.label), item.labelArgs);
-		Character characterByType = ((item.characterType == Character.Type.NONE) ? GameStateController.Get.currentCharacter : GameStateController.Get.GetCharacterByType(item.characterType));
-		if (characterByType != null)
+		Character character = ((item.characterType == Character.Type.NONE) ? GameStateController.Get.currentCharacter : GameStateController.Get.GetCharacterByType(item.characterType));
+		if (character != null)
 		{
-			characterType = characterByType.characterType;
+			characterType = character.characterType;
 			if (item.characterColor)
 			{
-				text = string.Format("[{0}]{1}[-]", NGUIText.EncodeColor(characterByType.color), text);
+				text = string.Format("[{0}]{1}[-]", NGUIText.EncodeColor(character.color), text);
 			}
 		}
 		if (!string.IsNullOrEmpty(item.cardId))
@@ -73,8 +73,8 @@ public class UIActivityItem : MonoBehaviour
 	public void OnLike()
 	{
 		likeButton.isEnabled = false;
-		Character characterByType = GameStateController.Get.GetCharacterByType(characterType);
-		string characterNick = string.IsNullOrEmpty(characterByType.remoteName) ? characterByType.name : characterByType.remoteName;
+		Character character = GameStateController.Get.GetCharacterByType(characterType);
+		string characterNick = string.IsNullOrEmpty(character.remoteName) ? character.name : character.remoteName;
 		ChatController.Get.BroadcastChatMessage(OnlineGameController.Get.playerName(), "MsgChatActivityLike", new object[] { characterNick });
 	}
 
