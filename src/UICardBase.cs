@@ -122,7 +122,7 @@ public abstract partial class UICardBase : MonoBehaviour
     {
         // Binding makes the model point back at this view; Destroy unbinds it before the view is
         // pooled or destroyed.
-        this.cardModel = cardModel as Card;
+        this.cardModel = cardModel;
         this.cardModel.Bind(this);
 
         CardDesctiption cd = this.cardModel.description;
