@@ -125,43 +125,43 @@ public abstract partial class UICardBase : MonoBehaviour
         this.cardModel = cardModel;
         this.cardModel.Bind(this);
 
-        CardDesctiption cd = this.cardModel.description;
+        CardDesctiption description = this.cardModel.description;
 
         if(Title != null)
         {
-            Title.text = DynamicLocalization.Localize(cd.title);
+            Title.text = DynamicLocalization.Localize(description.title);
         }
 
         if(Ribbon != null)
         {
-            Ribbon.text = DynamicLocalization.Localize(cd.ribbon);
+            Ribbon.text = DynamicLocalization.Localize(description.ribbon);
         }
 
         if(Subheader != null)
         {
-            Subheader.text = DynamicLocalization.Localize(cd.subheader);
+            Subheader.text = DynamicLocalization.Localize(description.subheader);
         }
 
         if(Body != null)
         {
-            Body.text = DynamicLocalization.Localize(cd.body);
+            Body.text = DynamicLocalization.Localize(description.body);
         }
 
         if(Footer != null)
         {
-            Footer.text = DynamicLocalization.Localize(cd.footer);
+            Footer.text = DynamicLocalization.Localize(description.footer);
         }
 
         if(FooterSeparator != null)
         {
             // The separator shows only when the card has a footer text.
-            FooterSeparator.enabled = !String.IsNullOrEmpty(cd.footer);
+            FooterSeparator.enabled = !String.IsNullOrEmpty(description.footer);
         }
 
 
-        Utils.setSprite(BackgroundRibbon, cd.flag);
-        Utils.setSprite(Background, cd.front);
-        Utils.setSprite(Reverse, cd.back);
+        Utils.setSprite(BackgroundRibbon, description.flag);
+        Utils.setSprite(Background, description.front);
+        Utils.setSprite(Reverse, description.back);
 
         // Every freshly initialised card starts in DECK state, which also sets its collider and
         // highlight.
