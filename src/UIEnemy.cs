@@ -14,9 +14,9 @@ public class UIEnemy : UICardBase
     {
         base.Init(cardModel);
 
-        CardDesctiption cd = this.cardModel.description;
+        CardDesctiption description = this.cardModel.description;
 
-        Utils.setSprite(Image, cd.image);
+        Utils.setSprite(Image, description.image);
 
         Enemy enemy = cardModel as Enemy;
 
