@@ -97,12 +97,12 @@ public abstract partial class UICardBase : MonoBehaviour
         panel = GetComponent<UIPanel>();
         cardHighlite = highlite.GetComponent<ColorablePlaygroundPresetLaserC>();
 
-        Transform t = transform.FindChild("Touch");
+        Transform touch = transform.FindChild("Touch");
 
-        if(t)
+        if(touch)
         {
-            touchCollider   = t.GetComponent<BoxCollider>();
-            touchContents = t.GetComponent<UIDragScrollView>();
+            touchCollider   = touch.GetComponent<BoxCollider>();
+            touchContents = touch.GetComponent<UIDragScrollView>();
         }
         else
             touchCollider   = GetComponent<BoxCollider>();
