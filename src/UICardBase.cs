@@ -69,7 +69,7 @@ public abstract partial class UICardBase : MonoBehaviour
     protected GameObject goReverse;
     protected GameObject goFront;
     protected BoxCollider touchCollider;
-    protected SpringPosition sp;
+    protected SpringPosition springPosition;
     protected CardViewController controller;
 
     protected UIDragScrollView cardContents;
@@ -91,7 +91,7 @@ public abstract partial class UICardBase : MonoBehaviour
     protected virtual void Awake()
     {
         _transform = transform;
-        sp = GetComponent<SpringPosition>();
+        springPosition = GetComponent<SpringPosition>();
 
         cardContents = GetComponent<UIDragScrollView>();
         panel = GetComponent<UIPanel>();
