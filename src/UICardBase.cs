@@ -373,19 +373,19 @@ public abstract partial class UICardBase : MonoBehaviour
     {
 
         bool isFrontCard = false;
-        string reverseId = String.Empty;
+        string frontCardId = String.Empty;
 
         if ( cardModel.IsInventory && !GetModel().isQuest() && !GetModel().isYarpenTeam() && cardModel.isDeckBinded())
         {
             Card frontCard = cardModel.parentDeck.GetBottom();
             if(frontCard != null)
-                reverseId = frontCard.id;
+                frontCardId = frontCard.id;
             else
                 Debug.LogError(String.Format("Inventory card ({0}) is binded to deck ({1}), but cannot be find", cardModel.id, cardModel.parentDeck.getView().name));
             
-            // With no bottom card reverseId stays empty, so the card is not treated as the front
+            // With no bottom card frontCardId stays empty, so the card is not treated as the front
             // card.
-            isFrontCard = reverseId == cardModel.id;
+            isFrontCard = frontCardId == cardModel.id;
         }
 
 
