@@ -285,8 +285,7 @@ public class UIDeck : MonoBehaviour, IDeck
 
     public void BindCard(UICardBase card)
     {
-        Transform t = card.transform;
-        t.parent = items;
+        card.transform.parent = items;
     }
     
 
