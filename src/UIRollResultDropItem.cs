@@ -32,10 +32,10 @@ public class UIRollResultDropItem : UIDragDropItem
 
 	private void SetHighlite(bool value)
 	{
-		UIRollResultItem component = GetComponent<UIRollResultItem>();
+		UIRollResultItem resultItem = GetComponent<UIRollResultItem>();
 		foreach (UIRollSuccesSlot item in RollDiceController.Get.succesPanel.AvailableSlots())
 		{
-			if (component.ds.matchWith(item.ds, component.isBattle))
+			if (resultItem.ds.matchWith(item.ds, resultItem.isBattle))
 			{
 				item.SetHighlite(value, false);
 			}
@@ -73,10 +73,10 @@ public class UIRollResultDropItem : UIDragDropItem
 		{
 			return;
 		}
-		UIRollResultItem component = GetComponent<UIRollResultItem>();
+		UIRollResultItem resultItem = GetComponent<UIRollResultItem>();
 		foreach (UIRollSuccesSlot item in RollDiceController.Get.succesPanel.AvailableSlots())
 		{
-			if (component.ds.matchWith(item.ds, component.isBattle))
+			if (resultItem.ds.matchWith(item.ds, resultItem.isBattle))
 			{
 				OnDragDropStart();
 				OnDragDropRelease(item.gameObject);
