@@ -33,11 +33,11 @@ public class UIRollResultDropItem : UIDragDropItem
 	private void SetHighlite(bool value)
 	{
 		UIRollResultItem resultItem = GetComponent<UIRollResultItem>();
-		foreach (UIRollSuccesSlot item in RollDiceController.Get.succesPanel.AvailableSlots())
+		foreach (UIRollSuccesSlot slot in RollDiceController.Get.succesPanel.AvailableSlots())
 		{
-			if (resultItem.ds.matchWith(item.ds, resultItem.isBattle))
+			if (resultItem.ds.matchWith(slot.ds, resultItem.isBattle))
 			{
-				item.SetHighlite(value, false);
+				slot.SetHighlite(value, false);
 			}
 		}
 	}
@@ -74,12 +74,12 @@ public class UIRollResultDropItem : UIDragDropItem
 			return;
 		}
 		UIRollResultItem resultItem = GetComponent<UIRollResultItem>();
-		foreach (UIRollSuccesSlot item in RollDiceController.Get.succesPanel.AvailableSlots())
+		foreach (UIRollSuccesSlot slot in RollDiceController.Get.succesPanel.AvailableSlots())
 		{
-			if (resultItem.ds.matchWith(item.ds, resultItem.isBattle))
+			if (resultItem.ds.matchWith(slot.ds, resultItem.isBattle))
 			{
 				OnDragDropStart();
-				OnDragDropRelease(item.gameObject);
+				OnDragDropRelease(slot.gameObject);
 				break;
 			}
 		}
