@@ -77,13 +77,13 @@ public class UIRollResultItem : MonoBehaviour
 
     private void initColor(GenericDiceSide ds)
     {
-        Color c = Color.white;
+        Color color = Color.white;
         if (ds.characterType != Character.Type.NONE)
         {
-            c = GameStateController.Get.GetCharacterByType(ds.characterType).color;
+            color = GameStateController.Get.GetCharacterByType(ds.characterType).color;
         }
 
-        background.color = c;
+        background.color = color;
     }
 
 
