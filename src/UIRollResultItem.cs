@@ -142,7 +142,7 @@ public class UIRollResultItem : MonoBehaviour
     {
         // A face already in the panel's used list comes back as used, except during a reroll,
         // where every die is offered again.
-        if (resultPanel.used.Find(obj => obj == ds) != null &&
+        if (resultPanel.used.Find(side => side == ds) != null &&
             !resultPanel.isReRoll
             )
         {
