@@ -76,7 +76,7 @@ public class UIRollResultPanel : MonoBehaviour
         {
             // "Or more" lets every rerollable die be picked, counting faces whose mode lies fully
             // in reRollableDices; otherwise exactly minRerollDices may be picked.
-            availableRerollDices = isOrMoreReRollSelection?currentRollResult.diceSet.FindAll(obj => { return obj.diceType != DiceController.Mode.NONE && (obj.diceType & reRollableDices) == obj.diceType; }).Count:minRerollDices;
+            availableRerollDices = isOrMoreReRollSelection?currentRollResult.diceSet.FindAll(side => { return side.diceType != DiceController.Mode.NONE && (side.diceType & reRollableDices) == side.diceType; }).Count:minRerollDices;
             selectedRerollDices = 0;
             // A single-die reroll is flagged only when exactly one die is required.
             isSingleReRollSelection = minRerollDices == 1 && !isOrMoreReRollSelection;
