@@ -195,7 +195,7 @@ public class UIRollResultPanel : MonoBehaviour
             return null;
         }
         // Returns the first match, so with several equal faces the choice follows grid order.
-        return items.Find(obj => { return obj.ds.matchWith(ds, true) && (onlyAvaiable == false || obj.available) ; });
+        return items.Find(item => { return item.ds.matchWith(ds, true) && (onlyAvaiable == false || item.available) ; });
     }
 
     public int Count(GenericDiceSide ds, bool onlyAvaialbe = true)
@@ -208,7 +208,7 @@ public class UIRollResultPanel : MonoBehaviour
     public List<UIRollResultItem> FindAll(GenericDiceSide ds, bool onlyAvaialbe = true)
     {
         if (ds == null) { return null; }
-        return items.FindAll(obj => { return obj.ds.matchWith(ds, true) && (onlyAvaialbe == false || obj.available); });
+        return items.FindAll(item => { return item.ds.matchWith(ds, true) && (onlyAvaialbe == false || item.available); });
     }
 
     private void InitItem(GenericDiceSide ds, UIRollResultItem item)
