@@ -43,7 +43,7 @@ public class SyncGameStateCommand : Command {
 	string myPlayerId = string.Empty;
 	List<Vote> votes = new List<Vote>();
 	int voteAck = 0;
-	float deltaTime;
+	float elapsedTime;
 	int restarted = 0;
 
 	Command timeout;
@@ -145,9 +145,9 @@ public class SyncGameStateCommand : Command {
 		}
 		// The timer runs only in the Voting state and above, not while idle.
 		if (state >= GameSyncState.Voting) {
-			deltaTime += Time.deltaTime;
+			elapsedTime += Time.deltaTime;
 		}
-		if (deltaTime > FULL_SYNC_STATE_TIME_OUT) {
+		if (elapsedTime > FULL_SYNC_STATE_TIME_OUT) {
 			// Only the voting states time out; Failed then restarts the vote on the next frame.
 			if (state == GameSyncState.Voting || state ==  GameSyncState.VotingAck) {
 				state = GameSyncState.Failed;
@@ -175,7 +175,7 @@ public class SyncGameStateCommand : Command {
 		else {
 			votes = new List<Vote>();
 			voteAck = 0;
-			deltaTime = 0.0f;
+			elapsedTime = 0.0f;
 			OnStart(myPlayerId);
 		}
 	}
