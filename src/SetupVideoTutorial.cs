@@ -36,10 +36,10 @@ public class SetupVideoTutorial : MonoBehaviour {
 			for (int i = 0; i < tutorials.Length; i++) {
 		        GameObject child = NGUITools.AddChild(grid, itemPrefab);
 		        child.name = string.Format("Item-{0:00}", i);
-		        UIEventListener evl = UIEventListener.Get(child);
-		        evl.onClick += OnItem;
+		        UIEventListener listener = UIEventListener.Get(child);
+		        listener.onClick += OnItem;
 		        // The tutorial id rides on the listener parameter and is read back in OnItem.
-		        evl.parameter = tutorials[i];
+		        listener.parameter = tutorials[i];
 
 				VideoTutorialItem vti = child.GetComponent<VideoTutorialItem>();
 				vti.Init(tutorials[i]);
@@ -81,8 +81,8 @@ public class SetupVideoTutorial : MonoBehaviour {
 	}
 
 	public void OnItem(GameObject go) {
-		UIEventListener el = go.GetComponent<UIEventListener>();
-		string tutorialId = el.parameter as string;
+		UIEventListener listener = go.GetComponent<UIEventListener>();
+		string tutorialId = listener.parameter as string;
 		NGUITools.SetActive(videoList, false);
 		video.Play(tutorialId, () => {
 			NGUITools.SetActive(videoList, true);
