@@ -41,8 +41,8 @@ public class SetupVideoTutorial : MonoBehaviour {
 		        // The tutorial id rides on the listener parameter and is read back in OnItem.
 		        listener.parameter = tutorials[i];
 
-				VideoTutorialItem vti = child.GetComponent<VideoTutorialItem>();
-				vti.Init(tutorials[i]);
+				VideoTutorialItem item = child.GetComponent<VideoTutorialItem>();
+				item.Init(tutorials[i]);
 			}
 			initDone = true;
 		}
