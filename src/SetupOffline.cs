@@ -98,8 +98,8 @@ public class SetupOffline : MonoBehaviour
 		// Also enables or disables the start button. Start is allowed only if at least one hero is
 		// neither Disabled nor AI; AI counts only in debug mode.
 		return startButton.isEnabled = !characterPlayModeDictionary.All(
-            arg => arg.Value == Character.PlayerMode.Disabled ||
-                    (!UtilsSingleton.Get.debug && arg.Value == Character.PlayerMode.AI)
+            heroMode => heroMode.Value == Character.PlayerMode.Disabled ||
+                    (!UtilsSingleton.Get.debug && heroMode.Value == Character.PlayerMode.AI)
         );
 	}
 
