@@ -42,9 +42,9 @@ public class UIQuest : UICardBase {
 		int i = 0;
 		// Assumes sideQuests has at least as many slots as the quest has side quests; extra slots
 		// are left as they were.
-		foreach (SideQuest s in questModel.sideQuests) {
+		foreach (SideQuest sideQuest in questModel.sideQuests) {
 			// Side tasks can be completed only by the owner of the inventory quest.
-			sideQuests[i++].render(s, questModel.IsInventory && questModel.parentDeck.getView().owner == GameStateController.Get.currentCharacter);
+			sideQuests[i++].render(sideQuest, questModel.IsInventory && questModel.parentDeck.getView().owner == GameStateController.Get.currentCharacter);
 		}
 
 		if (questModel.supportQuest != null) {
