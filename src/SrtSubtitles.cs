@@ -84,7 +84,7 @@ public class SrtSubtitles : MonoBehaviour
         {
             try
             {
-                activeSubtitle = subtitles.First(t => currentTime >= t.StartTime && currentTime <= t.EndTime);
+                activeSubtitle = subtitles.First(subtitle => currentTime >= subtitle.StartTime && currentTime <= subtitle.EndTime);
             }
             catch(InvalidOperationException) // no subtitle found
             {
