@@ -69,7 +69,7 @@ public abstract partial class UICardBase : MonoBehaviour
     protected GameObject goReverse;
     protected GameObject goFront;
     protected BoxCollider touchCollider;
-    protected SpringPosition sp;
+    protected SpringPosition springPosition;
     protected CardViewController controller;
 
     protected UIDragScrollView cardContents;
@@ -91,18 +91,18 @@ public abstract partial class UICardBase : MonoBehaviour
     protected virtual void Awake()
     {
         _transform = transform;
-        sp = GetComponent<SpringPosition>();
+        springPosition = GetComponent<SpringPosition>();
 
         cardContents = GetComponent<UIDragScrollView>();
         panel = GetComponent<UIPanel>();
         cardHighlite = highlite.GetComponent<ColorablePlaygroundPresetLaserC>();
 
-        Transform t = transform.FindChild("Touch");
+        Transform touch = transform.FindChild("Touch");
 
-        if(t)
+        if(touch)
         {
-            touchCollider   = t.GetComponent<BoxCollider>();
-            touchContents = t.GetComponent<UIDragScrollView>();
+            touchCollider   = touch.GetComponent<BoxCollider>();
+            touchContents = touch.GetComponent<UIDragScrollView>();
         }
         else
             touchCollider   = GetComponent<BoxCollider>();
@@ -122,46 +122,46 @@ public abstract partial class UICardBase : MonoBehaviour
     {
         // Binding makes the model point back at this view; Destroy unbinds it before the view is
         // pooled or destroyed.
-        this.cardModel = cardModel as Card;
+        this.cardModel = cardModel;
         this.cardModel.Bind(this);
 
-        CardDesctiption cd = this.cardModel.description;
+        CardDesctiption description = this.cardModel.description;
 
         if(Title != null)
         {
-            Title.text = DynamicLocalization.Localize(cd.title);
+            Title.text = DynamicLocalization.Localize(description.title);
         }
 
         if(Ribbon != null)
         {
-            Ribbon.text = DynamicLocalization.Localize(cd.ribbon);
+            Ribbon.text = DynamicLocalization.Localize(description.ribbon);
         }
 
         if(Subheader != null)
         {
-            Subheader.text = DynamicLocalization.Localize(cd.subheader);
+            Subheader.text = DynamicLocalization.Localize(description.subheader);
         }
 
         if(Body != null)
         {
-            Body.text = DynamicLocalization.Localize(cd.body);
+            Body.text = DynamicLocalization.Localize(description.body);
         }
 
         if(Footer != null)
         {
-            Footer.text = DynamicLocalization.Localize(cd.footer);
+            Footer.text = DynamicLocalization.Localize(description.footer);
         }
 
         if(FooterSeparator != null)
         {
             // The separator shows only when the card has a footer text.
-            FooterSeparator.enabled = !String.IsNullOrEmpty(cd.footer);
+            FooterSeparator.enabled = !String.IsNullOrEmpty(description.footer);
         }
 
 
-        Utils.setSprite(BackgroundRibbon, cd.flag);
-        Utils.setSprite(Background, cd.front);
-        Utils.setSprite(Reverse, cd.back);
+        Utils.setSprite(BackgroundRibbon, description.flag);
+        Utils.setSprite(Background, description.front);
+        Utils.setSprite(Reverse, description.back);
 
         // Every freshly initialised card starts in DECK state, which also sets its collider and
         // highlight.
@@ -373,19 +373,19 @@ public abstract partial class UICardBase : MonoBehaviour
     {
 
         bool isFrontCard = false;
-        string reverseId = String.Empty;
+        string frontCardId = String.Empty;
 
         if ( cardModel.IsInventory && !GetModel().isQuest() && !GetModel().isYarpenTeam() && cardModel.isDeckBinded())
         {
             Card frontCard = cardModel.parentDeck.GetBottom();
             if(frontCard != null)
-                reverseId = frontCard.id;
+                frontCardId = frontCard.id;
             else
                 Debug.LogError(String.Format("Inventory card ({0}) is binded to deck ({1}), but cannot be find", cardModel.id, cardModel.parentDeck.getView().name));
             
-            // With no bottom card reverseId stays empty, so the card is not treated as the front
+            // With no bottom card frontCardId stays empty, so the card is not treated as the front
             // card.
-            isFrontCard = reverseId == cardModel.id;
+            isFrontCard = frontCardId == cardModel.id;
         }
 
 

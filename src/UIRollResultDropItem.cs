@@ -32,12 +32,12 @@ public class UIRollResultDropItem : UIDragDropItem
 
 	private void SetHighlite(bool value)
 	{
-		UIRollResultItem component = GetComponent<UIRollResultItem>();
-		foreach (UIRollSuccesSlot item in RollDiceController.Get.succesPanel.AvailableSlots())
+		UIRollResultItem resultItem = GetComponent<UIRollResultItem>();
+		foreach (UIRollSuccesSlot slot in RollDiceController.Get.succesPanel.AvailableSlots())
 		{
-			if (component.ds.matchWith(item.ds, component.isBattle))
+			if (resultItem.ds.matchWith(slot.ds, resultItem.isBattle))
 			{
-				item.SetHighlite(value, false);
+				slot.SetHighlite(value, false);
 			}
 		}
 	}
@@ -73,13 +73,13 @@ public class UIRollResultDropItem : UIDragDropItem
 		{
 			return;
 		}
-		UIRollResultItem component = GetComponent<UIRollResultItem>();
-		foreach (UIRollSuccesSlot item in RollDiceController.Get.succesPanel.AvailableSlots())
+		UIRollResultItem resultItem = GetComponent<UIRollResultItem>();
+		foreach (UIRollSuccesSlot slot in RollDiceController.Get.succesPanel.AvailableSlots())
 		{
-			if (component.ds.matchWith(item.ds, component.isBattle))
+			if (resultItem.ds.matchWith(slot.ds, resultItem.isBattle))
 			{
 				OnDragDropStart();
-				OnDragDropRelease(item.gameObject);
+				OnDragDropRelease(slot.gameObject);
 				break;
 			}
 		}

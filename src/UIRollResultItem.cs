@@ -77,13 +77,13 @@ public class UIRollResultItem : MonoBehaviour
 
     private void initColor(GenericDiceSide ds)
     {
-        Color c = Color.white;
+        Color color = Color.white;
         if (ds.characterType != Character.Type.NONE)
         {
-            c = GameStateController.Get.GetCharacterByType(ds.characterType).color;
+            color = GameStateController.Get.GetCharacterByType(ds.characterType).color;
         }
 
-        background.color = c;
+        background.color = color;
     }
 
 
@@ -142,7 +142,7 @@ public class UIRollResultItem : MonoBehaviour
     {
         // A face already in the panel's used list comes back as used, except during a reroll,
         // where every die is offered again.
-        if (resultPanel.used.Find(obj => obj == ds) != null &&
+        if (resultPanel.used.Find(side => side == ds) != null &&
             !resultPanel.isReRoll
             )
         {

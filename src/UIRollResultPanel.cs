@@ -76,7 +76,7 @@ public class UIRollResultPanel : MonoBehaviour
         {
             // "Or more" lets every rerollable die be picked, counting faces whose mode lies fully
             // in reRollableDices; otherwise exactly minRerollDices may be picked.
-            availableRerollDices = isOrMoreReRollSelection?currentRollResult.diceSet.FindAll(obj => { return obj.diceType != DiceController.Mode.NONE && (obj.diceType & reRollableDices) == obj.diceType; }).Count:minRerollDices;
+            availableRerollDices = isOrMoreReRollSelection?currentRollResult.diceSet.FindAll(side => { return side.diceType != DiceController.Mode.NONE && (side.diceType & reRollableDices) == side.diceType; }).Count:minRerollDices;
             selectedRerollDices = 0;
             // A single-die reroll is flagged only when exactly one die is required.
             isSingleReRollSelection = minRerollDices == 1 && !isOrMoreReRollSelection;
@@ -195,7 +195,7 @@ public class UIRollResultPanel : MonoBehaviour
             return null;
         }
         // Returns the first match, so with several equal faces the choice follows grid order.
-        return items.Find(obj => { return obj.ds.matchWith(ds, true) && (onlyAvaiable == false || obj.available) ; });
+        return items.Find(item => { return item.ds.matchWith(ds, true) && (onlyAvaiable == false || item.available) ; });
     }
 
     public int Count(GenericDiceSide ds, bool onlyAvaialbe = true)
@@ -208,7 +208,7 @@ public class UIRollResultPanel : MonoBehaviour
     public List<UIRollResultItem> FindAll(GenericDiceSide ds, bool onlyAvaialbe = true)
     {
         if (ds == null) { return null; }
-        return items.FindAll(obj => { return obj.ds.matchWith(ds, true) && (onlyAvaialbe == false || obj.available); });
+        return items.FindAll(item => { return item.ds.matchWith(ds, true) && (onlyAvaialbe == false || item.available); });
     }
 
     private void InitItem(GenericDiceSide ds, UIRollResultItem item)
