@@ -18,12 +18,12 @@ class CharacterLocationCondition : CurrentCharacterCondition
 
     public CharacterLocationCondition(System.Collections.Hashtable parameters)
     {
-        string hookForCharacter = null;
+        string characterName = null;
         if (parameters["character"] != null)
-            hookForCharacter = (string)parameters["character"];
+            characterName = (string)parameters["character"];
         // When no "character" key is present the lookup is done with null, and the result is
         // whatever GetCharacter returns for null.
-        character = GameStateController.Get.GetCharacter(hookForCharacter);
+        character = GameStateController.Get.GetCharacter(characterName);
 
         if (parameters["sameRegion"] != null)
             matchByRegion = (bool)parameters["sameRegion"];
