@@ -18,10 +18,10 @@ class ChargeCommand : Command {
 		// The card's own chargeAmount is swapped for this command's amount only for the Charge
 		// call, then restored.
 		Card card = GameStateController.Get.currentlyPlayedTask.CurrentCard();
-		int inttemp = card.chargeAmount;
+		int savedChargeAmount = card.chargeAmount;
 		card.chargeAmount = amount;
 		card.Charge(removeCharge, showFx);
-		card.chargeAmount = inttemp;
+		card.chargeAmount = savedChargeAmount;
 
 		return next;
 	}
