@@ -111,10 +111,10 @@ public class ChatController : MonoBehaviour
         Color nameColor = chatColorDefault;
         Color msgColor = chatColorDefault;
 
-        Character c = GameStateController.Get.GetCharacterByRemoteName(sender);
-        if (c != null)
+        Character senderCharacter = GameStateController.Get.GetCharacterByRemoteName(sender);
+        if (senderCharacter != null)
         {
-            nameColor = c.color;
+            nameColor = senderCharacter.color;
         }
 
         if (OnlineGameController.Get.playerName() == sender)
