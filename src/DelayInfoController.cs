@@ -5,14 +5,14 @@ public class DelayInfoController : MonoBehaviour {
 	public UILabel label;
 	public UITweenable tweener;
 
-	private bool value = false;
+	private bool delayed = false;
 
 	/// <summary>
 	/// With hideOrShow false only the stored flag changes; the panel updates on the next
 	/// expandIfNeeded.
 	/// </summary>
 	public void setDelay(bool value, bool hideOrShow = true) {
-		this.value = value;
+		this.delayed = value;
 		if (hideOrShow) {
 			expandIfNeeded();
 		}
@@ -20,7 +20,7 @@ public class DelayInfoController : MonoBehaviour {
 
 	public void expandIfNeeded() {
 		// The delayed state expands the panel with the localized message; otherwise it collapses.
-		if (this.value) {
+		if (this.delayed) {
 			label.text = string.Format(DynamicLocalization.instance.Get("MsgDelayedInfo"));
 			tweener.expand();
 		} else {
