@@ -14,7 +14,7 @@ public class DiceRollConverter
     {
         // Yarpen die: faces 1 and 4 both show double shield plus dodge, 2 and 5 show double
         // shield, 3 shows dodge, and 6 shows double shield plus sword.
-        DiceToSide yenFunc = delegate (int value)
+        DiceToSide yarpenFunc = delegate (int value)
         {
             switch (value)
             {
@@ -31,7 +31,7 @@ public class DiceRollConverter
             UnityEngine.Debug.Log("Invalid dice side: " + value);
             throw new System.ArgumentException("Invalid dice side: " + value);
         };
-        dices["d6-yarpen-1"] = yenFunc;
+        dices["d6-yarpen-1"] = yarpenFunc;
 
         // Universal die 1: four shields, one empty face and one sword. It leans toward defence,
         // unlike dice 2 and 3.
