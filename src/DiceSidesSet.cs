@@ -157,13 +157,13 @@ public class DiceSidesSet
         var anySucces = false;
         var correctSides = 0;
 
-        GenericDiceSide lastRollSide = null;
+        GenericDiceSide lastConditionSide = null;
         resultShort = 0;
         resultAbove = 0;
         resultMatch = 0;
         foreach (var conditionSide in conditionDiceSet.diceSet)
         {
-            lastRollSide = conditionSide;
+            lastConditionSide = conditionSide;
             success = false;
             bool broken = false;
             foreach (var diceRoll in diceRollOutput.diceSet)
@@ -199,11 +199,11 @@ public class DiceSidesSet
         else
         {
             // Remaining rolled sides that also match the last requirement count as extra hits
-            // above what was needed. If the condition set is empty, lastRollSide is null at this
+            // above what was needed. If the condition set is empty, lastConditionSide is null at this
             // point.
             foreach (var diceRoll in diceRollOutput.diceSet)
             {
-                if (lastRollSide.matchWithAndMark(diceRoll, conditionDiceSet.matchElementar))
+                if (lastConditionSide.matchWithAndMark(diceRoll, conditionDiceSet.matchElementar))
                 {
                     resultAbove++;
                     resultMatch++;
