@@ -77,7 +77,7 @@ class DispatchCommand : Command
         {
             // Keeps only characters tied for most victory points. Example: 5, 5, 3 keeps both with
             // 5.
-            List<Character> chs = characters.OrderByDescending(obj => obj.victoryPoints).ToList();
+            List<Character> chs = characters.OrderByDescending(character => character.victoryPoints).ToList();
             if (chs.Count > 1)
             {
                 int mostVP = chs[0].victoryPoints;
