@@ -40,7 +40,7 @@ class DrawQuestCommand : ModedCommand
         {
             // The filter casts to Quest, so a non-Quest card gives null and the property access
             // throws.
-            drawQuest.setFilter(obj => (obj as Quest).victoryPoints == VictoryPointValueMatchingQuestForsSingleQuestGame);
+            drawQuest.setFilter(card => (card as Quest).victoryPoints == VictoryPointValueMatchingQuestForsSingleQuestGame);
         }
         return drawQuest;
     }
