@@ -46,7 +46,7 @@ internal class EnemyFightCommand : ModedCommand
 			bool alreadyShown = false;
 			if (isInteractive)
 			{
-				UICardBase cbd = enemy.Instatiate();
+				UICardBase enemyView = enemy.Instatiate();
 				// An already revealed enemy can skip showing the card and go straight to the
 				// fight.
 				if (enemy.isRevealed && skipShowIfReveal)
@@ -56,7 +56,7 @@ internal class EnemyFightCommand : ModedCommand
 				}
 				else
 				{
-					cbd.onCardSelected = (cardView) => 
+					enemyView.onCardSelected = (cardView) => 
 					{
 						fightCallback.OnDone();
 						return true;
