@@ -121,9 +121,9 @@ internal class EnemyFightCallbackCommand : CallbackCommand
 		if (enemy.isBeforeAction())
 			next = new HideCardViewCommand(new CommandDelegateCommand((command) => 
 			{
-                return new DispatchTriggersCommand(TaskDispatcher.Trigger.Event.EnemyFight, new CommandDelegateCommand((command2) => 
+                return new DispatchTriggersCommand(TaskDispatcher.Trigger.Event.EnemyFight, new CommandDelegateCommand((nextCommand) => 
                 {
-                    return GetCommand(command2);
+                    return GetCommand(nextCommand);
                 }, command), false);
 			}, next));
 		else
