@@ -69,9 +69,8 @@ public class HandController : MonoBehaviour
 		Get = this;
 		foreach (UIAction action in Actions())
 		{
-			UIAction a = action;
-			a.onAction = () => OnAction(a);
-			a.onCancel = OnCancelAction;
+			action.onAction = () => OnAction(action);
+			action.onCancel = OnCancelAction;
 		}
 	}
 
