@@ -343,9 +343,9 @@ public class HandController : MonoBehaviour
 		switch (action.actionTag)
 		{
 			case UIAction.ActionTag.Move:
-				return new MoveCommand(1, false, (Command)null);
+				return new MoveCommand(1, false, null);
 			case UIAction.ActionTag.FastMove:
-				return new MoveCommand(2, true, (Command)null);
+				return new MoveCommand(2, true, null);
 			case UIAction.ActionTag.Investigation:
 				return new InvestigationCommand();
 			case UIAction.ActionTag.Development:
