@@ -59,7 +59,7 @@ internal class BattleRollCommand : Command
 
         // battleOnly replaces the character's dice with a fixed mode value; the other flags are
         // still ORed on after it.
-        DiceController.Mode mode = (DiceController.Mode)(battleOnly ? 448 : (int)GameStateController.Get.currentCharacter.DiceMode);
+        DiceController.Mode mode = battleOnly ? DiceController.Mode.UNIVERSAL : GameStateController.Get.currentCharacter.DiceMode;
         if (!characterOnly)
         {
             mode |= DiceController.Mode.UNIVERSAL;
