@@ -9,12 +9,11 @@ class BadFateOnLastActionOrBeforeObstacleResolve : CurrentCharacterCondition {
     public BadFateOnLastActionOrBeforeObstacleResolve(bool condition) { this.condition = condition; }
 
     public override bool evaluate() {
-        bool result = this.condition == ((
+        return this.condition == ((
             new BeforeObstaclesResolveCondition(this.condition).evaluate() &&
             new CurrentRegionBadFateCondition(this.condition).evaluate()) || 
             new BadFateOnLastAction(this.condition).evaluate() ||
             new OnLastActionCondition(UIAction.ActionTag.FastMove).evaluate());
-        return result;
     }
 
     private bool condition;
