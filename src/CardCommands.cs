@@ -55,7 +55,7 @@ class PreviewCardCommand : ModedCommand
 			// Subscribed before Show so the hide that ends the preview always completes the
 			// callback; OnDone is expected to unsubscribe itself.
 			CardViewController.Get.onHide += drawCards.OnDone;
-			((DrawCardCallbackCommand)drawCards).allCards = cards;
+			drawCards.allCards = cards;
             foreach (Card item in cards)
             {
 				// Views are created first because the select-one branch wires onCardSelected on
@@ -71,7 +71,7 @@ class PreviewCardCommand : ModedCommand
 				{
                     foreach (Card item in cards)
                     {
-						item.view.onCardSelected = ((DrawCardCallbackCommand)drawCards).OnCardSelected;
+						item.view.onCardSelected = drawCards.OnCardSelected;
 					}
 					HUDController.Get.renderDrawCards();
 				}
