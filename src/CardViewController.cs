@@ -68,9 +68,9 @@ public class CardViewController : MonoBehaviour
     }
     public void Show(Card card, UICardBase.Action action = UICardBase.Action.Draw, UICardBase.Position position = UICardBase.Position.Any, UICardBase.State state = UICardBase.State.VIEW, Card.Type filter = Card.Type.NONE, bool reversFilter = false)
     {
-        UICardBase photoncard = card.Instatiate();
-        photoncard.gameObject.layer = gameObject.layer;
-        cards.Add(photoncard);
+        UICardBase cardView = card.Instatiate();
+        cardView.gameObject.layer = gameObject.layer;
+        cards.Add(cardView);
         StartCoroutine(Show(action, position, state, filter, reversFilter));
     }
     public void Show(List<Card> cardsToShow, UICardBase.Action action = UICardBase.Action.Draw, UICardBase.Position position = UICardBase.Position.Any, UICardBase.State state = UICardBase.State.VIEW, Card.Type filter = Card.Type.NONE, bool reversFilter = false)
