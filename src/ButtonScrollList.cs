@@ -132,7 +132,7 @@ public class ButtonScrollList : MonoBehaviour
         set
         {
             // A value with no match leaves the selection as it was.
-            ScrollDropDownItem item = mButtonList.Find(obj => obj.value == value);
+            ScrollDropDownItem item = mButtonList.Find(entry => entry.value == value);
             if (item != null)
                 OnItemClick(item);
         }
