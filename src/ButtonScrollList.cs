@@ -168,13 +168,13 @@ public class ButtonScrollList : MonoBehaviour
     {
         // Items overlap by overlay pixels; with height 50 and overlay 1 each row steps 49 down.
         int scrollViewItemHeight = itemHeight - overlay;
-        Vector3 vec = parentButton.gameObject.transform.localPosition;
+        Vector3 parentPosition = parentButton.gameObject.transform.localPosition;
         for (int i = 0; i < mButtonList.Count; ++i)
         {
             // First item sits just below the parent button: minus half the button height minus
             // half an item.
             float ypos = -parentButton.height / 2 - (itemHeight / 2) - (scrollViewItemHeight * i);
-            mButtonList[i].transform.position = vec;
+            mButtonList[i].transform.position = parentPosition;
             mButtonList[i].transform.localPosition = new Vector3(0, ypos, 0);
             mButtonList[i].GetSprite().SetDimensions(longestDropDownItem, itemHeight);
         }
