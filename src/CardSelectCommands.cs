@@ -262,10 +262,7 @@ class SelectInventoryCardCommand : ModedCommand
 		}
 
 
-		SelectInventoryCardCommand command = new SelectInventoryCardCommand(amount, success, mode, filter, reversFilter, param["variable_amount"] != null ? param : null, orMore);
-
-
-		return command;
+		return new SelectInventoryCardCommand(amount, success, mode, filter, reversFilter, param["variable_amount"] != null ? param : null, orMore);
 	}
 }
 
