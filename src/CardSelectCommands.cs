@@ -312,10 +312,10 @@ class SelectInventoryCardCallbackCommand : CallbackCommand
 	public void UpdateInfo()
 	{
 		// Shows how many selections remain, e.g. minAmount 2 with 1 picked shows 1.
-		string msgKey = String.Format(amount != minAmount ? DynamicLocalization.Localize("MsgOrMore") : "{0}", minAmount - cards.Count);
+		string remainingText = String.Format(amount != minAmount ? DynamicLocalization.Localize("MsgOrMore") : "{0}", minAmount - cards.Count);
 		if (showInfoPanel)
 		{
-			HUDController.Get.renderSelectCards(msgKey, minAmount - cards.Count <= 0, onConfirm );
+			HUDController.Get.renderSelectCards(remainingText, minAmount - cards.Count <= 0, onConfirm );
 		}
 	}
 
