@@ -261,7 +261,7 @@ public abstract class Character : MonoBehaviour
     {
         // Returns true when the card was already used this turn, so true means it may not be used
         // again.
-        return usedInTurnCardIds.Exists(obj => obj == card.id);
+        return usedInTurnCardIds.Exists(id => id == card.id);
     }
 
     public void RegisterCardUseInTurn(Card card)
