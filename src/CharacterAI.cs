@@ -182,8 +182,8 @@ public abstract class CharacterAI : MonoBehaviour
     public void pickCardSelection(List<Card> cards, CardDelegate onCardSelected, int count)
     {
         List<Card> selected = new List<Card>();
-        List<Card> unselected = cards.FindAll(obj => {
-			return !obj.triggerable || obj.IsActive;
+        List<Card> unselected = cards.FindAll(card => {
+			return !card.triggerable || card.IsActive;
 		});
         while (unselected.Count > 0)
         {
@@ -876,14 +876,14 @@ public abstract class CharacterAI : MonoBehaviour
     {
         if (null == ds)
             return null;
-        return currentRollResultItems.Find(obj => obj.ds.matchWith(ds, true) && (!onlyAvaiable || obj.available));
+        return currentRollResultItems.Find(item => item.ds.matchWith(ds, true) && (!onlyAvaiable || item.available));
     }
 
     public List<RollItem> FindAll(GenericDiceSide ds, bool onlyAvaialbe = true)
     {
         if (null == ds)
             return null;
-        return currentRollResultItems.FindAll(obj => obj.ds.matchWith(ds, true) && (!onlyAvaialbe || obj.available));
+        return currentRollResultItems.FindAll(item => item.ds.matchWith(ds, true) && (!onlyAvaialbe || item.available));
     }
 
     public int Count(GenericDiceSide ds, bool onlyAvaialbe = true)
@@ -920,7 +920,7 @@ public abstract class CharacterAI : MonoBehaviour
 
     bool valideateSkipReroll(List<RollItem> reRollOptions)
     {
-        return isWin || null == reRollOptions.Find(obj => obj.ds.matchWith(new EmptyDiceSide(DiceController.Mode.NONE), true));
+        return isWin || null == reRollOptions.Find(option => option.ds.matchWith(new EmptyDiceSide(DiceController.Mode.NONE), true));
     }
 
     /// <summary>
@@ -933,7 +933,7 @@ public abstract class CharacterAI : MonoBehaviour
         {
             return null;
         }
-        RollItem item = reRollOptions.Find(obj => obj.ds.matchWith(new EmptyDiceSide(DiceController.Mode.NONE), true)); // try to remove empty rolls
+        RollItem item = reRollOptions.Find(option => option.ds.matchWith(new EmptyDiceSide(DiceController.Mode.NONE), true)); // try to remove empty rolls
         if (null == item)
             item = reRollOptions[UnityEngine.Random.Range(0, reRollOptions.Count)];
         return item;
@@ -977,7 +977,7 @@ public abstract class CharacterAI : MonoBehaviour
         // Cancel the pending CompleteRoll so the roll is not closed while the reroll is still
         // running.
         CancelInvoke("CompleteRoll");
-        List<RollItem> reRollOptions = currentRollResultItems.FindAll(obj => (obj.ds.diceType & reRollableDices) != 0);
+        List<RollItem> reRollOptions = currentRollResultItems.FindAll(item => (item.ds.diceType & reRollableDices) != 0);
         // An optional reroll (amount 0, orMore) is skipped when the roll already wins, or when
         // there is no empty die worth rerolling.
         if (amount == 0 && orMore && valideateSkipReroll(reRollOptions))
@@ -1272,9 +1272,9 @@ public abstract class CharacterAI : MonoBehaviour
                     // Candidates are sorted by their expected sword yield, the count times the
                     // per-die multiplier. Example: sword 2 with diceForeach "sword" and
                     // resultMatch 3 gives 6. available[0] is the strongest one.
-                    List<TaskDispatcher.Trigger> available = triggersQueue.FindAll(obj => obj.taskParent.getParentCard().aiMeta.sword > 0).OrderByDescending(obj =>
+                    List<TaskDispatcher.Trigger> available = triggersQueue.FindAll(queued => queued.taskParent.getParentCard().aiMeta.sword > 0).OrderByDescending(queued =>
                     {
-                        AiMeta aim = obj.taskParent.getParentCard().aiMeta;
+                        AiMeta aim = queued.taskParent.getParentCard().aiMeta;
                         return aim.sword * calculateDiceForEachMultiplayer(aim.diceForeach);
                     }).ToList();
                     if (null != available && available.Count > 0)
@@ -1297,9 +1297,9 @@ public abstract class CharacterAI : MonoBehaviour
                 if (!defenseWin)
                 {
                     resetDiceConsumable();
-                    List<TaskDispatcher.Trigger> available = triggersQueue.FindAll(obj => obj.taskParent.getParentCard().aiMeta.shield > 0).OrderByDescending(obj =>
+                    List<TaskDispatcher.Trigger> available = triggersQueue.FindAll(queued => queued.taskParent.getParentCard().aiMeta.shield > 0).OrderByDescending(queued =>
                     {
-                        AiMeta aim = obj.taskParent.getParentCard().aiMeta;
+                        AiMeta aim = queued.taskParent.getParentCard().aiMeta;
                         return aim.shield * calculateDiceForEachMultiplayer(aim.diceForeach);
                     }).ToList();
                     if (null != available && available.Count > 0)
@@ -1319,9 +1319,9 @@ public abstract class CharacterAI : MonoBehaviour
                 if (!magicWin)
                 {
                     resetDiceConsumable();
-                    List<TaskDispatcher.Trigger> available = triggersQueue.FindAll(obj => obj.taskParent.getParentCard().aiMeta.special > 0).OrderByDescending(obj =>
+                    List<TaskDispatcher.Trigger> available = triggersQueue.FindAll(queued => queued.taskParent.getParentCard().aiMeta.special > 0).OrderByDescending(queued =>
                     {
-                        AiMeta aim = obj.taskParent.getParentCard().aiMeta;
+                        AiMeta aim = queued.taskParent.getParentCard().aiMeta;
                         return aim.special * calculateDiceForEachMultiplayer(aim.diceForeach);
                     }).ToList();
                     if (null != available && available.Count > 0)
@@ -1346,7 +1346,7 @@ public abstract class CharacterAI : MonoBehaviour
                 if ((!magicWin && null == availableMagicTriger || (!defenseWin && null == availableDefenseTrigger) || (!attackWin && null == availableAttackTrigger)))
                 {
                     resetDiceConsumable();
-                    List<TaskDispatcher.Trigger> available = triggersQueue.FindAll(obj => obj.taskParent.getParentCard().aiMeta.reroll != AiMeta.ReRoll.NONE);
+                    List<TaskDispatcher.Trigger> available = triggersQueue.FindAll(queued => queued.taskParent.getParentCard().aiMeta.reroll != AiMeta.ReRoll.NONE);
                     if (null != available && available.Count > 0 && null != Find(RollItem.empty))
                         availableReRollTrigger = available[0];
                 }
