@@ -757,8 +757,7 @@ public abstract class CharacterAI : MonoBehaviour
     {
         // This returns true when the card id is already registered, meaning it was used in this
         // roll. The list is cleared in CompleteRoll.
-        bool valid = usedCardIds.Exists(obj => obj == card.id);
-        return valid;
+        return usedCardIds.Exists(id => id == card.id);
     }
 
     public void RegisterUse(Card card)
