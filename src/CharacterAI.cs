@@ -664,9 +664,9 @@ public abstract class CharacterAI : MonoBehaviour
         if (region == activeRegion)
             return sameRegion;
 
-        Enemies.Info enemyInfo_1 = activeRegion.enemies.info;
-        Enemies.Info enemyInfo_2 = region.enemies.info;
-        bool res = !(enemyInfo_1.bigCnt < enemyInfo_2.bigCnt || enemyInfo_1.mediumCnt < enemyInfo_2.mediumCnt || enemyInfo_1.smallCnt < enemyInfo_2.smallCnt);
+        Enemies.Info activeEnemies = activeRegion.enemies.info;
+        Enemies.Info targetEnemies = region.enemies.info;
+        bool res = !(activeEnemies.bigCnt < targetEnemies.bigCnt || activeEnemies.mediumCnt < targetEnemies.mediumCnt || activeEnemies.smallCnt < targetEnemies.smallCnt);
         return res;
     }
 
