@@ -666,8 +666,7 @@ public abstract class CharacterAI : MonoBehaviour
 
         Enemies.Info activeEnemies = activeRegion.enemies.info;
         Enemies.Info targetEnemies = region.enemies.info;
-        bool res = !(activeEnemies.bigCnt < targetEnemies.bigCnt || activeEnemies.mediumCnt < targetEnemies.mediumCnt || activeEnemies.smallCnt < targetEnemies.smallCnt);
-        return res;
+        return !(activeEnemies.bigCnt < targetEnemies.bigCnt || activeEnemies.mediumCnt < targetEnemies.mediumCnt || activeEnemies.smallCnt < targetEnemies.smallCnt);
     }
 
     /// <summary>
