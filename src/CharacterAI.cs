@@ -319,23 +319,23 @@ public abstract class CharacterAI : MonoBehaviour
     {
         // A lead is only forced while the current goal still lacks resources and needs a lead. The
         // first matching type in magic, diplomacy, combat order wins.
-        bool hasCompplited = goalDispatcher.current != null && !goalDispatcher.current.matchResources && goalDispatcher.current.isLead;
+        bool goalNeedsLead = goalDispatcher.current != null && !goalDispatcher.current.matchResources && goalDispatcher.current.isLead;
         List<Command> leads = new List<Command>();
         if (null != magic)
         {
-            if (hasCompplited && goalDispatcher.current.isMagic)
+            if (goalNeedsLead && goalDispatcher.current.isMagic)
                 return magic;
             leads.Add(magic);
         }
         if (null != diplomacy)
         {
-            if (hasCompplited && goalDispatcher.current.isDiplomacy)
+            if (goalNeedsLead && goalDispatcher.current.isDiplomacy)
                 return diplomacy;
             leads.Add(diplomacy);
         }
         if (null != combat)
         {
-            if (hasCompplited && goalDispatcher.current.isCombat)
+            if (goalNeedsLead && goalDispatcher.current.isCombat)
                 return combat;
             leads.Add(combat);
         }
