@@ -1256,7 +1256,7 @@ public abstract class CharacterAI : MonoBehaviour
     /// </summary>
     public Command getAiTriggerCommands(Command next, TaskDispatcher dispatcher)
     {
-        List<TaskDispatcher.Trigger> activeMagicTriggers = new List<TaskDispatcher.Trigger>();
+        List<TaskDispatcher.Trigger> chosenTriggers = new List<TaskDispatcher.Trigger>();
         Debug.Log("getAiTriggerCommands cnt: " + triggersQueue.Count);
         if (triggersQueue.Count > 0)
         {
@@ -1362,18 +1362,18 @@ public abstract class CharacterAI : MonoBehaviour
                 if (triggers.Count > 0)
                 {
                     ListExtensiuons.Shuffle(triggers);
-                    activeMagicTriggers.Add(triggers[UnityEngine.Random.Range(0, triggers.Count)]);
+                    chosenTriggers.Add(triggers[UnityEngine.Random.Range(0, triggers.Count)]);
                 }
             }
             triggersQueue.Clear();
         }
-        if (activeMagicTriggers.Count > 0)
+        if (chosenTriggers.Count > 0)
         {
             // The chain is built from the end backwards: each executeTrigger wraps `next`. The
             // result runs the chosen trigger first, then the RollResultPlace dispatch, then the
             // end-roll command.
             next = new DispatchTriggersCommand(TaskDispatcher.Trigger.Event.RollResultPlace, getEndRollCommand(false, next), false);
-            foreach (TaskDispatcher.Trigger trigger in activeMagicTriggers)
+            foreach (TaskDispatcher.Trigger trigger in chosenTriggers)
             {
                 next = dispatcher.executeTrigger(trigger, next, false, false);
             }
