@@ -1177,15 +1177,15 @@ public abstract class CharacterAI : MonoBehaviour
         RollItem item = Find(RollItem.dodge, true);
         if (isBattleRoll && null != item)
         {
-            RollItem swich = Find(RollItem.sword, true);
-            if (null != swich)
+            RollItem sword = Find(RollItem.sword, true);
+            if (null != sword)
             {
                 if (!onlyEvaluate)
                 {
                     Use(item);
-                    Use(swich);
+                    Use(sword);
                     // The new shield keeps the character type of the sword it replaces.
-                    AddRollResult(new ShieldDiceSide(swich.ds.characterType, DiceController.Mode.NONE));
+                    AddRollResult(new ShieldDiceSide(sword.ds.characterType, DiceController.Mode.NONE));
                 }
                 return true;
             }
