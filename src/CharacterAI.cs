@@ -1277,17 +1277,17 @@ public abstract class CharacterAI : MonoBehaviour
                     }).ToList();
                     if (null != available && available.Count > 0)
                     {
-                        int val = 0;
+                        int totalYield = 0;
                         foreach (TaskDispatcher.Trigger trigger in available)
                         {
                             AiMeta ai = trigger.taskParent.getParentCard().aiMeta;
                             if (updateDiceConsumable(ai))
-                                val += ai.sword * calculateDiceForEachMultiplayer(ai.diceForeach);
+                                totalYield += ai.sword * calculateDiceForEachMultiplayer(ai.diceForeach);
                         }
                         // The summed yield of all candidates is checked against the shortfall, but
                         // only the strongest single trigger is chosen. A shortfall of 0 from a
                         // null condition always passes.
-                        if (val >= getResultShort(attackCondition))
+                        if (totalYield >= getResultShort(attackCondition))
                             availableAttackTrigger = available[0];
                     }
                 }
@@ -1302,14 +1302,14 @@ public abstract class CharacterAI : MonoBehaviour
                     }).ToList();
                     if (null != available && available.Count > 0)
                     {
-                        int val = 0;
+                        int totalYield = 0;
                         foreach (TaskDispatcher.Trigger trigger in available)
                         {
                             AiMeta ai = trigger.taskParent.getParentCard().aiMeta;
                             if (updateDiceConsumable(ai))
-                                val += ai.shield * calculateDiceForEachMultiplayer(ai.diceForeach);
+                                totalYield += ai.shield * calculateDiceForEachMultiplayer(ai.diceForeach);
                         }
-                        if (val >= getResultShort(defenseCondition))
+                        if (totalYield >= getResultShort(defenseCondition))
                             availableDefenseTrigger = available[0];
                     }
                 }
@@ -1324,17 +1324,17 @@ public abstract class CharacterAI : MonoBehaviour
                     }).ToList();
                     if (null != available && available.Count > 0)
                     {
-                        int val = 0;
+                        int totalYield = 0;
                         foreach (TaskDispatcher.Trigger trigger in available)
                         {
                             AiMeta ai = trigger.taskParent.getParentCard().aiMeta;
 
                             if (updateDiceConsumable(ai))
                             {
-                                val += ai.special * calculateDiceForEachMultiplayer(ai.diceForeach);
+                                totalYield += ai.special * calculateDiceForEachMultiplayer(ai.diceForeach);
                             }
                         }
-                        if (val >= getResultShort(magicCondition))
+                        if (totalYield >= getResultShort(magicCondition))
                             availableMagicTriger = available[0];
                     }
                 }
