@@ -1272,8 +1272,8 @@ public abstract class CharacterAI : MonoBehaviour
                     // resultMatch 3 gives 6. available[0] is the strongest one.
                     List<TaskDispatcher.Trigger> available = triggersQueue.FindAll(queued => queued.taskParent.getParentCard().aiMeta.sword > 0).OrderByDescending(queued =>
                     {
-                        AiMeta aim = queued.taskParent.getParentCard().aiMeta;
-                        return aim.sword * calculateDiceForEachMultiplayer(aim.diceForeach);
+                        AiMeta meta = queued.taskParent.getParentCard().aiMeta;
+                        return meta.sword * calculateDiceForEachMultiplayer(meta.diceForeach);
                     }).ToList();
                     if (null != available && available.Count > 0)
                     {
@@ -1297,8 +1297,8 @@ public abstract class CharacterAI : MonoBehaviour
                     resetDiceConsumable();
                     List<TaskDispatcher.Trigger> available = triggersQueue.FindAll(queued => queued.taskParent.getParentCard().aiMeta.shield > 0).OrderByDescending(queued =>
                     {
-                        AiMeta aim = queued.taskParent.getParentCard().aiMeta;
-                        return aim.shield * calculateDiceForEachMultiplayer(aim.diceForeach);
+                        AiMeta meta = queued.taskParent.getParentCard().aiMeta;
+                        return meta.shield * calculateDiceForEachMultiplayer(meta.diceForeach);
                     }).ToList();
                     if (null != available && available.Count > 0)
                     {
@@ -1319,8 +1319,8 @@ public abstract class CharacterAI : MonoBehaviour
                     resetDiceConsumable();
                     List<TaskDispatcher.Trigger> available = triggersQueue.FindAll(queued => queued.taskParent.getParentCard().aiMeta.special > 0).OrderByDescending(queued =>
                     {
-                        AiMeta aim = queued.taskParent.getParentCard().aiMeta;
-                        return aim.special * calculateDiceForEachMultiplayer(aim.diceForeach);
+                        AiMeta meta = queued.taskParent.getParentCard().aiMeta;
+                        return meta.special * calculateDiceForEachMultiplayer(meta.diceForeach);
                     }).ToList();
                     if (null != available && available.Count > 0)
                     {
