@@ -1069,9 +1069,9 @@ public abstract class CharacterAI : MonoBehaviour
             // it is true here whenever no success condition is set.
             if (isBattleRoll && !isReRoll)
             {
-                foreach (GenericDiceSide ce in ds.getElementar())
+                foreach (GenericDiceSide elementary in ds.getElementar())
                 {
-                    AddRollResult(ce);
+                    AddRollResult(elementary);
                 }
             }
             else
