@@ -182,8 +182,8 @@ public abstract class CharacterAI : MonoBehaviour
     public void pickCardSelection(List<Card> cards, CardDelegate onCardSelected, int count)
     {
         List<Card> selected = new List<Card>();
-        List<Card> unselected = cards.FindAll(obj => {
-			return !obj.triggerable || obj.IsActive;
+        List<Card> unselected = cards.FindAll(card => {
+			return !card.triggerable || card.IsActive;
 		});
         while (unselected.Count > 0)
         {
@@ -319,23 +319,23 @@ public abstract class CharacterAI : MonoBehaviour
     {
         // A lead is only forced while the current goal still lacks resources and needs a lead. The
         // first matching type in magic, diplomacy, combat order wins.
-        bool hasCompplited = goalDispatcher.current != null && !goalDispatcher.current.matchResources && goalDispatcher.current.isLead;
+        bool goalNeedsLead = goalDispatcher.current != null && !goalDispatcher.current.matchResources && goalDispatcher.current.isLead;
         List<Command> leads = new List<Command>();
         if (null != magic)
         {
-            if (hasCompplited && goalDispatcher.current.isMagic)
+            if (goalNeedsLead && goalDispatcher.current.isMagic)
                 return magic;
             leads.Add(magic);
         }
         if (null != diplomacy)
         {
-            if (hasCompplited && goalDispatcher.current.isDiplomacy)
+            if (goalNeedsLead && goalDispatcher.current.isDiplomacy)
                 return diplomacy;
             leads.Add(diplomacy);
         }
         if (null != combat)
         {
-            if (hasCompplited && goalDispatcher.current.isCombat)
+            if (goalNeedsLead && goalDispatcher.current.isCombat)
                 return combat;
             leads.Add(combat);
         }
@@ -664,10 +664,9 @@ public abstract class CharacterAI : MonoBehaviour
         if (region == activeRegion)
             return sameRegion;
 
-        Enemies.Info enemyInfo_1 = activeRegion.enemies.info;
-        Enemies.Info enemyInfo_2 = region.enemies.info;
-        bool res = !(enemyInfo_1.bigCnt < enemyInfo_2.bigCnt || enemyInfo_1.mediumCnt < enemyInfo_2.mediumCnt || enemyInfo_1.smallCnt < enemyInfo_2.smallCnt);
-        return res;
+        Enemies.Info activeEnemies = activeRegion.enemies.info;
+        Enemies.Info targetEnemies = region.enemies.info;
+        return !(activeEnemies.bigCnt < targetEnemies.bigCnt || activeEnemies.mediumCnt < targetEnemies.mediumCnt || activeEnemies.smallCnt < targetEnemies.smallCnt);
     }
 
     /// <summary>
@@ -757,8 +756,7 @@ public abstract class CharacterAI : MonoBehaviour
     {
         // This returns true when the card id is already registered, meaning it was used in this
         // roll. The list is cleared in CompleteRoll.
-        bool valid = usedCardIds.Exists(obj => obj == card.id);
-        return valid;
+        return usedCardIds.Exists(id => id == card.id);
     }
 
     public void RegisterUse(Card card)
@@ -876,14 +874,14 @@ public abstract class CharacterAI : MonoBehaviour
     {
         if (null == ds)
             return null;
-        return currentRollResultItems.Find(obj => obj.ds.matchWith(ds, true) && (!onlyAvaiable || obj.available));
+        return currentRollResultItems.Find(item => item.ds.matchWith(ds, true) && (!onlyAvaiable || item.available));
     }
 
     public List<RollItem> FindAll(GenericDiceSide ds, bool onlyAvaialbe = true)
     {
         if (null == ds)
             return null;
-        return currentRollResultItems.FindAll(obj => obj.ds.matchWith(ds, true) && (!onlyAvaialbe || obj.available));
+        return currentRollResultItems.FindAll(item => item.ds.matchWith(ds, true) && (!onlyAvaialbe || item.available));
     }
 
     public int Count(GenericDiceSide ds, bool onlyAvaialbe = true)
@@ -920,7 +918,7 @@ public abstract class CharacterAI : MonoBehaviour
 
     bool valideateSkipReroll(List<RollItem> reRollOptions)
     {
-        return isWin || null == reRollOptions.Find(obj => obj.ds.matchWith(new EmptyDiceSide(DiceController.Mode.NONE), true));
+        return isWin || null == reRollOptions.Find(option => option.ds.matchWith(new EmptyDiceSide(DiceController.Mode.NONE), true));
     }
 
     /// <summary>
@@ -933,7 +931,7 @@ public abstract class CharacterAI : MonoBehaviour
         {
             return null;
         }
-        RollItem item = reRollOptions.Find(obj => obj.ds.matchWith(new EmptyDiceSide(DiceController.Mode.NONE), true)); // try to remove empty rolls
+        RollItem item = reRollOptions.Find(option => option.ds.matchWith(new EmptyDiceSide(DiceController.Mode.NONE), true)); // try to remove empty rolls
         if (null == item)
             item = reRollOptions[UnityEngine.Random.Range(0, reRollOptions.Count)];
         return item;
@@ -977,7 +975,7 @@ public abstract class CharacterAI : MonoBehaviour
         // Cancel the pending CompleteRoll so the roll is not closed while the reroll is still
         // running.
         CancelInvoke("CompleteRoll");
-        List<RollItem> reRollOptions = currentRollResultItems.FindAll(obj => (obj.ds.diceType & reRollableDices) != 0);
+        List<RollItem> reRollOptions = currentRollResultItems.FindAll(item => (item.ds.diceType & reRollableDices) != 0);
         // An optional reroll (amount 0, orMore) is skipped when the roll already wins, or when
         // there is no empty die worth rerolling.
         if (amount == 0 && orMore && valideateSkipReroll(reRollOptions))
@@ -1071,9 +1069,9 @@ public abstract class CharacterAI : MonoBehaviour
             // it is true here whenever no success condition is set.
             if (isBattleRoll && !isReRoll)
             {
-                foreach (GenericDiceSide ce in ds.getElementar())
+                foreach (GenericDiceSide elementary in ds.getElementar())
                 {
-                    AddRollResult(ce);
+                    AddRollResult(elementary);
                 }
             }
             else
@@ -1179,15 +1177,15 @@ public abstract class CharacterAI : MonoBehaviour
         RollItem item = Find(RollItem.dodge, true);
         if (isBattleRoll && null != item)
         {
-            RollItem swich = Find(RollItem.sword, true);
-            if (null != swich)
+            RollItem sword = Find(RollItem.sword, true);
+            if (null != sword)
             {
                 if (!onlyEvaluate)
                 {
                     Use(item);
-                    Use(swich);
+                    Use(sword);
                     // The new shield keeps the character type of the sword it replaces.
-                    AddRollResult(new ShieldDiceSide(swich.ds.characterType, DiceController.Mode.NONE));
+                    AddRollResult(new ShieldDiceSide(sword.ds.characterType, DiceController.Mode.NONE));
                 }
                 return true;
             }
@@ -1258,7 +1256,7 @@ public abstract class CharacterAI : MonoBehaviour
     /// </summary>
     public Command getAiTriggerCommands(Command next, TaskDispatcher dispatcher)
     {
-        List<TaskDispatcher.Trigger> activeMagicTriggers = new List<TaskDispatcher.Trigger>();
+        List<TaskDispatcher.Trigger> chosenTriggers = new List<TaskDispatcher.Trigger>();
         Debug.Log("getAiTriggerCommands cnt: " + triggersQueue.Count);
         if (triggersQueue.Count > 0)
         {
@@ -1272,24 +1270,24 @@ public abstract class CharacterAI : MonoBehaviour
                     // Candidates are sorted by their expected sword yield, the count times the
                     // per-die multiplier. Example: sword 2 with diceForeach "sword" and
                     // resultMatch 3 gives 6. available[0] is the strongest one.
-                    List<TaskDispatcher.Trigger> available = triggersQueue.FindAll(obj => obj.taskParent.getParentCard().aiMeta.sword > 0).OrderByDescending(obj =>
+                    List<TaskDispatcher.Trigger> available = triggersQueue.FindAll(queued => queued.taskParent.getParentCard().aiMeta.sword > 0).OrderByDescending(queued =>
                     {
-                        AiMeta aim = obj.taskParent.getParentCard().aiMeta;
-                        return aim.sword * calculateDiceForEachMultiplayer(aim.diceForeach);
+                        AiMeta meta = queued.taskParent.getParentCard().aiMeta;
+                        return meta.sword * calculateDiceForEachMultiplayer(meta.diceForeach);
                     }).ToList();
                     if (null != available && available.Count > 0)
                     {
-                        int val = 0;
+                        int totalYield = 0;
                         foreach (TaskDispatcher.Trigger trigger in available)
                         {
                             AiMeta ai = trigger.taskParent.getParentCard().aiMeta;
                             if (updateDiceConsumable(ai))
-                                val += ai.sword * calculateDiceForEachMultiplayer(ai.diceForeach);
+                                totalYield += ai.sword * calculateDiceForEachMultiplayer(ai.diceForeach);
                         }
                         // The summed yield of all candidates is checked against the shortfall, but
                         // only the strongest single trigger is chosen. A shortfall of 0 from a
                         // null condition always passes.
-                        if (val >= getResultShort(attackCondition))
+                        if (totalYield >= getResultShort(attackCondition))
                             availableAttackTrigger = available[0];
                     }
                 }
@@ -1297,21 +1295,21 @@ public abstract class CharacterAI : MonoBehaviour
                 if (!defenseWin)
                 {
                     resetDiceConsumable();
-                    List<TaskDispatcher.Trigger> available = triggersQueue.FindAll(obj => obj.taskParent.getParentCard().aiMeta.shield > 0).OrderByDescending(obj =>
+                    List<TaskDispatcher.Trigger> available = triggersQueue.FindAll(queued => queued.taskParent.getParentCard().aiMeta.shield > 0).OrderByDescending(queued =>
                     {
-                        AiMeta aim = obj.taskParent.getParentCard().aiMeta;
-                        return aim.shield * calculateDiceForEachMultiplayer(aim.diceForeach);
+                        AiMeta meta = queued.taskParent.getParentCard().aiMeta;
+                        return meta.shield * calculateDiceForEachMultiplayer(meta.diceForeach);
                     }).ToList();
                     if (null != available && available.Count > 0)
                     {
-                        int val = 0;
+                        int totalYield = 0;
                         foreach (TaskDispatcher.Trigger trigger in available)
                         {
                             AiMeta ai = trigger.taskParent.getParentCard().aiMeta;
                             if (updateDiceConsumable(ai))
-                                val += ai.shield * calculateDiceForEachMultiplayer(ai.diceForeach);
+                                totalYield += ai.shield * calculateDiceForEachMultiplayer(ai.diceForeach);
                         }
-                        if (val >= getResultShort(defenseCondition))
+                        if (totalYield >= getResultShort(defenseCondition))
                             availableDefenseTrigger = available[0];
                     }
                 }
@@ -1319,24 +1317,24 @@ public abstract class CharacterAI : MonoBehaviour
                 if (!magicWin)
                 {
                     resetDiceConsumable();
-                    List<TaskDispatcher.Trigger> available = triggersQueue.FindAll(obj => obj.taskParent.getParentCard().aiMeta.special > 0).OrderByDescending(obj =>
+                    List<TaskDispatcher.Trigger> available = triggersQueue.FindAll(queued => queued.taskParent.getParentCard().aiMeta.special > 0).OrderByDescending(queued =>
                     {
-                        AiMeta aim = obj.taskParent.getParentCard().aiMeta;
-                        return aim.special * calculateDiceForEachMultiplayer(aim.diceForeach);
+                        AiMeta meta = queued.taskParent.getParentCard().aiMeta;
+                        return meta.special * calculateDiceForEachMultiplayer(meta.diceForeach);
                     }).ToList();
                     if (null != available && available.Count > 0)
                     {
-                        int val = 0;
+                        int totalYield = 0;
                         foreach (TaskDispatcher.Trigger trigger in available)
                         {
                             AiMeta ai = trigger.taskParent.getParentCard().aiMeta;
 
                             if (updateDiceConsumable(ai))
                             {
-                                val += ai.special * calculateDiceForEachMultiplayer(ai.diceForeach);
+                                totalYield += ai.special * calculateDiceForEachMultiplayer(ai.diceForeach);
                             }
                         }
-                        if (val >= getResultShort(magicCondition))
+                        if (totalYield >= getResultShort(magicCondition))
                             availableMagicTriger = available[0];
                     }
                 }
@@ -1346,7 +1344,7 @@ public abstract class CharacterAI : MonoBehaviour
                 if ((!magicWin && null == availableMagicTriger || (!defenseWin && null == availableDefenseTrigger) || (!attackWin && null == availableAttackTrigger)))
                 {
                     resetDiceConsumable();
-                    List<TaskDispatcher.Trigger> available = triggersQueue.FindAll(obj => obj.taskParent.getParentCard().aiMeta.reroll != AiMeta.ReRoll.NONE);
+                    List<TaskDispatcher.Trigger> available = triggersQueue.FindAll(queued => queued.taskParent.getParentCard().aiMeta.reroll != AiMeta.ReRoll.NONE);
                     if (null != available && available.Count > 0 && null != Find(RollItem.empty))
                         availableReRollTrigger = available[0];
                 }
@@ -1364,18 +1362,18 @@ public abstract class CharacterAI : MonoBehaviour
                 if (triggers.Count > 0)
                 {
                     ListExtensiuons.Shuffle(triggers);
-                    activeMagicTriggers.Add(triggers[UnityEngine.Random.Range(0, triggers.Count)]);
+                    chosenTriggers.Add(triggers[UnityEngine.Random.Range(0, triggers.Count)]);
                 }
             }
             triggersQueue.Clear();
         }
-        if (activeMagicTriggers.Count > 0)
+        if (chosenTriggers.Count > 0)
         {
             // The chain is built from the end backwards: each executeTrigger wraps `next`. The
             // result runs the chosen trigger first, then the RollResultPlace dispatch, then the
             // end-roll command.
             next = new DispatchTriggersCommand(TaskDispatcher.Trigger.Event.RollResultPlace, getEndRollCommand(false, next), false);
-            foreach (TaskDispatcher.Trigger trigger in activeMagicTriggers)
+            foreach (TaskDispatcher.Trigger trigger in chosenTriggers)
             {
                 next = dispatcher.executeTrigger(trigger, next, false, false);
             }
