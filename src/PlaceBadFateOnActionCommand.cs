@@ -162,13 +162,13 @@ class PlaceBadFateOnActionCommand : ModedCommand, IPlaceable
                     HandController.Get.enterPlaceBadFate(this);
                     CharacterAI ai = GameStateController.Get.currentCharacter.getAI();
                     System.Collections.Generic.List<UIAction> actions = ai.placeBadFateAction(amount);
-                    foreach (UIAction a in actions)
+                    foreach (UIAction action in actions)
                     {
                         if (HandController.Get.IsNonePlacingMode())
                         {
                             break;
                         }
-                        a.makeUse(UIAction.InUseMode.Passive, false);
+                        action.makeUse(UIAction.InUseMode.Passive, false);
                     }
                 }
             }
