@@ -73,7 +73,7 @@ class PlacePoisonWoundInternalCommand : ModedCommand, IPlaceable
                 CharacterAI ai = GameStateController.Get.currentCharacter.getAI();
 
                 List<UIAction> actions = ai.posionWound(amount);
-                foreach (UIAction a in actions)
+                foreach (UIAction action in actions)
                 {
                     // Stop as soon as the hand leaves placing mode, even if the AI chose more
                     // actions.
@@ -81,7 +81,7 @@ class PlacePoisonWoundInternalCommand : ModedCommand, IPlaceable
                     {
                         break;
                     }
-                    a.makeUse(UIAction.InUseMode.Passive, false);
+                    action.makeUse(UIAction.InUseMode.Passive, false);
                 }
             }
         }
