@@ -40,12 +40,12 @@ class PlacePoisonWoundInternalCommand : ModedCommand, IPlaceable
 
     private Command executeInternal(bool isInteractive)
     {
-        CharacterActions ca = GameStateController.Get.currentCharacter.characterActions;
-        if (ca.getAdditionalRegularWoundSlotNumber() > 0)
+        CharacterActions characterActions = GameStateController.Get.currentCharacter.characterActions;
+        if (characterActions.getAdditionalRegularWoundSlotNumber() > 0)
         {
             // Extra regular slots are flipped first and may use up the whole amount, reducing it
             // by reference.
-            ca.autoPoisonWoundsOnSpots(ref amount);
+            characterActions.autoPoisonWoundsOnSpots(ref amount);
             if(amount <= 0)
             {
                 HandController.Get.disableAllActions();
@@ -54,9 +54,9 @@ class PlacePoisonWoundInternalCommand : ModedCommand, IPlaceable
         }
 
         // When there are no more regular wounds than flips needed, all are flipped without asking.
-        if (ca.getRegularWoundNumber(true) <= amount)
+        if (characterActions.getRegularWoundNumber(true) <= amount)
         {
-            ca.autoPoisonWounds(amount);
+            characterActions.autoPoisonWounds(amount);
             HandController.Get.disableAllActions();
         }
         else
