@@ -52,7 +52,7 @@ class PlaceWoundCommand : Command
 
         if (currentCharacter.preventWound.isPrevent)
         {
-            int tempAmount = amount;
+            int requestedAmount = amount;
             // Prevent-all swallows the whole placement; nothing is shown or counted.
             if (currentCharacter.preventWound.preventAll)
             {
@@ -67,7 +67,7 @@ class PlaceWoundCommand : Command
                     // by the full 3 requested.
                     amount -= currentCharacter.preventWound.woundAmount;
                     amount = Mathf.Clamp(amount, 0, 100);
-                    currentCharacter.preventWound.DecreaseWoundAmount(tempAmount);
+                    currentCharacter.preventWound.DecreaseWoundAmount(requestedAmount);
                 }
                 else if (currentCharacter.preventWound.woundAmount < 0)
                 {
@@ -80,7 +80,7 @@ class PlaceWoundCommand : Command
                 {
                     amount -= currentCharacter.preventWound.severeWoundAmount;
                     amount = Mathf.Clamp(amount, 0, 100);
-                    currentCharacter.preventWound.DecreaseSevereWoundAmount(tempAmount);
+                    currentCharacter.preventWound.DecreaseSevereWoundAmount(requestedAmount);
                 }
                 else if (currentCharacter.preventWound.severeWoundAmount < 0)
                 {
