@@ -44,8 +44,8 @@ class PlaceEnemyCommand : ModedCommand {
                 // Passive play lets the AI pick one region; otherwise every candidate is selected.
                 var selectedRegions = isInteractive || isAll ? this.regionsOfInterest : GameStateController.Get.currentCharacter.getAI().placeEnemyInRegion(this.regionsOfInterest, 1);
                 var copy = new List<Region> (selectedRegions);
-                foreach (var r in copy) {
-                    r.Select (true);
+                foreach (var region in copy) {
+                    region.Select (true);
                 }
 			}
 			return callback;
