@@ -64,8 +64,8 @@ class RegionRemoveEnemyCommand : ModedCommand {
 				var selectedRegions = isInteractive || isAll ? regionsOfInterest : GameStateController.Get.currentCharacter.getAI ().placeEnemyInRegion (regionsOfInterest, 1);
 				// Iterates over a copy because selecting a region may change the source list.
 				var copy = new List<Region> (selectedRegions);
-				foreach (var r in copy) {
-					r.Select(true);
+				foreach (var region in copy) {
+					region.Select(true);
 				}
 			}
 			next = new DelegateCommand (delegate() {
