@@ -63,8 +63,8 @@ class RegionReplaceEnemyCommand : ModedCommand {
 				// Passive play asks the AI for as many regions as the capped amount.
 				var selectedRegions = isInteractive || isAll ? regionsOfInterest : GameStateController.Get.currentCharacter.getAI ().placeEnemyInRegion (regionsOfInterest, UnityEngine.Mathf.Min(amount, regionsOfInterest.Count));
 				var copy = new List<Region> (selectedRegions);
-				foreach (var r in copy) {
-					r.Select(true);
+				foreach (var region in copy) {
+					region.Select(true);
 				}
 			}
 
