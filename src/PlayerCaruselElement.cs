@@ -105,11 +105,11 @@ public abstract class PlayerCaruselElement : MonoBehaviour
         bool questDone = false;
 		if (hasQuest)
         {
-			Quest q = character.inventoryQuset.GetModel().GetTop() as Quest;
-			questDone = q.supportQuest.state ==TaskPanert.State.DONE;
+			Quest quest = character.inventoryQuset.GetModel().GetTop() as Quest;
+			questDone = quest.supportQuest.state ==TaskPanert.State.DONE;
 			// shortResource must hold at least two space-separated parts: the count text, then an
 			// icon token.
-			string[] shortResourceAndEmoteIconseparated = q.supportQuest.shortResource.Split(new char[]{' '});
+			string[] shortResourceAndEmoteIconseparated = quest.supportQuest.shortResource.Split(new char[]{' '});
 			supportQuestLabel.text = shortResourceAndEmoteIconseparated[0]; 
 			supportQuestSprite.spriteName = getSupportSriteNameFromResourceEmoteIconText(
                                                  shortResourceAndEmoteIconseparated[ 1 ] );
@@ -151,9 +151,9 @@ public abstract class PlayerCaruselElement : MonoBehaviour
 			// Shown when the player holds no quest.
 			string supportQuestStr = " - ";
 			if (character.inventoryQuset.GetModel()!= null && character.inventoryQuset.GetModel().GetCount()>0) {
-				Quest q = character.inventoryQuset.GetModel().GetTop() as Quest;
-				supportQuestStr = q.supportQuest.shortResource;
-				if (q.supportQuest.state == TaskPanert.State.DONE) {
+				Quest quest = character.inventoryQuset.GetModel().GetTop() as Quest;
+				supportQuestStr = quest.supportQuest.shortResource;
+				if (quest.supportQuest.state == TaskPanert.State.DONE) {
 					supportQuestStr = "[Done] " + supportQuestStr;
 				}
 			}
