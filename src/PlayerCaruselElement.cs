@@ -128,11 +128,11 @@ public abstract class PlayerCaruselElement : MonoBehaviour
 			NGUITools.SetActive(gameObject, true);
 			// Objects are activated before fading in so the tween runs; fading out deactivates
 			// them only when done.
-			TweenAlpha t = TweenAlpha.Begin(gameObject, 0.2F, 1);
-			t.SetOnFinished(new EventDelegate.Callback(() => {}));
+			TweenAlpha tween = TweenAlpha.Begin(gameObject, 0.2F, 1);
+			tween.SetOnFinished(new EventDelegate.Callback(() => {}));
 		} else {
-			TweenAlpha t = TweenAlpha.Begin(gameObject, 0.2F, 0);
-			t.SetOnFinished(new EventDelegate.Callback(() => {
+			TweenAlpha tween = TweenAlpha.Begin(gameObject, 0.2F, 0);
+			tween.SetOnFinished(new EventDelegate.Callback(() => {
 					NGUITools.SetActive(gameObject, false);
 			}));
 		}
