@@ -161,11 +161,11 @@ public abstract class PlayerCaruselElement : MonoBehaviour
 
 			string doneQuestsomeStr = string.Format(DynamicLocalization.instance.Get("QuestsCompletedLabel"), character.completedQuests);
 			string victoryPointStr = string.Format(DynamicLocalization.instance.Get("VictoryPointsLabel"), character.victoryPoints);
-			string supportQuestStr2 = string.Format(DynamicLocalization.instance.Get("SupportQuestLabel"), supportQuestStr);
+			string supportQuestLineStr = string.Format(DynamicLocalization.instance.Get("SupportQuestLabel"), supportQuestStr);
 
 			// The remote name wins over the avatar name when it is not empty.
 			string title = string.IsNullOrEmpty(character.remoteName) ? character.avatarName : character.remoteName;
-			string content = string.Format("{0}\n{1}\n{2}", victoryPointStr, doneQuestsomeStr, supportQuestStr2);
+			string content = string.Format("{0}\n{1}\n{2}", victoryPointStr, doneQuestsomeStr, supportQuestLineStr);
 
 			UIFixedTooltip.Show(title, content, postion);
 		} else {
