@@ -159,13 +159,13 @@ public abstract class PlayerCaruselElement : MonoBehaviour
 			}
 
 
-			string doneQuestsomeStr = string.Format(DynamicLocalization.instance.Get("QuestsCompletedLabel"), character.completedQuests);
+			string doneQuestsStr = string.Format(DynamicLocalization.instance.Get("QuestsCompletedLabel"), character.completedQuests);
 			string victoryPointStr = string.Format(DynamicLocalization.instance.Get("VictoryPointsLabel"), character.victoryPoints);
 			string supportQuestLineStr = string.Format(DynamicLocalization.instance.Get("SupportQuestLabel"), supportQuestStr);
 
 			// The remote name wins over the avatar name when it is not empty.
 			string title = string.IsNullOrEmpty(character.remoteName) ? character.avatarName : character.remoteName;
-			string content = string.Format("{0}\n{1}\n{2}", victoryPointStr, doneQuestsomeStr, supportQuestLineStr);
+			string content = string.Format("{0}\n{1}\n{2}", victoryPointStr, doneQuestsStr, supportQuestLineStr);
 
 			UIFixedTooltip.Show(title, content, postion);
 		} else {
