@@ -102,8 +102,8 @@ public class PlayerTurnSwitcher : MonoBehaviour {
     }
 
     public Character GetCharacterByRemoteName(string remoteName) {
-        return characters.Find(delegate(Character obj) {
-            return obj.remoteName == remoteName;
+        return characters.Find(delegate(Character candidate) {
+            return candidate.remoteName == remoteName;
         });
     }
 
@@ -111,8 +111,8 @@ public class PlayerTurnSwitcher : MonoBehaviour {
      * Get all characters except given character
      */
     public List<Character> GetOtherPlayingCharacters(Character character) {
-        return playingCharacters.FindAll(delegate(Character obj) {
-            return obj.characterType != character.characterType;    
+        return playingCharacters.FindAll(delegate(Character candidate) {
+            return candidate.characterType != character.characterType;    
         });
     }
 
