@@ -64,12 +64,12 @@ class RegionPlaceEnemyCommand : ModedCommand {
 		}
 		// isNoEnemy wins over isAreEnemy when both are set.
 		if (isNoEnemy) {
-			return regions.FindAll (delegate(Region obj) {
-				return obj.areEnemies == false;
+			return regions.FindAll (delegate(Region region) {
+				return region.areEnemies == false;
 			});
 		} else if (isAreEnemy) {
-			return regions.FindAll (delegate(Region obj) {
-				return obj.areEnemiesOfType(type);
+			return regions.FindAll (delegate(Region region) {
+				return region.areEnemiesOfType(type);
 			});
 		} else {
 			return regions;
