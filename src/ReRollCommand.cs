@@ -27,7 +27,7 @@ internal class ReRollCommand : ModedCommand
         RollDiceController.Get.rollResultPanel.colapse(false);
         // Dice of type NONE are always kept; the rest are removed only when all their type bits
         // lie within mode.
-        RollDiceController.Get.resultPanel.notAssignedToReRoll.RemoveAll(obj => (obj.diceType != DiceController.Mode.NONE) && ((obj.diceType & mode) == obj.diceType));
+        RollDiceController.Get.resultPanel.notAssignedToReRoll.RemoveAll(side => (side.diceType != DiceController.Mode.NONE) && ((side.diceType & mode) == side.diceType));
 
         DiceController.Get.SetRollDiceMode(DiceController.Mode.IDLE, true);
         BoardCameraController.Get.SetBloomMode(false);
@@ -44,7 +44,7 @@ internal class ReRollCommand : ModedCommand
     { 
         CharacterAI ai = GameStateController.Get.currentCharacter.getAI();
         
-        ai.notAssignedToReRoll.RemoveAll(obj => (obj.diceType != DiceController.Mode.NONE) && ((obj.diceType & mode) == obj.diceType));
+        ai.notAssignedToReRoll.RemoveAll(side => (side.diceType != DiceController.Mode.NONE) && ((side.diceType & mode) == side.diceType));
 
         DiceController.Get.SetRollDiceMode(DiceController.Mode.IDLE, true);
         BoardCameraController.Get.SetBloomMode(false);
