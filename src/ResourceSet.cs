@@ -163,8 +163,7 @@ public class ResourceSet : Resource
 				int rawAmount = BattleResultCallbackCommand.GetVariableAmount(variableAmount, table["params"]);
 
 				// Example: raw 2, multiply 3, additional 1 gives 7.
-				int amount_c = rawAmount * multiplyAmount + additionalAmount;
-				return amount_c;
+				return rawAmount * multiplyAmount + additionalAmount;
 			} else {
 				Debug.LogWarning(" Used invalid variable_amount param ");
 				return 0;
