@@ -146,9 +146,9 @@ public class ResourceSet : Resource
 		return obj.GetType() == typeof(Hashtable);
 	}
 
-	public static int getAmount(object obj) {
-		if(IsHashtableObject(obj)) {
-			Hashtable table = (Hashtable) obj;
+	public static int getAmount(object amount) {
+		if(IsHashtableObject(amount)) {
+			Hashtable table = (Hashtable) amount;
 			if(table["variable_amount"] != null) {
 				VariableAmount variableAmount = EnumUtils.Parse<VariableAmount>((string) table["variable_amount"]).Value;
 				
@@ -170,7 +170,7 @@ public class ResourceSet : Resource
 			}
 		} else {
 			// A plain value must be a boxed int; any other type throws InvalidCastException.
-			return (int) obj;
+			return (int) amount;
 		}
 	}
 }
