@@ -62,8 +62,7 @@ public class RollDiceController : MonoBehaviour {
     /// </summary>
     public bool ValidateUse(Card card)
     {
-        var result = usedCardIds.Exists(obj => obj == card.id);
-        return result;
+        return usedCardIds.Exists(obj => obj == card.id);
     }
 
     public void RegisterUse(Card card)
