@@ -62,7 +62,7 @@ public class RollDiceController : MonoBehaviour {
     /// </summary>
     public bool ValidateUse(Card card)
     {
-        return usedCardIds.Exists(obj => obj == card.id);
+        return usedCardIds.Exists(id => id == card.id);
     }
 
     public void RegisterUse(Card card)
