@@ -36,13 +36,13 @@ internal class RollResultModifierCommand : ModedCommand
             (spend == null)
         )
         {
-            int x = 0;
+            int producedCount = 0;
             foreach (GenericDiceSide ds in produce)
             {
                 ds.characterType = characterType;
                 panel.currentRollResult.diceSet.Add(ds);
                 // The second argument is true only for the last produced side.
-                panel.Add(ds, (++x == produce.Count));
+                panel.Add(ds, (++producedCount == produce.Count));
             }
         }
 
