@@ -28,7 +28,7 @@ internal class RollResultReRollCommand : ModedCommand
         // A|B with matches only on B leaves B.
         if (matchSide != null)
         {
-            DiceController.Mode modeTemp = DiceController.Mode.NONE;
+            DiceController.Mode matchedModes = DiceController.Mode.NONE;
 
             UIRollResultPanel panel = RollDiceController.Get.resultPanel;
 
@@ -37,10 +37,10 @@ internal class RollResultReRollCommand : ModedCommand
             {
                 foreach (UIRollResultItem item in itemsTemp)
                 {
-                    modeTemp |= item.ds.diceType;
+                    matchedModes |= item.ds.diceType;
                 }
 
-                mode &= modeTemp;
+                mode &= matchedModes;
                 if (itemsTemp.Count == 1)
                 {
                     // A single matching die is rerolled at once, with no choosing.
@@ -72,17 +72,17 @@ internal class RollResultReRollCommand : ModedCommand
 
         if (matchSide != null)
         {
-            DiceController.Mode modeTemp = DiceController.Mode.NONE;
+            DiceController.Mode matchedModes = DiceController.Mode.NONE;
 
             System.Collections.Generic.List<CharacterAI.RollItem> itemsTemp = ai.FindAll(matchSide);
             if (itemsTemp != null && itemsTemp.Count > 0)
             {
                 foreach (CharacterAI.RollItem item in itemsTemp)
                 {
-                    modeTemp |= item.ds.diceType;
+                    matchedModes |= item.ds.diceType;
                 }
 
-                mode &= modeTemp;
+                mode &= matchedModes;
                 if (itemsTemp.Count == 1)
                 {
                     all = true;
