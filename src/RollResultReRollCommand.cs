@@ -32,16 +32,16 @@ internal class RollResultReRollCommand : ModedCommand
 
             UIRollResultPanel panel = RollDiceController.Get.resultPanel;
 
-            System.Collections.Generic.List<UIRollResultItem> itemsTemp = panel.FindAll(matchSide);
-            if (itemsTemp != null && itemsTemp.Count > 0)
+            System.Collections.Generic.List<UIRollResultItem> matchedItems = panel.FindAll(matchSide);
+            if (matchedItems != null && matchedItems.Count > 0)
             {
-                foreach (UIRollResultItem item in itemsTemp)
+                foreach (UIRollResultItem item in matchedItems)
                 {
                     matchedModes |= item.ds.diceType;
                 }
 
                 mode &= matchedModes;
-                if (itemsTemp.Count == 1)
+                if (matchedItems.Count == 1)
                 {
                     // A single matching die is rerolled at once, with no choosing.
                     all = true;
@@ -74,16 +74,16 @@ internal class RollResultReRollCommand : ModedCommand
         {
             DiceController.Mode matchedModes = DiceController.Mode.NONE;
 
-            System.Collections.Generic.List<CharacterAI.RollItem> itemsTemp = ai.FindAll(matchSide);
-            if (itemsTemp != null && itemsTemp.Count > 0)
+            System.Collections.Generic.List<CharacterAI.RollItem> matchedItems = ai.FindAll(matchSide);
+            if (matchedItems != null && matchedItems.Count > 0)
             {
-                foreach (CharacterAI.RollItem item in itemsTemp)
+                foreach (CharacterAI.RollItem item in matchedItems)
                 {
                     matchedModes |= item.ds.diceType;
                 }
 
                 mode &= matchedModes;
-                if (itemsTemp.Count == 1)
+                if (matchedItems.Count == 1)
                 {
                     all = true;
                 }
