@@ -7,7 +7,7 @@ public class ScalableParticleSystem : MonoBehaviour {
 	private float lastSize;
 
 	public Transform target;
-	private ParticleSystem p;
+	private ParticleSystem particles;
 
 	private bool started = false;
 
@@ -18,12 +18,12 @@ public class ScalableParticleSystem : MonoBehaviour {
 			// Default target is the parent; with no parent it is this object itself.
 			target = useParentTarget && transform.parent != null ? transform.parent : transform;
 		}
-		p = GetComponent<ParticleSystem>();
-		if (p == null) {
-			p = GetComponentInChildren<ParticleSystem>();
+		particles = GetComponent<ParticleSystem>();
+		if (particles == null) {
+			particles = GetComponentInChildren<ParticleSystem>();
 		}
-		if (p != null) {
-			startSize = p.startSize;
+		if (particles != null) {
+			startSize = particles.startSize;
 		}
 	}
 
@@ -41,8 +41,8 @@ public class ScalableParticleSystem : MonoBehaviour {
 		// at zero unless startSize is zero.
 		if (lastSize == currentSize) return;
 		lastSize = currentSize;
-		if (p != null) {
-			p.startSize = currentSize;
+		if (particles != null) {
+			particles.startSize = currentSize;
 		}
 	}
 }
