@@ -46,8 +46,7 @@ public static class SecurePlayerPrefs
     public static bool HasKey(string key)
     {
         var secretKey = GenerateMD5(key);
-        var hasKey = UnityEngine.PlayerPrefs.HasKey(secretKey);
-        return hasKey;
+        return UnityEngine.PlayerPrefs.HasKey(secretKey);
     }
 
     private static string GenerateMD5(string text)
