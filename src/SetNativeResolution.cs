@@ -10,9 +10,9 @@ public class SetNativeResolution : MonoBehaviour {
         // player's own resolution.
         if (!PlayerPrefs.HasKey(key))
         {
-            Resolution r = Screen.currentResolution;
+            Resolution resolution = Screen.currentResolution;
             // Fullscreen at the desktop's current width, height and refresh rate.
-            Screen.SetResolution(r.width, r.height, true, r.refreshRate);
+            Screen.SetResolution(resolution.width, resolution.height, true, resolution.refreshRate);
             PlayerPrefs.SetInt(key, 1);
             PlayerPrefs.Save();
         }
