@@ -38,16 +38,16 @@ public class SetupAchievements: MonoBehaviour
     {
         if (!initDone)
         {
-            List<Achievement> list = AchievementManager.Get.achievements;
+            List<Achievement> achievements = AchievementManager.Get.achievements;
 
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < achievements.Count; i++)
             {
                 GameObject item = NGUITools.AddChild(grid, itemPrefab);
                 // Two-digit index, e.g. Item-07, keeps name order equal to list order.
                 item.name = string.Format("Item-{0:00}", i);
 
                 AchievementItem ai = item.GetComponent<AchievementItem>();
-                ai.Init(list[i]);
+                ai.Init(achievements[i]);
             }
 
             initDone = true;
