@@ -46,8 +46,8 @@ public class SetupAchievements: MonoBehaviour
                 // Two-digit index, e.g. Item-07, keeps name order equal to list order.
                 item.name = string.Format("Item-{0:00}", i);
 
-                AchievementItem ai = item.GetComponent<AchievementItem>();
-                ai.Init(achievements[i]);
+                AchievementItem achievementItem = item.GetComponent<AchievementItem>();
+                achievementItem.Init(achievements[i]);
             }
 
             initDone = true;
