@@ -17,9 +17,9 @@ public class SetupIntro : MonoBehaviour
 
     public void Hide(bool colapse = true) 
     {
-        foreach (var a in deactivableFx) 
+        foreach (var fx in deactivableFx) 
         {
-            a.Deactivate();
+            fx.Deactivate();
         }
 
         if (colapse) {
@@ -36,9 +36,9 @@ public class SetupIntro : MonoBehaviour
         // handler.
         toogle.onFinished += onFinished;
 
-        foreach (var a in deactivableFx) 
+        foreach (var fx in deactivableFx) 
         {
-            a.Activate();
+            fx.Activate();
         }
     }
 
