@@ -327,8 +327,8 @@ public partial class SetupMain : MonoBehaviour {
 		/// leaderboards, video tutorial, online setup and game end.
 		/// </summary>
 		SetupRuleBook getPanel() {
-			GameObject o = NGUITools.AddChild (setup.gameObject, setup.ruleBookPanelPrefab);
-			setup.ruleBookPanel = o.GetComponent<SetupRuleBook> ();
+			GameObject panelObject = NGUITools.AddChild (setup.gameObject, setup.ruleBookPanelPrefab);
+			setup.ruleBookPanel = panelObject.GetComponent<SetupRuleBook> ();
 			return setup.ruleBookPanel;
 		}
 
@@ -357,8 +357,8 @@ public partial class SetupMain : MonoBehaviour {
 		}
 
 		SetupCredits getPanel() {
-			GameObject o = NGUITools.AddChild (setup.gameObject, setup.creditsPanelPrefab);
-			setup.creditsPanel = o.GetComponent<SetupCredits> ();
+			GameObject panelObject = NGUITools.AddChild (setup.gameObject, setup.creditsPanelPrefab);
+			setup.creditsPanel = panelObject.GetComponent<SetupCredits> ();
 			return setup.creditsPanel;
 		}
 
@@ -387,8 +387,8 @@ public partial class SetupMain : MonoBehaviour {
 		}
 
 		SetupAchievements getPanel() {
-			GameObject o = NGUITools.AddChild (setup.gameObject, setup.achievementsPanelPrefab);
-			setup.achievementsPanel = o.GetComponent<SetupAchievements> ();
+			GameObject panelObject = NGUITools.AddChild (setup.gameObject, setup.achievementsPanelPrefab);
+			setup.achievementsPanel = panelObject.GetComponent<SetupAchievements> ();
 
 			return setup.achievementsPanel;
 		}
@@ -419,8 +419,8 @@ public partial class SetupMain : MonoBehaviour {
 		}
 
 		SetupLeaderboards getPanel() {
-			GameObject o = NGUITools.AddChild (setup.gameObject, setup.leaderboardsPanelPrefab);
-			setup.leaderboardsPanel = o.GetComponent<SetupLeaderboards> ();
+			GameObject panelObject = NGUITools.AddChild (setup.gameObject, setup.leaderboardsPanelPrefab);
+			setup.leaderboardsPanel = panelObject.GetComponent<SetupLeaderboards> ();
 
 			return setup.leaderboardsPanel;
 		}
@@ -451,8 +451,8 @@ public partial class SetupMain : MonoBehaviour {
 		}
 
 		SetupVideoTutorial getPanel() {
-			GameObject o = NGUITools.AddChild (setup.gameObject, setup.videoTutorialPrefab);
-			setup.videoTutorialPanel = o.GetComponent<SetupVideoTutorial> ();
+			GameObject panelObject = NGUITools.AddChild (setup.gameObject, setup.videoTutorialPrefab);
+			setup.videoTutorialPanel = panelObject.GetComponent<SetupVideoTutorial> ();
 
 			return setup.videoTutorialPanel;
 		}
@@ -653,8 +653,8 @@ public partial class SetupMain : MonoBehaviour {
         }
 
 		SetupOnline getPanel() {
-			GameObject o = NGUITools.AddChild (setup.gameObject, setup.onlinePanelPrefab);
-			setup.onlinePanel = o.GetComponent<SetupOnline> ();
+			GameObject panelObject = NGUITools.AddChild (setup.gameObject, setup.onlinePanelPrefab);
+			setup.onlinePanel = panelObject.GetComponent<SetupOnline> ();
 			return setup.onlinePanel;
 		}
 
@@ -696,8 +696,8 @@ public partial class SetupMain : MonoBehaviour {
         }
 
 		SetupGameEnd getPanel() {
-			GameObject o = NGUITools.AddChild (setup.gameObject, setup.gameEndPanelPrefab);
-			setup.gameEndPanel = o.GetComponent<SetupGameEnd> ();
+			GameObject panelObject = NGUITools.AddChild (setup.gameObject, setup.gameEndPanelPrefab);
+			setup.gameEndPanel = panelObject.GetComponent<SetupGameEnd> ();
 			return setup.gameEndPanel;
 		}
 
