@@ -77,7 +77,7 @@ class RemoveBadFateRegionCommand : Command {
 
 	public static Command create(Hashtable json, Command success, Command fail) {
 		Hashtable parameters = (Hashtable)json ["params"];
-		var base_region = (string)null;
+		string base_region = null;
 		var all = false;
 		var amount = 1;
         bool amountClampToBadFateOnAction = false;
