@@ -50,9 +50,9 @@ public class RenderQueueModifier : MonoBehaviour
 			if (debug) Debug.Log("set render queue: " + renderQueue + " at: " + gameObject);
 			_lastQueue = renderQueue;
 
-			foreach (Renderer rr in _renderers)
+			foreach (Renderer childRenderer in _renderers)
 			{
-				rr.material.renderQueue = _lastQueue;
+				childRenderer.material.renderQueue = _lastQueue;
 			}
 		}
 	}
