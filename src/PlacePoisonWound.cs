@@ -40,12 +40,12 @@ class PlacePoisonWoundInternalCommand : ModedCommand, IPlaceable
 
     private Command executeInternal(bool isInteractive)
     {
-        CharacterActions ca = GameStateController.Get.currentCharacter.characterActions;
-        if (ca.getAdditionalRegularWoundSlotNumber() > 0)
+        CharacterActions characterActions = GameStateController.Get.currentCharacter.characterActions;
+        if (characterActions.getAdditionalRegularWoundSlotNumber() > 0)
         {
             // Extra regular slots are flipped first and may use up the whole amount, reducing it
             // by reference.
-            ca.autoPoisonWoundsOnSpots(ref amount);
+            characterActions.autoPoisonWoundsOnSpots(ref amount);
             if(amount <= 0)
             {
                 HandController.Get.disableAllActions();
@@ -54,9 +54,9 @@ class PlacePoisonWoundInternalCommand : ModedCommand, IPlaceable
         }
 
         // When there are no more regular wounds than flips needed, all are flipped without asking.
-        if (ca.getRegularWoundNumber(true) <= amount)
+        if (characterActions.getRegularWoundNumber(true) <= amount)
         {
-            ca.autoPoisonWounds(amount);
+            characterActions.autoPoisonWounds(amount);
             HandController.Get.disableAllActions();
         }
         else
@@ -73,7 +73,7 @@ class PlacePoisonWoundInternalCommand : ModedCommand, IPlaceable
                 CharacterAI ai = GameStateController.Get.currentCharacter.getAI();
 
                 List<UIAction> actions = ai.posionWound(amount);
-                foreach (UIAction a in actions)
+                foreach (UIAction action in actions)
                 {
                     // Stop as soon as the hand leaves placing mode, even if the AI chose more
                     // actions.
@@ -81,7 +81,7 @@ class PlacePoisonWoundInternalCommand : ModedCommand, IPlaceable
                     {
                         break;
                     }
-                    a.makeUse(UIAction.InUseMode.Passive, false);
+                    action.makeUse(UIAction.InUseMode.Passive, false);
                 }
             }
         }

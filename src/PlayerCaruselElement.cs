@@ -105,11 +105,11 @@ public abstract class PlayerCaruselElement : MonoBehaviour
         bool questDone = false;
 		if (hasQuest)
         {
-			Quest q = character.inventoryQuset.GetModel().GetTop() as Quest;
-			questDone = q.supportQuest.state ==TaskPanert.State.DONE;
+			Quest quest = character.inventoryQuset.GetModel().GetTop() as Quest;
+			questDone = quest.supportQuest.state ==TaskPanert.State.DONE;
 			// shortResource must hold at least two space-separated parts: the count text, then an
 			// icon token.
-			string[] shortResourceAndEmoteIconseparated = q.supportQuest.shortResource.Split(new char[]{' '});
+			string[] shortResourceAndEmoteIconseparated = quest.supportQuest.shortResource.Split(new char[]{' '});
 			supportQuestLabel.text = shortResourceAndEmoteIconseparated[0]; 
 			supportQuestSprite.spriteName = getSupportSriteNameFromResourceEmoteIconText(
                                                  shortResourceAndEmoteIconseparated[ 1 ] );
@@ -128,11 +128,11 @@ public abstract class PlayerCaruselElement : MonoBehaviour
 			NGUITools.SetActive(gameObject, true);
 			// Objects are activated before fading in so the tween runs; fading out deactivates
 			// them only when done.
-			TweenAlpha t = TweenAlpha.Begin(gameObject, 0.2F, 1);
-			t.SetOnFinished(new EventDelegate.Callback(() => {}));
+			TweenAlpha tween = TweenAlpha.Begin(gameObject, 0.2F, 1);
+			tween.SetOnFinished(new EventDelegate.Callback(() => {}));
 		} else {
-			TweenAlpha t = TweenAlpha.Begin(gameObject, 0.2F, 0);
-			t.SetOnFinished(new EventDelegate.Callback(() => {
+			TweenAlpha tween = TweenAlpha.Begin(gameObject, 0.2F, 0);
+			tween.SetOnFinished(new EventDelegate.Callback(() => {
 					NGUITools.SetActive(gameObject, false);
 			}));
 		}
@@ -151,21 +151,21 @@ public abstract class PlayerCaruselElement : MonoBehaviour
 			// Shown when the player holds no quest.
 			string supportQuestStr = " - ";
 			if (character.inventoryQuset.GetModel()!= null && character.inventoryQuset.GetModel().GetCount()>0) {
-				Quest q = character.inventoryQuset.GetModel().GetTop() as Quest;
-				supportQuestStr = q.supportQuest.shortResource;
-				if (q.supportQuest.state == TaskPanert.State.DONE) {
+				Quest quest = character.inventoryQuset.GetModel().GetTop() as Quest;
+				supportQuestStr = quest.supportQuest.shortResource;
+				if (quest.supportQuest.state == TaskPanert.State.DONE) {
 					supportQuestStr = "[Done] " + supportQuestStr;
 				}
 			}
 
 
-			string doneQuestsomeStr = string.Format(DynamicLocalization.instance.Get("QuestsCompletedLabel"), character.completedQuests);
+			string doneQuestsStr = string.Format(DynamicLocalization.instance.Get("QuestsCompletedLabel"), character.completedQuests);
 			string victoryPointStr = string.Format(DynamicLocalization.instance.Get("VictoryPointsLabel"), character.victoryPoints);
-			string supportQuestStr2 = string.Format(DynamicLocalization.instance.Get("SupportQuestLabel"), supportQuestStr);
+			string supportQuestLineStr = string.Format(DynamicLocalization.instance.Get("SupportQuestLabel"), supportQuestStr);
 
 			// The remote name wins over the avatar name when it is not empty.
 			string title = string.IsNullOrEmpty(character.remoteName) ? character.avatarName : character.remoteName;
-			string content = string.Format("{0}\n{1}\n{2}", victoryPointStr, doneQuestsomeStr, supportQuestStr2);
+			string content = string.Format("{0}\n{1}\n{2}", victoryPointStr, doneQuestsStr, supportQuestLineStr);
 
 			UIFixedTooltip.Show(title, content, postion);
 		} else {

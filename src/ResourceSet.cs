@@ -146,9 +146,9 @@ public class ResourceSet : Resource
 		return obj.GetType() == typeof(Hashtable);
 	}
 
-	public static int getAmount(object obj) {
-		if(IsHashtableObject(obj)) {
-			Hashtable table = (Hashtable) obj;
+	public static int getAmount(object amount) {
+		if(IsHashtableObject(amount)) {
+			Hashtable table = (Hashtable) amount;
 			if(table["variable_amount"] != null) {
 				VariableAmount variableAmount = EnumUtils.Parse<VariableAmount>((string) table["variable_amount"]).Value;
 				
@@ -163,15 +163,14 @@ public class ResourceSet : Resource
 				int rawAmount = BattleResultCallbackCommand.GetVariableAmount(variableAmount, table["params"]);
 
 				// Example: raw 2, multiply 3, additional 1 gives 7.
-				int amount_c = rawAmount * multiplyAmount + additionalAmount;
-				return amount_c;
+				return rawAmount * multiplyAmount + additionalAmount;
 			} else {
 				Debug.LogWarning(" Used invalid variable_amount param ");
 				return 0;
 			}
 		} else {
 			// A plain value must be a boxed int; any other type throws InvalidCastException.
-			return (int) obj;
+			return (int) amount;
 		}
 	}
 }

@@ -28,20 +28,20 @@ internal class RollResultReRollCommand : ModedCommand
         // A|B with matches only on B leaves B.
         if (matchSide != null)
         {
-            DiceController.Mode modeTemp = DiceController.Mode.NONE;
+            DiceController.Mode matchedModes = DiceController.Mode.NONE;
 
             UIRollResultPanel panel = RollDiceController.Get.resultPanel;
 
-            System.Collections.Generic.List<UIRollResultItem> itemsTemp = panel.FindAll(matchSide);
-            if (itemsTemp != null && itemsTemp.Count > 0)
+            System.Collections.Generic.List<UIRollResultItem> matchedItems = panel.FindAll(matchSide);
+            if (matchedItems != null && matchedItems.Count > 0)
             {
-                foreach (UIRollResultItem item in itemsTemp)
+                foreach (UIRollResultItem item in matchedItems)
                 {
-                    modeTemp |= item.ds.diceType;
+                    matchedModes |= item.ds.diceType;
                 }
 
-                mode &= modeTemp;
-                if (itemsTemp.Count == 1)
+                mode &= matchedModes;
+                if (matchedItems.Count == 1)
                 {
                     // A single matching die is rerolled at once, with no choosing.
                     all = true;
@@ -72,18 +72,18 @@ internal class RollResultReRollCommand : ModedCommand
 
         if (matchSide != null)
         {
-            DiceController.Mode modeTemp = DiceController.Mode.NONE;
+            DiceController.Mode matchedModes = DiceController.Mode.NONE;
 
-            System.Collections.Generic.List<CharacterAI.RollItem> itemsTemp = ai.FindAll(matchSide);
-            if (itemsTemp != null && itemsTemp.Count > 0)
+            System.Collections.Generic.List<CharacterAI.RollItem> matchedItems = ai.FindAll(matchSide);
+            if (matchedItems != null && matchedItems.Count > 0)
             {
-                foreach (CharacterAI.RollItem item in itemsTemp)
+                foreach (CharacterAI.RollItem item in matchedItems)
                 {
-                    modeTemp |= item.ds.diceType;
+                    matchedModes |= item.ds.diceType;
                 }
 
-                mode &= modeTemp;
-                if (itemsTemp.Count == 1)
+                mode &= matchedModes;
+                if (matchedItems.Count == 1)
                 {
                     all = true;
                 }
