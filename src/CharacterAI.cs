@@ -752,7 +752,7 @@ public abstract class CharacterAI : MonoBehaviour
         return new AIExecuteActionCommand(actionSwitch);
     }
 
-    public bool ValidateUse(Card card)
+    public bool IsUsed(Card card)
     {
         // This returns true when the card id is already registered, meaning it was used in this
         // roll. The list is cleared in CompleteRoll.

@@ -57,10 +57,9 @@ public class RollDiceController : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Returns true when the card has already been registered for this roll, so true means "already
-    /// used", not "allowed".
+    /// Returns true when the card has already been registered for this roll.
     /// </summary>
-    public bool ValidateUse(Card card)
+    public bool IsUsed(Card card)
     {
         return usedCardIds.Exists(id => id == card.id);
     }

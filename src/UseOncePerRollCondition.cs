@@ -26,7 +26,7 @@ class UseOncePerRollCondition : CurrentCharacterCondition
         // An AI hero that is not in auto mode tracks use per roll in its own AI object; true means
         // the card cannot be used again this roll.
         if (GameStateController.Get.currentCharacter.isAIMode() && !GameStateController.Get.currentCharacter.isAutoMode())
-            return condition == !GameStateController.Get.currentCharacter.getAI().ValidateUse(card);
-        return condition == !RollDiceController.Get.ValidateUse(card);
+            return condition == !GameStateController.Get.currentCharacter.getAI().IsUsed(card);
+        return condition == !RollDiceController.Get.IsUsed(card);
     }
 }
