@@ -182,9 +182,9 @@ public class CardViewController : MonoBehaviour
         int cnt = cardsToHide.Count;
         int hideCnt = cnt;
 
-        bool areCardsToShow = cnt > 0;
+        bool areCardsToHide = cnt > 0;
 
-        if (areCardsToShow)
+        if (areCardsToHide)
         {
             // Hides in reverse order; onViewHideComplet runs only after the last callback, or at
             // once if empty, and not when a later Show or Hide has taken the view meanwhile.
