@@ -134,10 +134,10 @@ public class DiceSidesSet
         // ones use them up. Sides of equal level keep no guaranteed order.
         diceSet.Sort(delegate (GenericDiceSide d1, GenericDiceSide d2)
         {
-            int level = d1.level.CompareTo(d2.level);
-            if (level != 0)
+            int order = d1.level.CompareTo(d2.level);
+            if (order != 0)
             {
-                return -level;
+                return -order;
             }
             
             return 0;
