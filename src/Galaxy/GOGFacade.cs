@@ -355,10 +355,10 @@ namespace Galaxy
 		/// </summary>
 		public static bool GetUserDataByIndex(int index, ref string key, ref string value)
 		{
-			const int maxKeyLength = 2048;
-			System.Text.StringBuilder pKey = new System.Text.StringBuilder(maxKeyLength);
-			System.Text.StringBuilder pValue = new System.Text.StringBuilder(maxKeyLength);
-			bool ret = UserGetUserDataByIndex(index, pKey, maxKeyLength, pValue, maxKeyLength);
+			const int maxLength = 2048;
+			System.Text.StringBuilder pKey = new System.Text.StringBuilder(maxLength);
+			System.Text.StringBuilder pValue = new System.Text.StringBuilder(maxLength);
+			bool ret = UserGetUserDataByIndex(index, pKey, maxLength, pValue, maxLength);
 			// The strings are copied out whatever the native result was, so the caller should
 			// check the return value before trusting them.
 			key = pKey.ToString();
@@ -909,10 +909,10 @@ namespace Galaxy
 		/// </summary>
 		public static bool GetLobbyDataByIndex(long lobbyId, int index, ref string key, ref string value)
 		{
-			const int maxKeyLength = 2048;
-			System.Text.StringBuilder pKey = new System.Text.StringBuilder(maxKeyLength);
-			System.Text.StringBuilder pValue = new System.Text.StringBuilder(maxKeyLength);
-			bool ret = MatchmakingGetLobbyDataByIndex(lobbyId, index, pKey, maxKeyLength, pValue, maxKeyLength);
+			const int maxLength = 2048;
+			System.Text.StringBuilder pKey = new System.Text.StringBuilder(maxLength);
+			System.Text.StringBuilder pValue = new System.Text.StringBuilder(maxLength);
+			bool ret = MatchmakingGetLobbyDataByIndex(lobbyId, index, pKey, maxLength, pValue, maxLength);
 			key = pKey.ToString();
 			value = pValue.ToString();
 			return ret;
@@ -976,10 +976,10 @@ namespace Galaxy
 		/// </summary>
 		public static bool GetLobbyMemberDataByIndex(long lobbyId, long memberId, int index, ref string key, ref string value)
 		{
-			const int maxKeyLength = 2048;
-			System.Text.StringBuilder pKey = new System.Text.StringBuilder(maxKeyLength);
-			System.Text.StringBuilder pValue = new System.Text.StringBuilder(maxKeyLength);
-			bool ret = MatchmakingGetLobbyMemberDataByIndex(lobbyId, memberId, index, pKey, maxKeyLength, pValue, maxKeyLength);
+			const int maxLength = 2048;
+			System.Text.StringBuilder pKey = new System.Text.StringBuilder(maxLength);
+			System.Text.StringBuilder pValue = new System.Text.StringBuilder(maxLength);
+			bool ret = MatchmakingGetLobbyMemberDataByIndex(lobbyId, memberId, index, pKey, maxLength, pValue, maxLength);
 			key = pKey.ToString();
 			value = pValue.ToString();
 			return ret;
