@@ -1280,9 +1280,9 @@ public abstract class CharacterAI : MonoBehaviour
                         int totalYield = 0;
                         foreach (TaskDispatcher.Trigger trigger in available)
                         {
-                            AiMeta ai = trigger.taskParent.getParentCard().aiMeta;
-                            if (updateDiceConsumable(ai))
-                                totalYield += ai.sword * calculateDiceForEachMultiplayer(ai.diceForeach);
+                            AiMeta meta = trigger.taskParent.getParentCard().aiMeta;
+                            if (updateDiceConsumable(meta))
+                                totalYield += meta.sword * calculateDiceForEachMultiplayer(meta.diceForeach);
                         }
                         // The summed yield of all candidates is checked against the shortfall, but
                         // only the strongest single trigger is chosen. A shortfall of 0 from a
@@ -1305,9 +1305,9 @@ public abstract class CharacterAI : MonoBehaviour
                         int totalYield = 0;
                         foreach (TaskDispatcher.Trigger trigger in available)
                         {
-                            AiMeta ai = trigger.taskParent.getParentCard().aiMeta;
-                            if (updateDiceConsumable(ai))
-                                totalYield += ai.shield * calculateDiceForEachMultiplayer(ai.diceForeach);
+                            AiMeta meta = trigger.taskParent.getParentCard().aiMeta;
+                            if (updateDiceConsumable(meta))
+                                totalYield += meta.shield * calculateDiceForEachMultiplayer(meta.diceForeach);
                         }
                         if (totalYield >= getResultShort(defenseCondition))
                             availableDefenseTrigger = available[0];
@@ -1327,11 +1327,11 @@ public abstract class CharacterAI : MonoBehaviour
                         int totalYield = 0;
                         foreach (TaskDispatcher.Trigger trigger in available)
                         {
-                            AiMeta ai = trigger.taskParent.getParentCard().aiMeta;
+                            AiMeta meta = trigger.taskParent.getParentCard().aiMeta;
 
-                            if (updateDiceConsumable(ai))
+                            if (updateDiceConsumable(meta))
                             {
-                                totalYield += ai.special * calculateDiceForEachMultiplayer(ai.diceForeach);
+                                totalYield += meta.special * calculateDiceForEachMultiplayer(meta.diceForeach);
                             }
                         }
                         if (totalYield >= getResultShort(magicCondition))
