@@ -542,8 +542,6 @@ public partial class SetupMain : MonoBehaviour {
 			NGUITools.SetActive(setup.loginPanel.gameObject, false);
 			this.setup.SetState(new MenuState());
 		}
-
-		static Action rw;
     }
 
 	class MatchmakingState: State {
