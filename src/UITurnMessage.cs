@@ -1,6 +1,5 @@
 using Assets.Model;
 using UnityEngine;
-using Assets.Model;
 
 public class UITurnMessage : MonoBehaviour
 {
