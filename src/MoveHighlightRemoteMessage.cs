@@ -14,7 +14,6 @@ public class MoveHighlightRemoteMessage : BasicRemoteMessage {
 
 	public override void Execute() {
 		Debug.Log ("MoveHighlightRemoteMessage");
-		Command command = MoveCommand.createCommand(radius, isFastActionMove, true, null);
-		CommandDispatcher.Get.SubmitCommand(command);
+		CommandDispatcher.Get.SubmitCommand(MoveCommand.createCommand(radius, isFastActionMove, true, null));
 	}
 }
