@@ -951,7 +951,7 @@ public class NotificationSystem : MonoBehaviour
         public static Message createMsgBattleResult(bool isAttackWin, bool isDefenseWin, bool isSpecialWin,
             DiceSidesSet rollResult, DiceRollCondition attack, DiceRollCondition defense, DiceRollCondition special)
         {
-            string msgKey = string.Empty;
+            string header = string.Empty;
 
             // Conditions with empty text are left out of both the title and the condition list.
             // For example, an attack-only roll shows only the sword success or fail text.
@@ -963,20 +963,20 @@ public class NotificationSystem : MonoBehaviour
             if (!string.IsNullOrEmpty(atk))
 			{
                 conditions += string.Format("   {0}   ", atk);
-                msgKey += string.Format(" [HeaderSword] {0} ", MessageBody.LocalizedMessage(isAttackWin ? "MsgSuccess" : "MsgFail"));
+                header += string.Format(" [HeaderSword] {0} ", MessageBody.LocalizedMessage(isAttackWin ? "MsgSuccess" : "MsgFail"));
             }
 			if (!string.IsNullOrEmpty (def)) 
 			{
                 conditions += string.Format("   {0}   ", def);
-                msgKey += string.Format(" [HeaderShield] {0} ", MessageBody.LocalizedMessage(isDefenseWin ? "MsgSuccess" : "MsgFail"));
+                header += string.Format(" [HeaderShield] {0} ", MessageBody.LocalizedMessage(isDefenseWin ? "MsgSuccess" : "MsgFail"));
             }
 			if (!string.IsNullOrEmpty (spe)) 
 			{
                 conditions += string.Format("   {0}   ", spe);
-                msgKey += string.Format(" [HeaderSpecial] {0} ",  MessageBody.LocalizedMessage(isSpecialWin ? "MsgSuccess" : "MsgFail"));
+                header += string.Format(" [HeaderSpecial] {0} ",  MessageBody.LocalizedMessage(isSpecialWin ? "MsgSuccess" : "MsgFail"));
             }
 
-            Message msg = createSimpleMsg(false, msgKey);
+            Message msg = createSimpleMsg(false, header);
             msg.setContent("\n{0}\n\n{1}\n\n\n\n\n{2}\n\n{3}\n\n",
                 MessageBody.LocalizedMessage("MsgResult"), rollResult.ToString("DiceSide", true), 
                 MessageBody.LocalizedMessage("MsgSuccessCondition"), conditions);
