@@ -28,7 +28,7 @@ class PlaceBadFateOnActionCommand : ModedCommand, IPlaceable
     /// Wraps the chain with busy flag, notification and activity log; called once per run, either
     /// here or at the end.
     /// </summary>
-    private Command executeNext()
+    private Command wrapNext()
     {
         next = new DelegateCommand(() =>
             {
@@ -118,7 +118,7 @@ class PlaceBadFateOnActionCommand : ModedCommand, IPlaceable
                 // final wrap below is skipped for it.
                 if (ifAble == true)
                 {
-                    next = executeNext();
+                    next = wrapNext();
                 }
             }
         }
@@ -178,7 +178,7 @@ class PlaceBadFateOnActionCommand : ModedCommand, IPlaceable
         // twice.
         if(ifAble == false || actionTag == UIAction.ActionTag.Unknown)
         {
-            next = executeNext();
+            next = wrapNext();
         }
 
         return next;
