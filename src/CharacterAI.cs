@@ -463,51 +463,51 @@ public abstract class CharacterAI : MonoBehaviour
     public List<UIAction> healWound(int amountRegularWounds, int amountSevereWounds)
     {
         List<UIAction> actions = new List<UIAction>();
-        List<UIAction> woundedActions = new List<UIAction>();
+        List<UIAction> severeActions = new List<UIAction>();
         HandController h = HandController.Get;
         CharacterActions c = character.characterActions;
         if ((c.actionMove & ActionSlot.Poison) != 0)
-            woundedActions.Add(h.moveActionSwitch);
+            severeActions.Add(h.moveActionSwitch);
         else if ((c.actionMove & ActionSlot.Wound) != 0)
             actions.Add(h.moveActionSwitch);
         if ((c.actionFastMove & ActionSlot.Poison) != 0)
-            woundedActions.Add(h.fastMoveActionSwitch);
+            severeActions.Add(h.fastMoveActionSwitch);
         else if ((c.actionFastMove & ActionSlot.Wound) != 0)
             actions.Add(h.fastMoveActionSwitch);
         if ((c.actionInvestigation & ActionSlot.Poison) != 0)
-            woundedActions.Add(h.investigationActionSwitch);
+            severeActions.Add(h.investigationActionSwitch);
         else if ((c.actionInvestigation & ActionSlot.Wound) != 0)
             actions.Add(h.investigationActionSwitch);
         if ((c.actionDevelopment & ActionSlot.Poison) != 0)
-            woundedActions.Add(h.developmentActionSwitch);
+            severeActions.Add(h.developmentActionSwitch);
         else if ((c.actionDevelopment & ActionSlot.Wound) != 0)
             actions.Add(h.developmentActionSwitch);
         if ((c.actionSpecial & ActionSlot.Poison) != 0)
-            woundedActions.Add(h.specialActionSwitch);
+            severeActions.Add(h.specialActionSwitch);
         else if ((c.actionSpecial & ActionSlot.Wound) != 0)
             actions.Add(h.specialActionSwitch);
         if (c.additionalWoundSlotsAvailable)
         {
             if ((c.actionFirstWoundSlot & ActionSlot.Poison) != 0)
-                woundedActions.Add(h.firstWoundSlotActionSwitch);
+                severeActions.Add(h.firstWoundSlotActionSwitch);
             else if ((c.actionFirstWoundSlot & ActionSlot.Wound) != 0)
                 actions.Add(h.firstWoundSlotActionSwitch);
             if ((c.actionSecondWoundSlot & ActionSlot.Poison) != 0)
-                woundedActions.Add(h.secondWoundSlotActionSwitch);
+                severeActions.Add(h.secondWoundSlotActionSwitch);
             else if ((c.actionSecondWoundSlot & ActionSlot.Wound) != 0)
                 actions.Add(h.secondWoundSlotActionSwitch);
         }
         actions.Reverse();
-        woundedActions.Reverse();
+        severeActions.Reverse();
         // This returns null when neither kind has both a slot and a heal amount.
-        if ((actions.Count == 0 || amountRegularWounds == 0) && (woundedActions.Count == 0 || amountSevereWounds == 0))
+        if ((actions.Count == 0 || amountRegularWounds == 0) && (severeActions.Count == 0 || amountSevereWounds == 0))
             return null;
-        if (actions.Count > 0 && amountRegularWounds > 0 && (woundedActions.Count == 0 || amountSevereWounds == 0 || getActionPrioryty(actions[0]) > getActionPrioryty(woundedActions[0])))
+        if (actions.Count > 0 && amountRegularWounds > 0 && (severeActions.Count == 0 || amountSevereWounds == 0 || getActionPrioryty(actions[0]) > getActionPrioryty(severeActions[0])))
         {
             return heal(amountRegularWounds, actions);
         }
         else
-            return heal(amountSevereWounds, woundedActions);
+            return heal(amountSevereWounds, severeActions);
     }
 
     /// <summary>
