@@ -1011,12 +1011,12 @@ public abstract class CharacterAI : MonoBehaviour
             {
                 foreach (RollItem rollItem in itemsToReroll)
                 {
-                    DiceController.Mode ditype = rollItem.ds.diceType;
+                    DiceController.Mode diceType = rollItem.ds.diceType;
                     notAssignedToReRoll.Remove(rollItem.ds);
                     if (reRollMode == DiceController.Mode.NONE)
-                        reRollMode = ditype;
+                        reRollMode = diceType;
                     else
-                        reRollMode |= ditype;
+                        reRollMode |= diceType;
                 }
                 CommandDispatcher.Get.InsertCommand(new ReRollCommand(reRollMode, false));
             }
