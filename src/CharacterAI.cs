@@ -1243,7 +1243,7 @@ public abstract class CharacterAI : MonoBehaviour
     {
     }
 
-    bool updateDiceConsumable(AiMeta ai)
+    bool updateDiceConsumable(AiMeta meta)
     {
         return true;
     }
