@@ -123,17 +123,17 @@ public abstract class PlayerCaruselElement : MonoBehaviour
 		SetActive(supportQuestUsedSprite.gameObject, questDone);
 	}
 		
-	void SetActive(GameObject gameObject, bool isActive) {
+	void SetActive(GameObject target, bool isActive) {
 		if (isActive) {
-			NGUITools.SetActive(gameObject, true);
+			NGUITools.SetActive(target, true);
 			// Objects are activated before fading in so the tween runs; fading out deactivates
 			// them only when done.
-			TweenAlpha tween = TweenAlpha.Begin(gameObject, 0.2F, 1);
+			TweenAlpha tween = TweenAlpha.Begin(target, 0.2F, 1);
 			tween.SetOnFinished(new EventDelegate.Callback(() => {}));
 		} else {
-			TweenAlpha tween = TweenAlpha.Begin(gameObject, 0.2F, 0);
+			TweenAlpha tween = TweenAlpha.Begin(target, 0.2F, 0);
 			tween.SetOnFinished(new EventDelegate.Callback(() => {
-					NGUITools.SetActive(gameObject, false);
+					NGUITools.SetActive(target, false);
 			}));
 		}
 	}
