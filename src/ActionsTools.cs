@@ -15,8 +15,7 @@ class ActionsTools {
 
 	public static ActionSlot GetActionSlotByTag(UIAction.ActionTag actionTag, Character character = null) {
         if (character == null) character = GameStateController.Get.currentCharacter;
-        CharacterActions actions = character.characterActions;
-		return actions.GetActionSlotByTag(actionTag);
+		return character.characterActions.GetActionSlotByTag(actionTag);
 	}
 
 	public static void SetActionSlotByTag(UIAction.ActionTag actionTag, ActionSlot slot, bool setPassiveFlag = true) {
