@@ -271,9 +271,8 @@ public class UIRollResultPanel : MonoBehaviour
         else
         {
             List<UIRollSuccesSlot> slots = RollDiceController.Get.succesPanel.AvailableSlots();
-            // Despite its name, true here means a move is still possible: an unplaced die matches
-            // an open slot.
-            bool noMorePossibilities = slots.Count == 0;
+            // True here means a move is still possible: an unplaced die matches an open slot.
+            bool morePossibilities = slots.Count == 0;
             validateDodgeStatus();
             foreach (GenericDiceSide ds in diceNotPlacedOrUsed)
             {
@@ -281,21 +280,21 @@ public class UIRollResultPanel : MonoBehaviour
                 {
                     if (ds.matchWith(slot.ds, isBattle))
                     {
-                        noMorePossibilities = true;
+                        morePossibilities = true;
                         break;
                     }
                 }
-                if (noMorePossibilities)
+                if (morePossibilities)
                 {
                     break;
                 }
             }
 
-            if (!noMorePossibilities && onNoMorePossibilities != null)
+            if (!morePossibilities && onNoMorePossibilities != null)
             {
                 onNoMorePossibilities();
             }
-            else if (noMorePossibilities && onMorePossibilities != null)
+            else if (morePossibilities && onMorePossibilities != null)
             {
                 onMorePossibilities();
             }
