@@ -200,9 +200,9 @@ public class UIRollResultPanel : MonoBehaviour
 
     public int Count(GenericDiceSide ds, bool onlyAvaialbe = true)
     {
-        List<UIRollResultItem> items = FindAll(ds, onlyAvaialbe);
+        List<UIRollResultItem> matches = FindAll(ds, onlyAvaialbe);
         // A null side yields 0 instead of failing.
-        return items != null ? items.Count : 0;
+        return matches != null ? matches.Count : 0;
     }
 
     public List<UIRollResultItem> FindAll(GenericDiceSide ds, bool onlyAvaialbe = true)
