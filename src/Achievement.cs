@@ -35,14 +35,14 @@ public class Achievement : IAchievement
 		id = ach;
 		counterProperty = new AllGamesAchievementProperty(counter, activationValue);
 
-		Dictionary<AllGamesCounter, List<Achievement>> d = AchievementManager.Get.allGamesCountersUsage;
-		if (d.ContainsKey(counter))
+		Dictionary<AllGamesCounter, List<Achievement>> usage = AchievementManager.Get.allGamesCountersUsage;
+		if (usage.ContainsKey(counter))
 		{
-			d[counter].Add(this);
+			usage[counter].Add(this);
 		}
 		else
 		{
-			d.Add(counter, new List<Achievement> { this });
+			usage.Add(counter, new List<Achievement> { this });
 		}
 	}
 
@@ -51,14 +51,14 @@ public class Achievement : IAchievement
 		id = ach;
 		counterProperty = new SingleGameAchievementProperty(counter, activationValue);
 
-		Dictionary<SingleGameCounter, List<Achievement>> d = AchievementManager.Get.singleGameCountersUsage;
-		if (d.ContainsKey(counter))
+		Dictionary<SingleGameCounter, List<Achievement>> usage = AchievementManager.Get.singleGameCountersUsage;
+		if (usage.ContainsKey(counter))
 		{
-			d[counter].Add(this);
+			usage[counter].Add(this);
 		}
 		else
 		{
-			d.Add(counter, new List<Achievement> { this });
+			usage.Add(counter, new List<Achievement> { this });
 		}
 	}
 
