@@ -140,14 +140,12 @@ public class CharacterActions {
 	}
 	
 	public int getBadFateNumber() {
-		int count = (((actionMove & ActionSlot.BadFate) != ActionSlot.Active) ? 1 : 0) + 
+		return (((actionMove & ActionSlot.BadFate) != ActionSlot.Active) ? 1 : 0) + 
 					(((actionFastMove & ActionSlot.BadFate) != ActionSlot.Active) ? 1 : 0) +
 					(((actionInvestigation & ActionSlot.BadFate) != ActionSlot.Active) ? 1 : 0) +
 					(((actionDevelopment & ActionSlot.BadFate) != ActionSlot.Active) ? 1 : 0) +
 					(((actionSpecial & ActionSlot.BadFate) != ActionSlot.Active) ? 1 : 0) +
 					(((actionHeal & ActionSlot.BadFate) != ActionSlot.Active) ? 1 : 0);
-		
-		return count;
 	}
 	
 	/// <summary>
