@@ -257,7 +257,7 @@ public abstract class Character : MonoBehaviour
 	{
         return GetDeck(card.type);
 	}
-    public bool ValidateCardUseInTurn(Card card)
+    public bool IsCardUsedInTurn(Card card)
     {
         // Returns true when the card was already used this turn, so true means it may not be used
         // again.

@@ -26,6 +26,6 @@ class UseOncePerTurnCondition : CurrentCharacterCondition
 
         // True means the card has already been used this turn, that is, it fails the per-turn
         // check.
-        return condition == !GameStateController.Get.currentCharacter.ValidateCardUseInTurn(card);
+        return condition == !GameStateController.Get.currentCharacter.IsCardUsedInTurn(card);
     }
 }
