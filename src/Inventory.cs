@@ -187,7 +187,7 @@ public class Inventory : MonoBehaviour
 		// Fate and XP piles open either when the hero is idle or during a dice roll, but only when
 		// no placement, card view, notification or reroll is in progress; AI heroes never get
 		// them.
-		bool enableQuest = (isEnable && HandController.Get.currentAction == null
+		bool enableFateAndXP = (isEnable && HandController.Get.currentAction == null
             || (isRollDice && !HandController.Get.isPlaceInProgress
             && !CardViewController.Get.isVisible
             && !HUDController.Get.notificationSystem.isOpen()
@@ -195,12 +195,12 @@ public class Inventory : MonoBehaviour
 		bool enableInventoryPile = isEnable && !isActionMode && !GameStateController.Get.currentCharacter.isAIMode();
 		Quest.SetEnable(enableInventoryPile);
 		Investigation.SetEnable(enableInventoryPile);
-		XP.SetEnable(enableQuest);
+		XP.SetEnable(enableFateAndXP);
 		// During a Move action a human hero can always use the fate pile.
 		if (HandController.Get.currentAction != null && HandController.Get.currentAction.actionTag == UIAction.ActionTag.Move && !GameStateController.Get.currentCharacter.isAIMode()) {
 			Fate.SetEnable(true);
 		} else {
-			Fate.SetEnable(enableQuest);
+			Fate.SetEnable(enableFateAndXP);
 		}
 	}
 
