@@ -150,7 +150,7 @@ internal class BattleResultCallbackCommand : DiceRollCallbackCommand
 
         // With successInAttackOnly, a passed attack alone wins; otherwise all three conditions
         // must pass.
-        bool done = attack && (defence && special || successInAttackOnly);
+        bool won = attack && (defence && special || successInAttackOnly);
 
         CommandsList subcommands = new CommandsList();
 
@@ -176,7 +176,7 @@ internal class BattleResultCallbackCommand : DiceRollCallbackCommand
         if (specialCondition.getCondition().diceSet.Count > 0)
             ActivityController.Get.SubmitAndBrodcast("Activity-Action-DiceRoll", special ? "ActivityWonIn" : "ActivityFailedIn", special, new String[] { "MsgRollHeaderSpecial" });
 
-        if (done)
+        if (won)
         {
             subcommands.Add(next);
             MasterAudio.PlaySound("Dice-Roll-Win");
@@ -203,7 +203,7 @@ internal class BattleResultCallbackCommand : DiceRollCallbackCommand
         Card enemyBattled = GameStateController.Get.currentlyPlayedTask.CurrentCard();
         // Only a won fight against an enemy card records the slain type; DiceRollEndCommand clears
         // it again afterwards.
-        if (enemyBattled.isEnemy() && done)
+        if (enemyBattled.isEnemy() && won)
         {
             GameStateController.Get.currentCharacter.lastEnemySlained = enemyBattled.type;
         }
