@@ -18,7 +18,7 @@ class ShowCardCommand : Command
     }
     public override Command execute()
     {
-        var goBack = new DelegateCommand(() => {
+        var showCard = new DelegateCommand(() => {
 
             var cardView = card.Instatiate();
             cardView.onCardSelected = command.OnCardSelected;
@@ -28,7 +28,7 @@ class ShowCardCommand : Command
             CardViewController.Get.Show(card, action, UICardBase.Position.Any, state);
         }, command);
 
-        return new HideCardViewCommand(goBack);
+        return new HideCardViewCommand(showCard);
     }
 }
 class AutoShowCardCommand : Command
