@@ -133,7 +133,7 @@ class PreviewCardCommand : ModedCommand
 
 		string deckType = (string)param["deck"];
 
-		Command selectCommand = new HideCardViewCommand(
+		return new HideCardViewCommand(
 			new CommandDelegateCommand(delegate (Command command)
 			{
 				// For a choice of investigation deck, each deck gets its own preview only if it
@@ -209,9 +209,6 @@ class PreviewCardCommand : ModedCommand
 			}, success
 			)
 		);
-
-
-		return selectCommand;
 	}
 }
 
