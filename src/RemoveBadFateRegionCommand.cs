@@ -26,8 +26,7 @@ class RemoveBadFateRegionCommand : Command {
 	}
 
 	Command createPlaceCommand(int current, Command next = null) {
-		next = new PlaceBadFateCommand(regionsOfInterest, this.amount, current, next, Region.PlaceMode.FATE_REMOVE);
-		return next;
+		return new PlaceBadFateCommand(regionsOfInterest, this.amount, current, next, Region.PlaceMode.FATE_REMOVE);
 	}
 
 	override public Command execute() {
