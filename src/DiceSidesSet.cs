@@ -165,7 +165,7 @@ public class DiceSidesSet
         {
             lastConditionSide = conditionSide;
             success = false;
-            bool broken = false;
+            bool matched = false;
             foreach (var diceRoll in diceRollOutput.diceSet)
             {
                 if (conditionSide.matchWithAndMark(diceRoll, conditionDiceSet.matchElementar))
@@ -177,11 +177,11 @@ public class DiceSidesSet
                         return true;
                     }
                     anySucces = true;
-                    broken = true;
+                    matched = true;
                     break;
                 }
             }
-            if (!broken && conditionDiceSet.and && !conditionDiceSet.anyMatchSucces)
+            if (!matched && conditionDiceSet.and && !conditionDiceSet.anyMatchSucces)
             {
                 // Reports how many requirements, counted from the first unmatched one, were not
                 // met.
