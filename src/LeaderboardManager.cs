@@ -23,9 +23,9 @@ public class Leaderboard
 
   private SingleGameCounter counter;
 
-  public Leaderboard(LeadId lead, SingleGameCounter counter)
+  public Leaderboard(LeadId id, SingleGameCounter counter)
   {
-    this.id = lead;
+    this.id = id;
     this.counter = counter;
   }
 
