@@ -271,7 +271,7 @@ public class UIRollResultPanel : MonoBehaviour
         else
         {
             List<UIRollSuccesSlot> slots = RollDiceController.Get.succesPanel.AvailableSlots();
-            // True here means a move is still possible: an unplaced die matches an open slot.
+            // True when no slot is open, or when an unplaced die matches an open slot.
             bool morePossibilities = slots.Count == 0;
             validateDodgeStatus();
             foreach (GenericDiceSide ds in diceNotPlacedOrUsed)
